@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class UserScoreDataModel{
+	public ScoreWithoutCard score;
+	public string source;
+}
