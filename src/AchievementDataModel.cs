@@ -1,4 +1,3 @@
-using Swagger.Client.Model;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

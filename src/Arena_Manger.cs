@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using Extensions;
 using frame8.ScrollRectItemsAdapter.GridExample;
-using TBG.AudioManager;
 using UnityEngine.Playables;
 using UnityEngine.Events;
 using DG.Tweening;

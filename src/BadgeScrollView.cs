@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using SGS;
 
 /// <summary>
 /// Passes mostly vertical drags to the outer ScrollRect. Mostly horizontal drags are dropped here.

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System;
 using SendBirdSDK;
-using PaniniServices;
-using Prelude;
 
 public class BigCardView : PaniniBase, IDragHandler, IBeginDragHandler, IEndDragHandler {
 	public Animator animatorComponent;

@@ -1,5 +1,3 @@
-using browserview;
-using MaterialUI;
 using SendBird;
 using System;
 using System.Collections;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BestHTTP;
 public class InventoryCoverItem : MonoBehaviour {
     private GameManager gameManager;
     public SceneHandler _sceneHandler;

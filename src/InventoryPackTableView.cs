@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using frame8.ScrollRectItemsAdapter.GridExample;
 using UnityEngine.UI;
-using BestHTTP;
 
 public class InventoryPackTableView : MonoBehaviour {
 

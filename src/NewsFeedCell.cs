@@ -1,10 +1,8 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
-using StringExtensions;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using Coffee.UIEffects;
 
 public class NewsFeedCell : TableViewCell
 {

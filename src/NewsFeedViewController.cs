@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System;
 using UnityEngine.EventSystems;
-using RestKit;
 using API;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PagedScrollView;
 using UnityEngine;
-using TMPro;
 using UnityEngine.UI;
 
 /// <summary>

@@ -5,7 +5,6 @@ using System.IO;
 using UnityEngine.Events;
 using UnityEngine;
 using UnityEngine.UI;
-using ATCoroutines;
 using frame8.ScrollRectItemsAdapter.GridExample;
 
 /// <summary>

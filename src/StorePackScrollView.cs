@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
-using brivabex.lib;
 
 /// <summary>
 /// Store screen listing packs of one type; it shows a "not available" message when the list is

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
 using DG.Tweening;
-using brivabex.lib;
 
 /// <summary>
 /// Store screen for power-ups; it fetches its own list from the server when it starts.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Video;
 
-using BestHTTP;
 
 public class Videolaunch : MonoBehaviour {
 

@@ -1,0 +1,141 @@
+// The host's part, as the Unity player on a phone: it loads build index 0, runs frames, and
+// takes the touches and the screen as commands. Tests call the same public methods in-process.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Start
+{
+    public sealed class Phone
+    {
+        /// <summary>Classes of the scene list that are not in the build yet.</summary>
+        public List<string> MissingClasses { get; } = new List<string>();
+        /// <summary>Exceptions thrown by the game's scripts since start-up.</summary>
+        public List<Exception> Exceptions { get; } = new List<Exception>();
+
+        static Phone current;
+
+        Phone() { }
+
+        /// <summary>Sets the data folder and the game server's base URL (GAME_SERVER_URL, read by the
+        /// game's AppConfig), registers the scene list and loads build index 0.</summary>
+        public static Phone Boot(string dataFolder, string serverUrl = null)
+        {
+            var phone = new Phone();
+            if (serverUrl != null) Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+            Assembly.Load("Game");
+            if (current != null) Lifecycle.ExceptionThrown -= current.Exceptions.Add;
+            current = phone;
+            Lifecycle.Reset();
+            Application.DataRoot = dataFolder;
+            Lifecycle.ExceptionThrown += phone.Exceptions.Add;
+            SceneManager.SetBuildScenes(SceneList.Build(phone.MissingClasses));
+            SceneManager.LoadScene(0);
+            phone.Frames(1);
+            return phone;
+        }
+
+        public void Frames(int n)
+        {
+            for (int i = 0; i < n && !Application.QuitRequested; i++) Lifecycle.Frame();
+        }
+
+        /// <summary>Runs the frames that the given game time takes.</summary>
+        public void Wait(float seconds) => Frames(Math.Max(1, (int)Math.Ceiling(seconds / Time.Step)));
+
+        /// <summary>Runs frames until the condition holds, or the game time runs out; true when it held.</summary>
+        public bool WaitUntil(Func<bool> condition, float seconds = 30f)
+        {
+            int frames = (int)Math.Ceiling(seconds / Time.Step);
+            for (int i = 0; i < frames; i++)
+            {
+                if (condition()) return true;
+                Frames(1);
+            }
+            return condition();
+        }
+
+        static GameObject Find(string path) =>
+            HierarchyDump.Resolve(path) ?? throw new ArgumentException("no active object at " + path);
+
+        /// <summary>A touch on a Button or a Toggle: nothing happens when it is not interactable.</summary>
+        public void Click(string path)
+        {
+            var go = Find(path);
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            var toggle = go.GetComponent<Toggle>();
+            if (toggle != null) { toggle.OnPointerClick(data); return; }
+            var button = go.GetComponent<Button>() ?? throw new ArgumentException("no Button or Toggle at " + path);
+            button.OnPointerClick(data);
+        }
+
+        /// <summary>Types into an InputField and ends the edit, as the keyboard would.</summary>
+        public void Type(string path, string text)
+        {
+            var field = Find(path).GetComponent<InputField>() ?? throw new ArgumentException("no InputField at " + path);
+            field.ActivateInputField();
+            field.text = text;
+            field.DeactivateInputField();
+        }
+
+        /// <summary>Invokes a public method on the active component of a class, as a button the scene wires up would.</summary>
+        public object Call(string className, string method, params string[] args)
+        {
+            Type type = Resources.FindType(className) ?? throw new ArgumentException("no class " + className);
+            var target = UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + className);
+            var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
+                ?? throw new ArgumentException("no public " + className + "." + method + " with " + args.Length + " arguments");
+            var values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            return m.Invoke(target, values);
+        }
+
+        static object Convert(string value, Type type)
+        {
+            if (type == typeof(string)) return value;
+            if (type.IsEnum) return Enum.Parse(type, value, true);
+            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        public string Dump(string path = null) => HierarchyDump.Dump(path);
+
+        /// <summary>Runs one command line; returns what it prints.</summary>
+        public string Execute(string line)
+        {
+            string[] parts = line.Trim().Split(' ', 2);
+            string rest = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "": return "";
+                case "frames": Frames(int.Parse(rest)); return "";
+                case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); return "";
+                case "click": Click(rest); Frames(1); return "";
+                case "type":
+                    {
+                        string[] a = rest.Split(' ', 2);
+                        Type(a[0], a.Length > 1 ? a[1] : "");
+                        Frames(1);
+                        return "";
+                    }
+                case "call":
+                    {
+                        string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        string[] target = a[0].Split('.');
+                        object result = Call(target[0], target[1], a.Skip(1).ToArray());
+                        Frames(1);
+                        return result == null ? "" : result.ToString();
+                    }
+                case "dump": return Dump(rest.Length > 0 ? rest : null);
+                case "quit": Application.Quit(); return "";
+                default: throw new ArgumentException("unknown command " + parts[0]);
+            }
+        }
+    }
+}

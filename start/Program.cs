@@ -1,0 +1,46 @@
+// The start: `dotnet run --project start [-- --data DIR] [--server URL] [--quiet]`. It boots the
+// game from scene 0 as a phone would, then reads commands from standard input, one a line:
+// frames N, wait SECONDS, click PATH, call Class.Method [args], type PATH TEXT, dump [PATH], quit.
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Start
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), ".game-data");
+            string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--data": data = args[++i]; break;
+                    case "--server": server = args[++i]; break;
+                    case "--quiet": Debug.WriteLogs = false; break;
+                    default: Console.Error.WriteLine("unknown argument " + args[i]); return 2;
+                }
+            }
+
+            var phone = Phone.Boot(data, server);
+            foreach (var m in phone.MissingClasses) Console.WriteLine("not in the build yet: " + m);
+
+            string line;
+            while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                try
+                {
+                    string output = phone.Execute(line);
+                    if (output.Length > 0) Console.WriteLine(output);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + (e.InnerException ?? e).Message);
+                }
+            }
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+// The build's scene list, as the Unity project's build settings held it: for each build index,
+// the scene's name and its root objects, each with its name and classes, and no more. The
+// indices follow the SceneType enum, since SceneController casts build indices to it.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Start
+{
+    public static class SceneList
+    {
+        /// <summary>Scene name, then one "RootName: Class Class ..." entry per root object.</summary>
+        static readonly string[][] Scenes =
+        {
+            new[] { "Video", "Videolaunch: Videolaunch AudioSource", "UIManager: UIManager", "GameManager: GameManager",
+                "InAppPurchase: InAppPurchase", "NotificationManager: NotificationManager", "AndroidBack: AndroidBack DontDestroy" },
+            new[] { "Launch", "LoadingView: LoadingView", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "Transition", "LevelLoader: LevelLoader", "TransitionAnimation: TransitionAnimation" },
+            new[] { "LoginScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "HomeScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "ProfileScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "AlbumScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "SocialScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "StoreScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "TradeScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "CaseBreakerScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "PackwarScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "ArenaScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "InventoryScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "InboxScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "SettingsScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            new[] { "CardHunterUnity", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+        };
+
+        /// <summary>Builds the scene definitions; classes not in the build are listed in <paramref name="missing"/>.</summary>
+        public static List<SceneDefinition> Build(List<string> missing)
+        {
+            var list = new List<SceneDefinition>();
+            foreach (var scene in Scenes)
+            {
+                var def = new SceneDefinition(scene[0]);
+                for (int i = 1; i < scene.Length; i++)
+                {
+                    string[] parts = scene[i].Split(':');
+                    var classes = new List<Type>();
+                    foreach (var name in parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        Type t = Resources.FindType(name);
+                        if (t == null) missing.Add(scene[0] + "/" + parts[0] + ": " + name);
+                        else classes.Add(t);
+                    }
+                    def.Roots.Add(new SceneRoot(parts[0].Trim(), classes.ToArray()));
+                }
+                list.Add(def);
+            }
+            return list;
+        }
+    }
+}

@@ -1,0 +1,177 @@
+// The plain stand-in for the game's HTTP servers: answers METHOD /a/b/c with <data>/METHOD/a/b/c.json and records each request.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+    // One request as the server received it.
+    public sealed class RecordedRequest
+    {
+        public string Method { get; init; }
+        public string Path { get; init; }
+        public string Query { get; init; }
+        public IReadOnlyDictionary<string, string> Headers { get; init; }
+        public string Body { get; init; }
+
+        public override string ToString() => Query.Length == 0 ? $"{Method} {Path}" : $"{Method} {Path}?{Query}";
+    }
+
+    public sealed class StandInServer : IDisposable
+    {
+        static readonly byte[] NotFoundBody = Encoding.UTF8.GetBytes("{\"status\":404,\"message\":\"not found\"}");
+
+        readonly string dataFolder;
+        readonly TextWriter log;
+        readonly List<RecordedRequest> requests = new List<RecordedRequest>();
+        HttpListener listener;
+
+        // log, when given, gets one line per request.
+        public StandInServer(string dataFolder, TextWriter log = null)
+        {
+            this.dataFolder = System.IO.Path.GetFullPath(dataFolder);
+            this.log = log;
+        }
+
+        public string DataFolder => dataFolder;
+        public string BaseUrl { get; private set; }
+
+        // A snapshot of the requests received so far, in arrival order.
+        public IReadOnlyList<RecordedRequest> Requests
+        {
+            get { lock (requests) return requests.ToArray(); }
+        }
+
+        public void Start(int port = 0)
+        {
+            if (listener != null) throw new InvalidOperationException("The server is already started.");
+            for (int attempt = 0; ; attempt++)
+            {
+                int p = port != 0 ? port : FreePort();
+                var l = new HttpListener();
+                l.Prefixes.Add($"http://127.0.0.1:{p}/");
+                try
+                {
+                    l.Start();
+                }
+                catch (HttpListenerException) when (port == 0 && attempt < 10)
+                {
+                    l.Close();
+                    continue;
+                }
+                listener = l;
+                BaseUrl = $"http://127.0.0.1:{p}/";
+                break;
+            }
+            var running = listener;
+            Task.Run(() => AcceptLoop(running));
+        }
+
+        public void Stop()
+        {
+            var l = listener;
+            listener = null;
+            if (l == null) return;
+            try { l.Stop(); } catch (ObjectDisposedException) { }
+            l.Close();
+        }
+
+        public void Dispose() => Stop();
+
+        static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int p = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return p;
+        }
+
+        async Task AcceptLoop(HttpListener l)
+        {
+            while (l.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = await l.GetContextAsync().ConfigureAwait(false); }
+                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException) { return; }
+                _ = Task.Run(() => Serve(context));
+            }
+        }
+
+        void Serve(HttpListenerContext context)
+        {
+            var response = context.Response;
+            try
+            {
+                var request = Record(context.Request);
+                int status = 404;
+                byte[] body = NotFoundBody;
+                string file = FileFor(request.Method, request.Path);
+                if (file != null && File.Exists(file + ".json"))
+                {
+                    status = 200;
+                    body = File.ReadAllBytes(file + ".json");
+                    if (File.Exists(file + ".status") && int.TryParse(File.ReadAllText(file + ".status").Trim(), out int s))
+                        status = s;
+                }
+                log?.WriteLine($"{request} -> {status}");
+                response.StatusCode = status;
+                response.ContentType = "application/json";
+                response.ContentLength64 = body.Length;
+                response.OutputStream.Write(body, 0, body.Length);
+            }
+            catch (Exception e) when (e is HttpListenerException || e is IOException || e is ObjectDisposedException)
+            {
+                // The client went away or the server stopped.
+            }
+            finally
+            {
+                try { response.Close(); } catch (Exception) { }
+            }
+        }
+
+        RecordedRequest Record(HttpListenerRequest r)
+        {
+            string raw = r.RawUrl ?? "/";
+            int q = raw.IndexOf('?');
+            var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string key in r.Headers.AllKeys)
+                if (key != null) headers[key] = r.Headers[key];
+            string body;
+            using (var reader = new StreamReader(r.InputStream, r.ContentEncoding ?? Encoding.UTF8))
+                body = reader.ReadToEnd();
+            var recorded = new RecordedRequest
+            {
+                Method = r.HttpMethod,
+                Path = q < 0 ? raw : raw.Substring(0, q),
+                Query = q < 0 ? "" : raw.Substring(q + 1),
+                Headers = headers,
+                Body = body,
+            };
+            lock (requests) requests.Add(recorded);
+            return recorded;
+        }
+
+        // <data>/METHOD/a/b/c without the extension, or null when the path could leave the data folder.
+        string FileFor(string method, string path)
+        {
+            if (string.IsNullOrEmpty(method)) return null;
+            foreach (char c in method)
+                if (!char.IsAsciiLetter(c)) return null;
+            if (!path.StartsWith("/")) return null;
+            var parts = new List<string> { dataFolder, method };
+            foreach (string segment in path.Substring(1).Split('/'))
+            {
+                string s = Uri.UnescapeDataString(segment);
+                if (s.Length == 0 || s == "." || s == ".." || s.IndexOfAny(new[] { '/', '\\', ':', '\0' }) >= 0) return null;
+                parts.Add(s);
+            }
+            string full = System.IO.Path.GetFullPath(System.IO.Path.Combine(parts.ToArray()));
+            return full.StartsWith(dataFolder + System.IO.Path.DirectorySeparatorChar, StringComparison.Ordinal) ? full : null;
+        }
+    }
+}

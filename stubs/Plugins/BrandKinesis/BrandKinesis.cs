@@ -1,0 +1,34 @@
+// Stand-in for the BrandKinesis engagement SDK: records the events, pages, activities and user info it is sent.
+using System.Collections.Generic;
+
+namespace BrandKinesis
+{
+    public static class BrandKinesis
+    {
+        /// <summary>Shown activity types; the game only passes -1 (any).</summary>
+        public enum ActivityType { }
+
+        /// <summary>What the game sent, one entry a call, e.g. "CreateEvent(TapOnFreeCoins, {})".</summary>
+        public static readonly List<string> Calls = new List<string>();
+
+        public static void StartBrandKinesisEngine() => Calls.Add("StartBrandKinesisEngine()");
+
+        public static void CreateEvent(string json, string eventName) => Calls.Add("CreateEvent(" + eventName + ", " + json + ")");
+
+        public static void createPageViewEvent(string pageName, string json) => Calls.Add("createPageViewEvent(" + pageName + ", " + json + ")");
+
+        public static void ShowActivity(ActivityType activityType, string tag) => Calls.Add("ShowActivity(" + (int)activityType + ", " + tag + ")");
+
+        public static void SetUserInfo(string json) => Calls.Add("SetUserInfo(" + json + ")");
+
+        public static void Terminate() => Calls.Add("Terminate()");
+
+        public static void SendPushPayload(string json) => Calls.Add("SendPushPayload(" + json + ")");
+    }
+}
+
+namespace BrandKinesis.Json
+{
+    // Imported by AnalyticsManager, which takes nothing from it (its Json is MiniJSON's): a marker declares it.
+    internal static class BrandKinesisJsonNamespaceMarker { }
+}

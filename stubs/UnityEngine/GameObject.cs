@@ -1,0 +1,231 @@
+// Stand-in for Unity's GameObject: components, activation with the lifecycle messages, tags,
+// finding by name, and the lenient placeholders that stand in for scene and prefab content.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        static readonly List<GameObject> live = new List<GameObject>();
+        internal static IEnumerable<GameObject> LiveObjects() => live.ToArray().Where(g => !g.destroyed && !g.isAsset);
+
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeField = true;
+        /// <summary>A placeholder stands in for scene or prefab content: what it is asked of its
+        /// components and children, it answers with blanks.</summary>
+        internal bool isPlaceholder;
+        /// <summary>Prefab assets loaded by Resources are not in any scene and get no lifecycle.</summary>
+        internal bool isAsset;
+        internal SceneManagement.Scene sceneField;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, false, null, true) { }
+        public GameObject(string name, params Type[] components) : this(name, false, null, true)
+        {
+            foreach (var t in components) AddComponent(t);
+        }
+
+        internal GameObject(string name, bool placeholder, Transform parent, bool active)
+        {
+            this.name = name;
+            isPlaceholder = placeholder;
+            activeField = active;
+            isAsset = parent != null ? parent.gameObject.isAsset : Resources.loadingAsset;
+            var t = new RectTransform();
+            t.Attach(this);
+            components.Add(t);
+            transform = t;
+            if (parent != null) t.SetParentRaw(parent);
+            else if (!isAsset) SceneManagement.SceneManager.AddRoot(this);
+            live.Add(this);
+        }
+
+        public Transform transform { get; private set; }
+        public GameObject gameObject => this;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool isStatic { get; set; }
+        public SceneManagement.Scene scene => transform.root.gameObject.sceneField;
+
+        public bool activeSelf => activeField;
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (destroyed || isAsset) return false;
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (!t.gameObject.activeField) return false;
+                return true;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (destroyed || activeField == value) return;
+            if (!value)
+            {
+                bool was = activeInHierarchy;
+                activeField = false;
+                if (was) Lifecycle.Deactivated(this);
+            }
+            else
+            {
+                activeField = true;
+                if (activeInHierarchy) Lifecycle.Activated(this);
+            }
+        }
+
+        public bool CompareTag(string t) => tag == t;
+
+        // ---- components ----------------------------------------------------------------------
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type) => AttachNew(type, fill: isPlaceholder);
+
+        internal Component AttachNew(Type type, bool fill)
+        {
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
+            if (type.IsAbstract) throw new ArgumentException("Cannot add the abstract component " + type.Name);
+            Component c;
+            Lifecycle.Defer();
+            try
+            {
+                c = (Component)Activator.CreateInstance(type, true);
+                c.Attach(this);
+                components.Add(c);
+                if (fill) Placeholders.Fill(c);
+                foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+                    foreach (var t in req.types)
+                        if (t != null && !t.IsAbstract && !components.Any(x => t.IsInstanceOfType(x))) AttachNew(t, fill);
+                Lifecycle.Added(c);
+            }
+            finally { Lifecycle.Resume(); }
+            return c;
+        }
+
+        internal void RemoveComponent(Component c) => components.Remove(c);
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in components)
+                if (!IsNull(c) && type.IsInstanceOfType(c)) return c;
+            if (isPlaceholder && !destroyed && Placeholders.CanBlank(type))
+                return AddComponent(type);
+            return null;
+        }
+        public Component GetComponent(string type)
+        {
+            foreach (var c in components)
+                if (!IsNull(c) && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
+            return null;
+        }
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = (T)(object)components.FirstOrDefault(c => !IsNull(c) && c is T);
+            return component != null;
+        }
+        public T[] GetComponents<T>() => components.Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
+        public Component[] GetComponents(Type type) => components.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray();
+
+        public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            foreach (var go in SelfAndDescendants(includeInactive))
+                foreach (var c in go.components)
+                    if (!IsNull(c) && type.IsInstanceOfType(c)) return c;
+            if (isPlaceholder && !destroyed && Placeholders.CanBlank(type))
+                return Placeholders.BlankChild(transform, type.Name, type);
+            return null;
+        }
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
+            SelfAndDescendants(includeInactive).SelectMany(g => g.components).Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
+            SelfAndDescendants(includeInactive).SelectMany(g => g.components).Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray();
+
+        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+        public Component GetComponentInParent(Type type)
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (var c in t.gameObject.components)
+                    if (!IsNull(c) && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+                list.AddRange(t.gameObject.components.Where(c => !IsNull(c) && c is T).Cast<T>());
+            return list.ToArray();
+        }
+
+        internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
+        {
+            if (destroyed || (!includeInactive && !activeInHierarchy && !isAsset)) yield break;
+            yield return this;
+            foreach (Transform child in transform.children.ToArray())
+                foreach (var g in child.gameObject.SelfAndDescendants(includeInactive))
+                    yield return g;
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            foreach (var c in components.ToArray())
+                if (c is MonoBehaviour mb) Lifecycle.Call(mb, methodName, value);
+        }
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (var go in SelfAndDescendants(false).ToArray()) go.SendMessage(methodName, value, options);
+        }
+
+        // ---- finding -------------------------------------------------------------------------
+        /// <summary>Finds an active object by name, or by a path "A/B" from a root object.</summary>
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            if (name.Contains("/"))
+            {
+                string path = name.TrimStart('/');
+                string first = path.Split('/')[0];
+                foreach (var root in SceneManagement.SceneManager.AllRoots())
+                {
+                    if (root.name != first || !root.activeInHierarchy) continue;
+                    var t = path.Length == first.Length ? root.transform : root.transform.FindExisting(path.Substring(first.Length + 1));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                if (!name.StartsWith("/"))
+                    foreach (var go in LiveObjects())
+                        if (go.activeInHierarchy && go.name == first)
+                        {
+                            var t = go.transform.FindExisting(path.Substring(first.Length + 1));
+                            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                        }
+                return null;
+            }
+            foreach (var root in SceneManagement.SceneManager.AllRoots())
+                foreach (var go in root.SelfAndDescendants(false))
+                    if (go.name == name) return go;
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) => LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+
+        internal override void OnDestroyedByEngine()
+        {
+            base.OnDestroyedByEngine();
+            live.Remove(this);
+        }
+
+        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
+    }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+}

@@ -1,0 +1,111 @@
+// Stand-in for Unity's JsonUtility, handing on to Newtonsoft.Json with Unity's rules: public and
+// [SerializeField] fields only, no properties; a nested class is read and written only when it
+// is [Serializable]; the top level must be an object; a value of the wrong type is skipped.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        sealed class UnityContractResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType) =>
+                Serialization.SerializedFields(objectType).Where(f => Supported(f.FieldType)).Cast<MemberInfo>().ToList();
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = true;
+                p.Writable = true;
+                return p;
+            }
+
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                var c = base.CreateObjectContract(objectType);
+                if (c.DefaultCreator == null && !objectType.IsAbstract)
+                    c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+                return c;
+            }
+
+            static bool Supported(Type t)
+            {
+                if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
+                if (typeof(Object).IsAssignableFrom(t)) return false;
+                if (t.IsArray) return t.GetArrayRank() == 1 && Supported(t.GetElementType()) && !t.GetElementType().IsArray;
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    var e = t.GetGenericArguments()[0];
+                    return Supported(e) && !(e.IsGenericType && e.GetGenericTypeDefinition() == typeof(List<>)) && !e.IsArray;
+                }
+                if (t.IsGenericType) return false;
+                if (t.Assembly == typeof(Vector2).Assembly && t.IsValueType) return true;
+                return (t.IsClass || t.IsValueType) && t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t);
+            }
+        }
+
+        static readonly JsonSerializerSettings settings = new JsonSerializerSettings
+        {
+            ContractResolver = new UnityContractResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            Error = (s, e) => e.ErrorContext.Handled = true,
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            Converters = { new FloatConverter() },
+        };
+
+        sealed class FloatConverter : JsonConverter
+        {
+            public override bool CanConvert(Type t) => t == typeof(float) || t == typeof(double);
+            public override bool CanRead => false;
+            public override object ReadJson(JsonReader r, Type t, object existing, JsonSerializer s) => throw new NotSupportedException();
+            public override void WriteJson(JsonWriter w, object value, JsonSerializer s)
+            {
+                // Unity writes whole floats without a decimal point.
+                if (value is float f) w.WriteRawValue(f.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+                else w.WriteRawValue(((double)value).ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
+        static JObject Parse(string json)
+        {
+            if (string.IsNullOrEmpty(json)) return null;
+            JToken token;
+            try { token = JToken.Parse(json); }
+            catch (JsonReaderException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
+            if (token is JObject o) return o;
+            throw new ArgumentException("JSON must represent an object type.");
+        }
+
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+
+        public static object FromJson(string json, Type type)
+        {
+            JObject o = Parse(json);
+            if (o == null) return null;
+            if (typeof(Object).IsAssignableFrom(type))
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + "'.");
+            return o.ToObject(type, JsonSerializer.Create(settings));
+        }
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            JObject o = Parse(json);
+            if (o == null || objectToOverwrite == null) return;
+            using var reader = o.CreateReader();
+            JsonSerializer.Create(settings).Populate(reader, objectToOverwrite);
+        }
+
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return "";
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+        }
+    }
+}

@@ -1,0 +1,98 @@
+// Stand-in for the content of Unity's scenes and prefabs, which are not on these machines:
+// every null serialized field of an engine type gets a blank object named after the field, as
+// the scene or prefab would have held one. Serialized strings, arrays and lists start empty, as
+// Unity's serializer leaves them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Placeholders
+    {
+        /// <summary>How deep blanks are filled below a scene's or prefab's root component.</summary>
+        public const int MaxDepth = 3;
+        /// <summary>How many blanks an array or list of objects gets.</summary>
+        public const int ListCount = 2;
+
+        [ThreadStatic] static int depth;
+
+        internal static bool CanBlank(Type type) =>
+            typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface
+            && type != typeof(Transform) && type != typeof(RectTransform) && !type.ContainsGenericParameters;
+
+        /// <summary>Adds a blank child carrying a component of the given type (or none).</summary>
+        internal static Component BlankChild(Transform parent, string name, Type type)
+        {
+            var go = new GameObject(name, true, parent, true);
+            if (type == null) return go.transform;
+            return go.AddComponent(type);
+        }
+
+        /// <summary>Fills the null serialized fields of a scene's or prefab's component.</summary>
+        public static void Fill(Component c)
+        {
+            if (depth >= MaxDepth) return;
+            depth++;
+            try
+            {
+                foreach (var f in Serialization.SerializedFields(c.GetType()))
+                {
+                    if (c.GetType().Assembly == typeof(Object).Assembly) break;
+                    object current = f.GetValue(c);
+                    object value = Blank(f.FieldType, f.Name, c.transform, current);
+                    if (!ReferenceEquals(value, current)) f.SetValue(c, value);
+                }
+            }
+            finally { depth--; }
+        }
+
+        static object Blank(Type type, string name, Transform owner, object current)
+        {
+            if (current is Object o && !Object.IsNull(o)) return current;
+            if (current != null && !(current is Object)) return current;
+            if (type == typeof(string)) return "";
+            if (typeof(Object).IsAssignableFrom(type)) return BlankObject(type, name, owner);
+            if (type.IsArray && type.GetArrayRank() == 1)
+            {
+                Type e = type.GetElementType();
+                bool objects = typeof(Object).IsAssignableFrom(e);
+                var arr = Array.CreateInstance(e, objects ? ListCount : 0);
+                for (int i = 0; i < arr.Length; i++) arr.SetValue(BlankObject(e, name + i, owner), i);
+                return arr;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                Type e = type.GetGenericArguments()[0];
+                var list = (IList)Activator.CreateInstance(type);
+                if (typeof(Object).IsAssignableFrom(e))
+                    for (int i = 0; i < ListCount; i++) list.Add(BlankObject(e, name + i, owner));
+                return list;
+            }
+            // Unity's serializer never leaves a [Serializable] class field null (AnimationCurve, a game's settings class...).
+            if (current == null && type.IsClass && !type.IsAbstract && (type.IsSerializable || type.Assembly == typeof(Object).Assembly)
+                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(type, true);
+            return current;
+        }
+
+        static object BlankObject(Type type, string name, Transform owner)
+        {
+            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, true, owner, true);
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return new GameObject(name, true, owner, true).transform;
+            if (typeof(Component).IsAssignableFrom(type))
+                return CanBlank(type) ? BlankChild(owner, name, type) : null;
+            if (type.IsAbstract) return null;
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                var so = ScriptableObject.CreateInstance(type);
+                so.name = name;
+                return so;
+            }
+            var asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
+        }
+    }
+}

@@ -1,0 +1,166 @@
+// Stand-in for Unity's Resources and its asset types. Resources reads src/Assets/Resources, copied
+// beside the build: a prefab is a text file naming its root's component classes, one a line; a
+// ScriptableObject asset is JSON of its fields; a TextAsset is any other file. Art is not on these
+// machines: a sprite, texture, sound, video or missing prefab gives a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] data;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { data = bytes; }
+        public string text => Encoding.UTF8.GetString(data);
+        public byte[] bytes => data;
+        public override string ToString() => text;
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object assetField;
+        public Object asset => assetField;
+    }
+
+    public static class Resources
+    {
+        static string root;
+        internal static bool loadingAsset;
+        static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+
+        /// <summary>The Resources folder: Assets/Resources beside the build, unless the run sets another.</summary>
+        public static string Root
+        {
+            get => root ??= Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
+            set { root = value; cache.Clear(); }
+        }
+
+        /// <summary>Finds a game class by its name in the loaded assemblies.</summary>
+        public static Type FindType(string name)
+        {
+            name = name.Trim();
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var t = asm.GetType(name, false);
+                if (t != null) return t;
+            }
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = asm.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
+                var t = types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        static string FileFor(string path, params string[] extensions)
+        {
+            foreach (var ext in extensions)
+            {
+                string f = Path.Combine(Root, path + ext);
+                if (File.Exists(f)) return f;
+            }
+            return null;
+        }
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static Object Load(string path, Type type)
+        {
+            if (path == null) return null;
+            if (cache.TryGetValue((path, type), out var hit) && !Object.IsNull(hit)) return hit;
+            Object result = LoadUncached(path, type);
+            if (result != null) { result.name = Path.GetFileName(path); cache[(path, type)] = result; }
+            return result;
+        }
+
+        static Object LoadUncached(string path, Type type)
+        {
+            if (type == typeof(Object))
+            {
+                // An untyped load answers with the asset's own type, as the file's extension tells.
+                if (FileFor(path, ".png", ".jpg") != null) type = typeof(Texture2D);
+                else if (FileFor(path, ".mp3", ".wav", ".ogg") != null) type = typeof(AudioClip);
+            }
+            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+            {
+                string prefab = FileFor(path, ".prefab");
+                if (prefab != null || type != typeof(Object) || FileFor(path, ".json", ".txt", ".bytes", ".xml", ".csv") == null)
+                {
+                    GameObject go = LoadPrefab(path, prefab);
+                    if (type == typeof(GameObject) || type == typeof(Object)) return go;
+                    return go.GetComponent(type);
+                }
+            }
+            if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                string f = FileFor(path, ".json", ".txt", ".bytes", ".xml", ".csv", "");
+                return f == null ? null : new TextAsset(File.ReadAllBytes(f));
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                string f = FileFor(path, ".json", ".asset");
+                var so = ScriptableObject.CreateInstance(type);
+                if (f != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(f), so);
+                return so;
+            }
+            if (type.IsAbstract) return null;
+            var asset = (Object)Activator.CreateInstance(type, true);
+            return asset;
+        }
+
+        static GameObject LoadPrefab(string path, string file)
+        {
+            loadingAsset = true;
+            try
+            {
+                var go = new GameObject(Path.GetFileName(path), true, null, true);
+                if (file != null)
+                {
+                    foreach (var line in File.ReadAllLines(file))
+                    {
+                        if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
+                        Type t = FindType(line);
+                        if (t == null) { Debug.LogError("Prefab " + path + ": no class " + line.Trim()); continue; }
+                        go.AddComponent(t);
+                    }
+                }
+                return go;
+            }
+            finally { loadingAsset = false; }
+        }
+
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var req = new ResourceRequest { assetField = Load(path, type) };
+            req.Complete();
+            return req;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string dir = Path.Combine(Root, path);
+            if (!Directory.Exists(dir)) return new T[0];
+            return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)))
+                .Distinct().Select(p => Load<T>(p)).Where(o => o != null).ToArray();
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
+
+        public static void UnloadAsset(Object asset) { }
+    }
+}

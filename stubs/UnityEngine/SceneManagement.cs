@@ -1,0 +1,266 @@
+// Stand-in for Unity's UnityEngine.SceneManagement: the build's scenes come from the host (the
+// start), each a list of root objects with their classes. Loads are single or additive, sync
+// (next frame) or async with allowSceneActivation; unloads destroy a scene's roots.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    /// <summary>One root object of a scene in the build list: its name and its classes.</summary>
+    public sealed class SceneRoot
+    {
+        public string Name;
+        public Type[] Classes;
+        public SceneRoot(string name, params Type[] classes) { Name = name; Classes = classes; }
+    }
+
+    /// <summary>A scene of the build list, as the host declares it.</summary>
+    public sealed class SceneDefinition
+    {
+        public string Name;
+        public List<SceneRoot> Roots = new List<SceneRoot>();
+        public SceneDefinition(string name) { Name = name; }
+    }
+
+    public struct Scene
+    {
+        internal int handle;
+        public int handleValue => handle;
+        internal SceneManager.LoadedScene Loaded => SceneManager.ByHandle(handle);
+        public int buildIndex => Loaded?.buildIndex ?? -1;
+        public string name => Loaded?.name;
+        public string path => "Assets/Scenes/" + name + ".unity";
+        public bool isLoaded => Loaded != null && Loaded.activated;
+        public bool IsValid() => Loaded != null;
+        public int rootCount => Loaded?.roots.Count ?? 0;
+        public GameObject[] GetRootGameObjects() => Loaded?.roots.Where(g => !Object.IsNull(g)).ToArray() ?? new GameObject[0];
+        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
+        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
+        public override bool Equals(object o) => o is Scene s && s.handle == handle;
+        public override int GetHashCode() => handle;
+    }
+
+    public static class SceneManager
+    {
+        internal sealed class LoadedScene
+        {
+            public int handle;
+            public int buildIndex;
+            public string name;
+            public bool activated;
+            public readonly List<GameObject> roots = new List<GameObject>();
+        }
+
+        sealed class PendingLoad
+        {
+            public int buildIndex;
+            public LoadSceneMode mode;
+            public AsyncOperation op;
+            public int requestFrame;
+        }
+
+        static readonly List<SceneDefinition> build = new List<SceneDefinition>();
+        static readonly List<LoadedScene> loaded = new List<LoadedScene>();
+        static readonly List<PendingLoad> pending = new List<PendingLoad>();
+        static readonly LoadedScene dontDestroy = new LoadedScene { handle = -1, buildIndex = -1, name = "DontDestroyOnLoad", activated = true };
+        static LoadedScene active;
+        static int nextHandle = 1;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
+
+        /// <summary>Sets the build's scene list; the index in the list is the build index.</summary>
+        public static void SetBuildScenes(IEnumerable<SceneDefinition> scenes)
+        {
+            build.Clear();
+            build.AddRange(scenes);
+        }
+
+        internal static void Reset()
+        {
+            pending.Clear();
+            foreach (var root in AllRoots()) Object.DestroyImmediate(root);
+            loaded.Clear();
+            dontDestroy.roots.Clear();
+            active = null;
+        }
+
+        public static int sceneCount => loaded.Count;
+        public static int sceneCountInBuildSettings => build.Count;
+
+        internal static LoadedScene ByHandle(int handle) =>
+            handle == -1 ? dontDestroy : loaded.FirstOrDefault(s => s.handle == handle);
+
+        static Scene Wrap(LoadedScene s) => new Scene { handle = s?.handle ?? 0 };
+
+        public static Scene GetActiveScene() => Wrap(active);
+        public static bool SetActiveScene(Scene scene)
+        {
+            var s = ByHandle(scene.handle);
+            if (s == null || s == dontDestroy) return false;
+            var old = active;
+            active = s;
+            activeSceneChanged?.Invoke(Wrap(old), scene);
+            return true;
+        }
+        public static Scene GetSceneAt(int index) => Wrap(loaded[index]);
+        public static Scene GetSceneByBuildIndex(int index) => Wrap(loaded.FirstOrDefault(s => s.buildIndex == index));
+        public static Scene GetSceneByName(string name) => Wrap(loaded.FirstOrDefault(s => s.name == name));
+
+        // ---- roots ---------------------------------------------------------------------------
+        internal static void AddRoot(GameObject go)
+        {
+            var s = active ?? EnsureActive();
+            go.sceneField = Wrap(s);
+            if (!s.roots.Contains(go)) s.roots.Add(go);
+        }
+
+        static LoadedScene EnsureActive()
+        {
+            active = new LoadedScene { handle = nextHandle++, buildIndex = -1, name = "Untitled", activated = true };
+            loaded.Add(active);
+            return active;
+        }
+
+        internal static void RemoveRoot(GameObject go)
+        {
+            foreach (var s in loaded) s.roots.Remove(go);
+            dontDestroy.roots.Remove(go);
+        }
+
+        internal static int RootIndex(GameObject go)
+        {
+            var s = ByHandle(go.sceneField.handle);
+            return s?.roots.IndexOf(go) ?? 0;
+        }
+
+        internal static void MoveToDontDestroy(GameObject root)
+        {
+            if (root.transform.parent != null || root.isAsset) return;
+            RemoveRoot(root);
+            root.sceneField = Wrap(dontDestroy);
+            dontDestroy.roots.Add(root);
+        }
+
+        internal static IEnumerable<GameObject> AllRoots() =>
+            loaded.SelectMany(s => s.roots).Concat(dontDestroy.roots).Where(g => !Object.IsNull(g)).ToArray();
+
+        /// <summary>Loaded scenes in load order, then the DontDestroyOnLoad scene: what the dump prints.</summary>
+        public static IEnumerable<Scene> LoadedScenes() => loaded.Select(Wrap).Concat(new[] { Wrap(dontDestroy) }).ToArray();
+
+        // ---- loading -------------------------------------------------------------------------
+        static int IndexOf(string name)
+        {
+            int i = build.FindIndex(s => s.Name == name || name.EndsWith("/" + s.Name + ".unity") || name == "Assets/Scenes/" + s.Name + ".unity");
+            if (i < 0) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+            return i;
+        }
+
+        static AsyncOperation Request(int index, LoadSceneMode mode)
+        {
+            if (index < 0 || index >= build.Count)
+                throw new ArgumentException("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings");
+            var op = new AsyncOperation();
+            pending.Add(new PendingLoad { buildIndex = index, mode = mode, op = op, requestFrame = Time.frameCount });
+            return op;
+        }
+
+        public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex, LoadSceneMode.Single);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Request(sceneBuildIndex, mode);
+        public static void LoadScene(string sceneName) => Request(IndexOf(sceneName), LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => Request(IndexOf(sceneName), mode);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(sceneBuildIndex, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Request(sceneBuildIndex, mode);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => Request(IndexOf(sceneName), LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Request(IndexOf(sceneName), mode);
+
+        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex));
+        public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(loaded.FirstOrDefault(s => s.name == sceneName));
+        public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(ByHandle(scene.handle));
+
+        static AsyncOperation Unload(LoadedScene s)
+        {
+            var op = new AsyncOperation();
+            if (s == null || s == dontDestroy || loaded.Count <= 1)
+            {
+                Debug.LogError("Unloading the last loaded scene, or one that is not loaded, is not supported.");
+                return null;
+            }
+            UnloadNow(s);
+            op.Complete();
+            return op;
+        }
+
+        static void UnloadNow(LoadedScene s)
+        {
+            foreach (var root in s.roots.ToArray()) Object.DestroyImmediate(root);
+            loaded.Remove(s);
+            if (active == s)
+            {
+                var old = active;
+                active = loaded.FirstOrDefault(x => x.activated);
+                activeSceneChanged?.Invoke(Wrap(old), Wrap(active));
+            }
+            sceneUnloaded?.Invoke(Wrap(s));
+        }
+
+        /// <summary>Runs at the start of each frame: requests of an earlier frame load now, unless held back.</summary>
+        internal static void ProcessLoads()
+        {
+            foreach (var p in pending.ToArray())
+            {
+                if (p.requestFrame >= Time.frameCount) continue;
+                if (!p.op.allowSceneActivation) { p.op.progressField = 0.9f; continue; }
+                pending.Remove(p);
+                Activate(p);
+            }
+        }
+
+        static void Activate(PendingLoad p)
+        {
+            if (p.mode == LoadSceneMode.Single)
+            {
+                foreach (var s in loaded.ToArray()) UnloadRoots(s);
+                loaded.Clear();
+            }
+            var def = build[p.buildIndex];
+            var scene = new LoadedScene { handle = nextHandle++, buildIndex = p.buildIndex, name = def.Name };
+            loaded.Add(scene);
+            var previous = active;
+            if (p.mode == LoadSceneMode.Single || active == null) active = scene;
+            Time.levelLoadTime = Time.time;
+
+            // Every root object exists before any Awake runs, as when Unity loads a scene.
+            Lifecycle.Defer();
+            try
+            {
+                var keep = active;
+                active = scene;
+                foreach (var r in def.Roots)
+                {
+                    var go = new GameObject(r.Name, true, null, true);
+                    foreach (var t in r.Classes) go.AddComponent(t);
+                }
+                active = keep;
+            }
+            finally
+            {
+                scene.activated = true;
+                Lifecycle.Resume();
+            }
+            if (active != previous) activeSceneChanged?.Invoke(Wrap(previous), Wrap(active));
+            sceneLoaded?.Invoke(Wrap(scene), p.mode);
+            p.op.Complete();
+        }
+
+        static void UnloadRoots(LoadedScene s)
+        {
+            foreach (var root in s.roots.ToArray()) Object.DestroyImmediate(root);
+            sceneUnloaded?.Invoke(Wrap(s));
+        }
+    }
+}
