@@ -411,18 +411,3 @@ public class BuyAlertView : MonoBehaviour
 	}
 }
 
-/// <summary>
-/// Reserve request body. Renaming a field changes the JSON key that is sent.
-/// </summary>
-[System.Serializable]
-public class ResponceOfSlots
-{
-	public string event_id;
-	public bool assign_random_slot;
-	public List<Tier> tier_slots;
-	public List<string> slots;
-	public bool vip_user;
-
-    public string user_name;
-    public string user_image_url;
-}

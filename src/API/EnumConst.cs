@@ -27,12 +27,6 @@ public enum BattleStatus
     Draw
 }
 
-public enum ButtonSide
-{
-    Left,
-    Right
-}
-
 public enum CardHunterState
 {
     Map,
@@ -49,13 +43,6 @@ public enum CardParameter
     speed,
     None
 }
-enum CardState
-{
-    None,
-    Firstcard,
-    SecoundCard
-}
-
 public enum CommonSortStatus
 {
     Ascending,
@@ -540,18 +527,6 @@ public enum StoreItemType
     Boxes,
     Packs,
     VIP
-}
-
-public enum TopBarImages
-{
-    Home,
-    Album,
-    Store,
-    Settings,
-    Next,
-    Back,
-    Inventory,
-    BackGlow
 }
 
 [System.Serializable]
