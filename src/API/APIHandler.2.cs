@@ -616,7 +616,7 @@ namespace API
         /// </summary>
         public void UpdateContactDetails(bool isAsync, string emailId, string issueType, string number, string description, Action<bool> action)
         {
-            string url = "http://203.0.113.88:3000/contact/email";
+            string url = AppConfig.Instance.contactEmailURL;
             string contentType = "application/json";
             JSONObject bodyJSon = new JSONObject();
             bodyJSon.AddField(ContactUsBody.email, emailId);

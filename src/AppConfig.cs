@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The game's settings asset (Resources/AppConfig): the servers' URLs and the paths of the files it
+/// saves. Every server URL starts with serverBaseURL; the run's GAME_SERVER_URL setting, when given,
+/// takes that base's place. The saved files lie under Application.persistentDataPath.
+/// </summary>
+public class AppConfig : ScriptableObject
+{
+	static AppConfig instance;
+
+	public static AppConfig Instance {
+		get {
+			if (instance == null) {
+				instance = Resources.Load<AppConfig> ("AppConfig");
+				instance.Rebase (Environment.GetEnvironmentVariable ("GAME_SERVER_URL"));
+			}
+			return instance;
+		}
+	}
+
+	public string serverBaseURL;
+
+	public string skRemoteConfigURL;
+	public string remoteConfigURLForLogin;
+	public string remoteConfigURLForLogOut;
+	public string remoteConfigURLForUser;
+	public string remoteConfigURLForPurchaseWithCoin;
+	public string remoteConfigURLForStaging;
+	public string remoteConfigURLForStoreBrand;
+	public string remoteConfigURLForIAPPurchase;
+	public string remoteConfigURLForTrade;
+	public string remoteConfigURLForOnboardingTrade;
+	public string remoteConfigURLForTeamsList;
+	public string remoteConfigURLForBanners;
+	public string remoteConfigURLForCardBack;
+	public string remoteConfigURLForAvatarPics;
+	public string remoteConfigURLForTapjoyClaim;
+	public string remoteCaseBreakerURL;
+	public string remoteContestsDataURL;
+	public string remoteContestseligibleTeamCardsURL;
+	public string remoteLatestInsertCardsURL;
+	public string remoteNotificationURL;
+	public string remoteTicketURL;
+	public string contactEmailURL;
+	public string faqURL;
+	public string privacyPolicyURL;
+	public string storeUrl;
+	public string winperLeaderBoard;
+	public string leaderBoardBP;
+	public string listingpackwarinstore;
+	public string listingpackwarininventory;
+	public string createbattle;
+	public string fetchcardsinbattle;
+	public string updatebattle;
+	public string exchangecards;
+	public string fetchPendingbattleinfo;
+	public string freeBattlePack;
+	public string userbattlesHistory;
+	public string battleSummary;
+	public string GetUserDetails;
+	public string GetUserCovers;
+	public string GetFeaturePoints;
+	public string ClaimCovers;
+	public string ReduceCoversToUser;
+	public string purchaseCover;
+	public string CardHunterSettings;
+	public string CaptureCard;
+	public string LockCard;
+
+	public string ANDROID_PUBLIC_KEY;
+	public string googleTranslateAPIKey;
+	public string LOGO_IMAGES_FOLDER;
+
+	public string TokenPath { get { return SavedFile ("token"); } }
+	public string LinkTokenPath { get { return SavedFile ("linkToken"); } }
+	public string UserInfoPath { get { return SavedFile ("userInfo"); } }
+	public string SessionInfoPath { get { return SavedFile ("session"); } }
+	public string GameInfoPath { get { return SavedFile ("gameInfo"); } }
+	public string TimeStampsPath { get { return SavedFile ("timestamps"); } }
+	public string LevelsInfoPath { get { return SavedFile ("levels"); } }
+	public string TeamsInfoPath { get { return SavedFile ("teams"); } }
+	public string SchedulesInfoPath { get { return SavedFile ("schedules"); } }
+	public string AchievementInfoPath { get { return SavedFile ("achievements"); } }
+	public string LoginBannersInfoPath { get { return SavedFile ("loginBanners"); } }
+	public string LaunchBannersCachePath { get { return SavedFile ("LaunchBanners"); } }
+	public string ProfilePicsPath { get { return SavedFile ("ProfilePics"); } }
+	public string LogoImagesPath { get { return SavedFile (LOGO_IMAGES_FOLDER); } }
+
+	static string SavedFile (string name)
+	{
+		return Path.Combine (Application.persistentDataPath, name);
+	}
+
+	/// <summary>Points every server URL at the given base instead of serverBaseURL.</summary>
+	void Rebase (string baseURL)
+	{
+		if (string.IsNullOrEmpty (baseURL))
+			return;
+		baseURL = baseURL.TrimEnd ('/');
+		foreach (var field in typeof(AppConfig).GetFields ()) {
+			string value = field.GetValue (this) as string;
+			if (field.FieldType == typeof(string) && value != null && value.StartsWith (serverBaseURL))
+				field.SetValue (this, baseURL + value.Substring (serverBaseURL.Length));
+		}
+	}
+}
