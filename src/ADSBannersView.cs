@@ -72,7 +72,7 @@ public class ADSBannersView : MonoBehaviour, IADSBannersView
 	/// </summary>
 	void LoadItems(List<BannerDetailsModel> bannerDetailsList)
     {
-        if (UIManager.Instance.GetCurrentScreenID() == ECanvasID.HomeView)
+        if (UIManager.Instance.GetCurrentScreenID() == ScreenId.Home)
         {
             int numberOfItems = bannerDetailsList.Count;
 

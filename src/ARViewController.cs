@@ -239,7 +239,7 @@ public class ARViewController : MonoBehaviour
     }
     public void UpdateCoversText(int basecovers, int insertCovers)
     {
-        if (CardHunterController.Instance.coverType == CoverType.baseCover)
+        if (CardHunterController.Instance.coverType == CoverType.baseCove)
         {
             baseCoverCountImage.gameObject.SetActive(true);
             baseCoversCount.gameObject.SetActive(true);
@@ -365,7 +365,7 @@ public class ARViewController : MonoBehaviour
         Instance.captureCardButton.GetComponent<RectTransform>().DOAnchorPosY(-133, 1f, true);
 
         // to increase issued card count after capture sucessull
-        CardHunterPoints point = CardHunterController.Instance.currentSelctedPoint;
+        API.CardHunterPoints point = CardHunterController.Instance.currentSelctedPoint;
         point.issued_cards_count++;
 
         if (CardAnimations)
@@ -507,7 +507,7 @@ public class ARViewController : MonoBehaviour
     }
     public void NotEnoughCovers(CoverType Type)
     {
-        if (Type == CoverType.baseCover)
+        if (Type == CoverType.baseCove)
         {
             notEnoughCoversText.text = LocalizationManager.Instance.GetText("NoSleevesAvailable");
         }
@@ -584,7 +584,7 @@ public class ARViewController : MonoBehaviour
     /// </summary>
     public void UpdateButtonStatus()
     {
-        if (CardHunterController.Instance.coverType == CoverType.baseCover)
+        if (CardHunterController.Instance.coverType == CoverType.baseCove)
         {
             if (CardHunterController.Instance.baseCovers <= 0)
             {
@@ -613,7 +613,7 @@ public class ARViewController : MonoBehaviour
     public bool CoversAvilable()
     {
         bool sta = false;
-        if (CardHunterController.Instance.coverType == CoverType.baseCover)
+        if (CardHunterController.Instance.coverType == CoverType.baseCove)
         {
             if (CardHunterController.Instance.baseCovers <= 0)
             {

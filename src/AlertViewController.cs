@@ -39,7 +39,7 @@ public class AlertViewController {
     /// Information and Question alerts default to a single localized "OK" button when none is
     /// given. The model goes through UIManager's controller, not this instance.
     /// </summary>
-    public void CreateAlert(string title, string description, AlertType alertTpye, List<string> buttonTitles, Action<bool> action) {
+    public void CreateAlert(string title, string description, AlertType alertTpye, List<string> buttonTitles, Action<bool> action = null) {
         AlertModel alertModel = new AlertModel();
         alertModel.alertType = alertTpye;
         alertModel.buttonTitles = buttonTitles;
@@ -64,6 +64,10 @@ public class AlertViewController {
                 }
                 break;
         }
+        // AlertView lays out Information (one button) and Confirmation (two). The other types are
+        // shown as the one that fits the button titles given.
+        if (alertTpye != AlertType.Information && alertTpye != AlertType.Confirmation)
+            alertModel.alertType = alertModel.buttonTitles != null && alertModel.buttonTitles.Count > 1 ? AlertType.Confirmation : AlertType.Information;
 
         UIManager.Instance.alertViewController.CreateAlert(alertModel);
     }

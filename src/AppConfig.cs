@@ -44,6 +44,7 @@ public class AppConfig : ScriptableObject
 	public string remoteLatestInsertCardsURL;
 	public string remoteNotificationURL;
 	public string remoteTicketURL;
+	public string connectivityCheckURL;
 	public string contactEmailURL;
 	public string faqURL;
 	public string privacyPolicyURL;
@@ -74,20 +75,23 @@ public class AppConfig : ScriptableObject
 	public string googleTranslateAPIKey;
 	public string LOGO_IMAGES_FOLDER;
 
-	public string TokenPath { get { return SavedFile ("token"); } }
-	public string LinkTokenPath { get { return SavedFile ("linkToken"); } }
+	public string TokenPath { get { return SavedFile ("token" + Encrypted); } }
+	public string LinkTokenPath { get { return SavedFile ("linkToken" + Encrypted); } }
 	public string UserInfoPath { get { return SavedFile ("userInfo"); } }
-	public string SessionInfoPath { get { return SavedFile ("session"); } }
-	public string GameInfoPath { get { return SavedFile ("gameInfo"); } }
-	public string TimeStampsPath { get { return SavedFile ("timestamps"); } }
-	public string LevelsInfoPath { get { return SavedFile ("levels"); } }
-	public string TeamsInfoPath { get { return SavedFile ("teams"); } }
-	public string SchedulesInfoPath { get { return SavedFile ("schedules"); } }
+	public string SessionInfoPath { get { return SavedFile ("session" + Encrypted); } }
+	public string GameInfoPath { get { return SavedFile ("gameInfo" + Encrypted); } }
+	public string TimeStampsPath { get { return SavedFile ("timestamps" + Encrypted); } }
+	public string LevelsInfoPath { get { return SavedFile ("levels" + Encrypted); } }
+	public string TeamsInfoPath { get { return SavedFile ("teams" + Encrypted); } }
+	public string SchedulesInfoPath { get { return SavedFile ("schedules" + Encrypted); } }
 	public string AchievementInfoPath { get { return SavedFile ("achievements"); } }
-	public string LoginBannersInfoPath { get { return SavedFile ("loginBanners"); } }
+	public string LoginBannersInfoPath { get { return SavedFile ("loginBanners" + Encrypted); } }
 	public string LaunchBannersCachePath { get { return SavedFile ("LaunchBanners"); } }
 	public string ProfilePicsPath { get { return SavedFile ("ProfilePics"); } }
 	public string LogoImagesPath { get { return SavedFile (LOGO_IMAGES_FOLDER); } }
+
+	/// <summary>FileEncryptor writes to a path with this ending; the files it keeps are named with it.</summary>
+	const string Encrypted = ".talsarel.me";
 
 	static string SavedFile (string name)
 	{

@@ -49,8 +49,11 @@ public class LoadingView : MonoBehaviour
 					}
 				});
 			});
-		} else if (dataHandler.timestamps.IsLaunchDownloadFinished) {
-			OnFinishedLaunchDownloading ();
+		} else {
+			loadingBar.UpdateProgressBar (GameLoadingBarType.SKOperationsFinished);
+			if (dataHandler.timestamps.IsLaunchDownloadFinished) {
+				OnFinishedLaunchDownloading ();
+			}
 		}
 
     }

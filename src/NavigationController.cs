@@ -263,7 +263,7 @@ public class NavigationController
 	/// Destroys every sub-screen without calling OnViewDidUnload, then hands data to the current
 	/// view.
 	/// </summary>
-	public void DismissAllSubviews(object data)
+	public void DismissAllSubviews(object data = null)
 	{
 		GameObject _currentScreenObj = null; 
 

@@ -26,7 +26,7 @@ public class NetworkCheck {
     /// Check for internet connectivity
     /// </summary>
     public static bool CheckConnectivity () {
-      string Html = GetHtmlFromUri("http://google.com");
+      string Html = GetHtmlFromUri(AppConfig.Instance.connectivityCheckURL);
 
       if (string.IsNullOrEmpty(Html))
       {

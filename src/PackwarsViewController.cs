@@ -672,7 +672,7 @@ public class PackwarsViewController : PaniniBase
 
     public void CreateUserBattleView(int rank,int battleWon,int battleLost,Transform parent, UnityAction callback)
     {
-        GameManager.getInstance().apiHandler.userbattlesHistory(true, (bool isSuccess, BattleHistory data) =>
+        GameManager.getInstance().apiHandler.userbattlesHistory(true, (bool isSuccess, API.BattleHistory data) =>
         {
             // The history callback may come back off the main thread, so the UI work is queued
             // onto it. The Unity null check on this skips the update once the view has been

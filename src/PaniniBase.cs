@@ -5,13 +5,13 @@ using UnityEngine.UI;
 
 //! \ingroup Navigation
 //! \brief The base class from which all the scene specific classes will derive from.
-public class PaniniBase : MonoBehaviour {
+public class PaniniBase : EldalixBase {
 
     // Set the Manager Scene Name.
     public string managerSceneName { get; set; }
 
     // Use this for initialization
-    protected virtual void Start () {
+    protected override void Start () {
         // We are explicitly having a null check for better optimization.
         if (this.managerSceneName != null)
         {
@@ -38,12 +38,12 @@ public class PaniniBase : MonoBehaviour {
     }
 
     // Update is called once per frame
-    protected virtual void Update ()
+    protected override void Update ()
     {
         startDelayCount = startDelay;
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
         GameManager.getInstance().OnQuanorexReachabilityChanged -= OnInternetConnectivityChange;
     }

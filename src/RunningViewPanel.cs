@@ -294,7 +294,7 @@ public class RunningViewPanel : PaniniBase
         // The punch adds 0.5 per axis, so each label peaks near 1.5x size, with one vibration,
         // over half a second.
         float punchTimer = 0.5f;
-        if (status == BattleStatus.PLAYERWIN)
+        if (status == BattleStatus.Won)
         {
             //indicates the change occuring on right positions
             playerWonCardText.rectTransform.DOPunchScale(Vector3.one * 0.5f, punchTimer, 1, 1);

@@ -412,7 +412,7 @@ public class SignUpScreen : MonoBehaviour
     /// </summary>
     public void OnFBLogin()
     {
-        SocialNetworkingManager.Instance.currentActiveSN = PaniniSN.Panini_FB;
+        SocialNetworkingManager.Instance.currentActiveSN = EldalixSN.Eldalix_FB;
         gameManager.startLoadingSpinner(launchScreenObj.topPanel.transform.parent);
         SocialNetworkingManager.Instance.Login(this, false);
     }
@@ -615,7 +615,7 @@ public class SignUpScreen : MonoBehaviour
 
     public void OnGPlusLogin()
     {
-        SocialNetworkingManager.Instance.currentActiveSN = PaniniSN.Panini_GPlus;
+        SocialNetworkingManager.Instance.currentActiveSN = EldalixSN.Eldalix_GPlus;
         gameManager.startLoadingSpinner(launchScreenObj.topPanel.transform.parent);
         SocialNetworkingManager.Instance.Login(this, false);
     }

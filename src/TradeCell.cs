@@ -132,7 +132,8 @@ public class TradeCell : TableViewCell
     {
         All,
         Got,
-        Need
+        Need,
+        Available
     }
 
     public enum ETradeCellType

@@ -479,7 +479,7 @@ public class TradeDetailsViewController : EldalixBase, ISelectCell
 
                           GameManager.getInstance().stopLoadingSpinner();
                           AnalyticsManager.FireActivity("tradeAccept");
-                          if (tradeData.TradeType == ETradeType.Public)
+                          if (tradeData.TradeType == ETradeType.Open)
                           {
                               SetOfferCells();
                           }
@@ -557,7 +557,7 @@ public class TradeDetailsViewController : EldalixBase, ISelectCell
                                             // rejected locally, and its card cells are removed. On
                                             // a direct trade both copies of the trade become
                                             // rejected.
-                                            if (tradeData.TradeType == ETradeType.Public)
+                                            if (tradeData.TradeType == ETradeType.Open)
                                             {
                                                 BidUserDetails selectedOfferedUser = tradeDetails.Bids.Find((obj) =>
                                             {

@@ -112,7 +112,7 @@ public class TradeDurationTableView : EldalixBase
                     return;
                 }
                 break;
-            case ETradeType.Public:
+            case ETradeType.Open:
                 break;
         }
 

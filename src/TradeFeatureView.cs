@@ -77,7 +77,7 @@ public class TradeFeatureView : EldalixBase
 				return;
 			}
 			break;
-		case ETradeType.Public:
+		case ETradeType.Open:
 			break;
 		}
 		DirectTradeCreateModel createTrade = new DirectTradeCreateModel();

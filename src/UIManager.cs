@@ -80,6 +80,8 @@ public class UIManager : MonoBehaviour
 	/// <param name="parent">Parent Transform</param>
 	public void CreateScreen(string fullPath, ScreenId id, Hashtable viewdata,  Transform parent, TopPanel topPanel,System.Action<BaseView> callback)
 	{
+		if (id != GetCurrentScreenID())
+			previousScreenId = GetCurrentScreenID();
 		_navigationController.LoadScreen(id,fullPath, viewdata, parent, topPanel, callback);
 	}
 
@@ -87,7 +89,7 @@ public class UIManager : MonoBehaviour
 	/// indexFromLast sets draw order; 1 puts the sub-screen last among the current view's children.
 	/// By default the parent stays visible.
 	/// </summary>
-	public GameObject CreateSubScreen(string fullPath, int indexFromLast,Hashtable viewData = null,bool canDisbleParent = false)
+	public GameObject CreateSubScreen(string fullPath, int indexFromLast = 1,Hashtable viewData = null,bool canDisbleParent = false)
 	{
         return _navigationController.LoadSubScreen(fullPath, indexFromLast,viewData,canDisbleParent);
 	}
@@ -112,9 +114,51 @@ public class UIManager : MonoBehaviour
 		return _navigationController.GetSubviewCount();
 	}
 
-	public void DismissAllSubviews(object data)
+	public void DismissAllSubviews(object data = null)
 	{
 		_navigationController.DismissAllSubviews(data);
+	}
+
+	/// <summary>
+	/// Draw-order values for CreateSubScreen's indexFromLast.
+	/// </summary>
+	public static class ScreenType
+	{
+		public const int HomeMenu = 1;
+	}
+
+	/// <summary>
+	/// The screen shown before the current one (None until a second screen is created).
+	/// </summary>
+	public ScreenId previousScreenId = ScreenId.None;
+
+	public string currentScreenId
+	{
+		get { return GetCurrentScreenID().ToString(); }
+	}
+
+	/// <summary>
+	/// Only the current screen's view exists: the navigation keeps a single screen record.
+	/// </summary>
+	public bool IsScreenCreated(ScreenId id)
+	{
+		return id != ScreenId.None && id == GetCurrentScreenID() && CurrentView != null;
+	}
+
+	/// <summary>
+	/// Loads the named screen (a ScreenId name) afresh. Each screen's view is made by its scene, so
+	/// the records are cleared and the current scene is reloaded through the transition, as a deep
+	/// link to the current scene does. A name that is not the current screen does nothing, so
+	/// repeated calls reload once. The transition plays whatever animated asks.
+	/// </summary>
+	public void LoadScreen(string screenName, bool animated)
+	{
+		ScreenId id;
+		if (System.Enum.TryParse(screenName, out id) && IsScreenCreated(id))
+		{
+			_navigationController.LogoutViews();
+			GameManager.getInstance().sceneController.ReloadScene(new Hashtable());
+		}
 	}
 
 

@@ -13,11 +13,16 @@ namespace Start
         /// <summary>Scene name, then one "RootName: Class Class ..." entry per root object.</summary>
         static readonly string[][] Scenes =
         {
-            new[] { "Video", "Videolaunch: Videolaunch AudioSource", "UIManager: UIManager", "GameManager: GameManager",
-                "InAppPurchase: InAppPurchase", "NotificationManager: NotificationManager", "AndroidBack: AndroidBack DontDestroy" },
-            new[] { "Launch", "LoadingView: LoadingView", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "Transition", "LevelLoader: LevelLoader", "TransitionAnimation: TransitionAnimation" },
-            new[] { "LoginScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            // The managers come first, so that their Awake runs before Videolaunch's uses them. GameManager's
+            // API handler and VIP manager are its children (its serialized fields).
+            new[] { "Video", "UIManager: UIManager", "GameManager: GameManager", "InAppPurchase: InAppPurchase",
+                "NotificationManager: NotificationManager", "AndroidBack: AndroidBack DontDestroy", "Videolaunch: Videolaunch AudioSource" },
+            // LoadingView's loading bar and scene handler (with its canvases and top panel) are its children.
+            new[] { "Launch", "LoadingView: LoadingView", "TopCanvas: Canvas" },
+            // LevelLoader's transition (its blitzAnimator, a TransitionAnimation) is its child: one transition a switch.
+            new[] { "Transition", "LevelLoader: LevelLoader" },
+            // LaunchScreen is the Login flow's screen (SignUpScreen runs as its child).
+            new[] { "LoginScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas", "LaunchScreen: LaunchScreen" },
             new[] { "HomeScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
             new[] { "ProfileScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
             new[] { "AlbumScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },

@@ -4,6 +4,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
+using Mobile.Contests;
 
 namespace API
 {
@@ -1143,6 +1144,7 @@ namespace API
 
     #region CardHunter
 
+    [Serializable]
     public class CardHunterResponseModel
     {
         public int status;
@@ -1155,10 +1157,12 @@ namespace API
 
         public CardHunterResponseModel() { }
     }
-    public class CardHunterPoints
+    [Serializable]
+    public partial class CardHunterPoints
     {
         public FeatureAttributes attrbts;
     }
+    [Serializable]
     public class FeatureAttributes
     {
         public string venue_id;
@@ -1167,6 +1171,7 @@ namespace API
         public FeatureLocationProperties pro;
     }
 
+    [Serializable]
     public class FeatureLocationProperties
     {
         public string ctgry;
@@ -1263,6 +1268,7 @@ namespace API
     #endregion
 
     #region Covers
+    [Serializable]
     public class CoversResponse
     {
         public int status;
@@ -1271,6 +1277,7 @@ namespace API
         public string timestamp;
         public CoversResponse() { }
     }
+    [Serializable]
     public class ClaimCoverResponse
     {
         public int status;
@@ -1278,6 +1285,7 @@ namespace API
         public ClaimCoverResponseData data;
         public string timestamp;
     }
+    [Serializable]
     public class UserRemainingCovers
     {
         public int status;
@@ -1321,17 +1329,20 @@ namespace API
     /// status and message sit on the model itself because the handler returns the whole envelope to
     /// the caller.
     /// </summary>
+    [Serializable]
     public class BattleHistory
     {
         public int status;
         public string message;
-        public List<BattleAttribute> data;
+        public BattleAttribute data;
         public double timestamp;
     }
+    [Serializable]
     public class InfoBattle
     {
         public int status;
         public string message;
+        public int count;
         public InfoAttribute data;
         public double timestamp;
     }

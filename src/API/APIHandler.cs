@@ -10,6 +10,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Security.Cryptography.X509Certificates;
 using System.Net;
+using ModelObjects.DTO.Users;
 
 namespace API
 {

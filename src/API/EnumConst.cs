@@ -4,7 +4,18 @@ public enum AlertType
 {
     NoInternet,
     Information,
-    Confirmation
+    Confirmation,
+    Question,
+    Message,
+    Default,
+    OK,
+    OKCancel,
+    OkCancel,
+    YesOrNo,
+    WarningOk,
+    Neutral,
+    OneButton,
+    toggle
 }
 
 public enum ArenaUiState
@@ -187,7 +198,7 @@ public enum ETradeState
 
 public enum ETradeType
 {
-    Open=0,Direct,All
+    Open=0,Direct,All,MoneyTrade
 }
 
 public enum E_CARDS_TAB

@@ -83,7 +83,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type) => AttachNew(type, fill: isPlaceholder);
 
-        internal Component AttachNew(Type type, bool fill)
+        internal Component AttachNew(Type type, bool fill, bool addRequired = true)
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
             if (type.IsAbstract) throw new ArgumentException("Cannot add the abstract component " + type.Name);
@@ -95,7 +95,8 @@ namespace UnityEngine
                 c.Attach(this);
                 components.Add(c);
                 if (fill) Placeholders.Fill(c);
-                foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+                var required = addRequired ? type.GetCustomAttributes(typeof(RequireComponent), true) : new object[0];
+                foreach (RequireComponent req in required)
                     foreach (var t in req.types)
                         if (t != null && !t.IsAbstract && !components.Any(x => t.IsInstanceOfType(x))) AttachNew(t, fill);
                 Lifecycle.Added(c);

@@ -23,6 +23,8 @@ namespace UnityEngine
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = true;
                 p.Writable = true;
+                // Unity writes a null string as "".
+                if (p.PropertyType == typeof(string)) p.ValueProvider = new EmptyStringProvider(p.ValueProvider);
                 return p;
             }
 
@@ -34,7 +36,15 @@ namespace UnityEngine
                 return c;
             }
 
-            static bool Supported(Type t)
+            sealed class EmptyStringProvider : IValueProvider
+            {
+                readonly IValueProvider inner;
+                public EmptyStringProvider(IValueProvider inner) { this.inner = inner; }
+                public object GetValue(object target) => inner.GetValue(target) ?? "";
+                public void SetValue(object target, object value) => inner.SetValue(target, value);
+            }
+
+            internal static bool Supported(Type t)
             {
                 if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
                 if (typeof(Object).IsAssignableFrom(t)) return false;
@@ -82,6 +92,34 @@ namespace UnityEngine
             throw new ArgumentException("JSON must represent an object type.");
         }
 
+        /// <summary>Unity's serializer leaves no serialized class, list, array or string null: a
+        /// missing one comes back as a default instance, an empty list or "".</summary>
+        static void FillDefaults(object obj, int depth)
+        {
+            if (obj == null || depth > 7) return;
+            foreach (var f in Serialization.SerializedFields(obj.GetType()))
+            {
+                Type t = f.FieldType;
+                if (!UnityContractResolver.Supported(t) || t.IsValueType) continue;
+                object v = f.GetValue(obj);
+                if (v == null)
+                {
+                    if (t == typeof(string)) v = "";
+                    else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
+                    else if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                        v = Activator.CreateInstance(t, true);
+                    else continue;
+                    f.SetValue(obj, v);
+                }
+                if (v is System.Collections.IList list)
+                {
+                    foreach (var item in list)
+                        if (item != null && !(item is string) && !item.GetType().IsPrimitive) FillDefaults(item, depth + 1);
+                }
+                else if (!(v is string)) FillDefaults(v, depth + 1);
+            }
+        }
+
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
         public static object FromJson(string json, Type type)
@@ -90,7 +128,9 @@ namespace UnityEngine
             if (o == null) return null;
             if (typeof(Object).IsAssignableFrom(type))
                 throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + "'.");
-            return o.ToObject(type, JsonSerializer.Create(settings));
+            object result = o.ToObject(type, JsonSerializer.Create(settings));
+            FillDefaults(result, 0);
+            return result;
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
@@ -99,6 +139,7 @@ namespace UnityEngine
             if (o == null || objectToOverwrite == null) return;
             using var reader = o.CreateReader();
             JsonSerializer.Create(settings).Populate(reader, objectToOverwrite);
+            FillDefaults(objectToOverwrite, 0);
         }
 
         public static string ToJson(object obj) => ToJson(obj, false);

@@ -101,7 +101,7 @@ namespace UnityEngine
             foreach (var comp in source.components)
             {
                 if (comp is Transform) continue;
-                var c = go.AttachNew(comp.GetType(), fill: false);
+                var c = go.AttachNew(comp.GetType(), fill: false, addRequired: false);
                 if (comp is Behaviour b) ((Behaviour)c).enabledField = b.enabledField;
                 map[comp] = c;
             }

@@ -82,7 +82,16 @@ namespace UnityEngine
             if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, true, owner, true);
             if (type == typeof(Transform) || type == typeof(RectTransform)) return new GameObject(name, true, owner, true).transform;
             if (typeof(Component).IsAssignableFrom(type))
+            {
+                // A scene wires a reference to one of the game's own components back to the one
+                // above it (a side menu to its top panel) rather than to a copy.
+                if (type.Assembly != typeof(Object).Assembly)
+                {
+                    var above = owner.gameObject.GetComponentInParent(type);
+                    if (above != null) return above;
+                }
                 return CanBlank(type) ? BlankChild(owner, name, type) : null;
+            }
             if (type.IsAbstract) return null;
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {

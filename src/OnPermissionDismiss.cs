@@ -1,0 +1,2 @@
+// What the permission explanation panel runs when the player accepts it.
+public delegate void OnPermissionDismiss ();
