@@ -70,6 +70,8 @@ public class AppConfig : ScriptableObject
 	public string CardHunterSettings;
 	public string CaptureCard;
 	public string LockCard;
+	public string GetAchievementsList;
+	public string UpdateAchivementClaim;
 
 	public string ANDROID_PUBLIC_KEY;
 	public string googleTranslateAPIKey;

@@ -25,6 +25,7 @@ public class Arena_Manger : MonoBehaviour
     /// </summary>
     public float pantime = 5.0f;
     public ArenaUimanger Uimanger;
+    public static class UiState { public const ArenaUiState Screen1D3D = ArenaUiState.LandingPage; }
     public static Arena_Manger instance;
     public ArenaLoadView arenaLoadView;
     public int selectedRegion = 0;

@@ -106,6 +106,13 @@ namespace Start
 
         public string Dump(string path = null) => HierarchyDump.Dump(path);
 
+        /// <summary>The phone's Back key, read by the game on the next frame.</summary>
+        public void Back()
+        {
+            Input.SimulateKeyDown(KeyCode.Escape);
+            Frames(1);
+        }
+
         /// <summary>Runs one command line; returns what it prints.</summary>
         public string Execute(string line)
         {
@@ -133,6 +140,7 @@ namespace Start
                         return result == null ? "" : result.ToString();
                     }
                 case "dump": return Dump(rest.Length > 0 ? rest : null);
+                case "back": Back(); return "";
                 case "quit": Application.Quit(); return "";
                 default: throw new ArgumentException("unknown command " + parts[0]);
             }

@@ -1,6 +1,6 @@
 // The start: `dotnet run --project start [-- --data DIR] [--server URL] [--quiet]`. It boots the
 // game from scene 0 as a phone would, then reads commands from standard input, one a line:
-// frames N, wait SECONDS, click PATH, call Class.Method [args], type PATH TEXT, dump [PATH], quit.
+// frames N, wait SECONDS, click PATH, call Class.Method [args], type PATH TEXT, dump [PATH], back, quit.
 using System;
 using System.IO;
 using UnityEngine;

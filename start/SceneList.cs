@@ -21,21 +21,22 @@ namespace Start
             new[] { "Launch", "LoadingView: LoadingView", "TopCanvas: Canvas" },
             // LevelLoader's transition (its blitzAnimator, a TransitionAnimation) is its child: one transition a switch.
             new[] { "Transition", "LevelLoader: LevelLoader" },
-            // LaunchScreen is the Login flow's screen (SignUpScreen runs as its child).
-            new[] { "LoginScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas", "LaunchScreen: LaunchScreen" },
-            new[] { "HomeScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "ProfileScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "AlbumScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "SocialScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "StoreScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "TradeScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "CaseBreakerScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "PackwarScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "ArenaScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "InventoryScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "InboxScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "SettingsScene", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
-            new[] { "CardHunterUnity", "SceneHandler: SceneHandler", "Canvas: Canvas", "TopCanvas: Canvas" },
+            // LaunchScreen is the Login flow's screen (SignUpScreen runs as its child); its scene handler is its child.
+            new[] { "LoginScene", "LaunchScreen: LaunchScreen", "Canvas: Canvas", "TopCanvas: Canvas" },
+            // Each game scene: the scene handler on "Canvas" (found by name), "TopCanvas" for pop-ups, an EventSystem.
+            new[] { "HomeScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "ProfileScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "AlbumScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "SocialScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "StoreScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "TradeScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "CaseBreakerScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "PackwarScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "ArenaScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "Arena_Manger: ArenaUimanger Arena_Manger" },
+            new[] { "InventoryScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "InboxScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "SettingsScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            new[] { "CardHunterUnity", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "CardHunterController: CardHunterController" },
         };
 
         /// <summary>Builds the scene definitions; classes not in the build are listed in <paramref name="missing"/>.</summary>

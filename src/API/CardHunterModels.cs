@@ -97,6 +97,7 @@ public class LockedCardResponseModel
 {
     public int status;
     public string message;
+    public Card data;
 }
 
 #endregion

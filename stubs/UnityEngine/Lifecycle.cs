@@ -268,7 +268,7 @@ namespace UnityEngine
             Coroutines.Clear();
             Invokes.Clear();
             Time.Reset();
-            Resources.Root = Resources.Root;
+            Resources.Reset();
             Application.Reset();
         }
 

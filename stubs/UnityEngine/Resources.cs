@@ -40,6 +40,13 @@ namespace UnityEngine
             set { root = value; cache.Clear(); }
         }
 
+        /// <summary>Forgets the loaded assets; they count as destroyed, as when the player quits.</summary>
+        internal static void Reset()
+        {
+            foreach (var asset in cache.Values) if (!Object.IsNull(asset)) asset.OnDestroyedByEngine();
+            cache.Clear();
+        }
+
         /// <summary>Finds a game class by its name in the loaded assemblies.</summary>
         public static Type FindType(string name)
         {
@@ -53,7 +60,7 @@ namespace UnityEngine
             {
                 Type[] types;
                 try { types = asm.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
-                var t = types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+                var t = types.FirstOrDefault(x => x.Name == name && (typeof(Component).IsAssignableFrom(x) || typeof(ScriptableObject).IsAssignableFrom(x)));
                 if (t != null) return t;
             }
             return null;
@@ -83,11 +90,13 @@ namespace UnityEngine
 
         static Object LoadUncached(string path, Type type)
         {
-            if (type == typeof(Object))
+            if (type == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                // An untyped load answers with the asset's own type, as the file's extension tells.
+                // A load answers with the asset's own type: the file's extension tells, and a
+                // settings asset names its class in "m_Script", as Unity's asset files do.
                 if (FileFor(path, ".png", ".jpg") != null) type = typeof(Texture2D);
                 else if (FileFor(path, ".mp3", ".wav", ".ogg") != null) type = typeof(AudioClip);
+                else if (FileFor(path, ".json") is string json && ScriptClass(json) is Type script && type.IsAssignableFrom(script)) type = script;
             }
             if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
             {
@@ -114,6 +123,17 @@ namespace UnityEngine
             if (type.IsAbstract) return null;
             var asset = (Object)Activator.CreateInstance(type, true);
             return asset;
+        }
+
+        static Type ScriptClass(string jsonFile)
+        {
+            try
+            {
+                var name = (string)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(jsonFile))["m_Script"];
+                var t = name == null ? null : FindType(name);
+                return t != null && typeof(ScriptableObject).IsAssignableFrom(t) ? t : null;
+            }
+            catch (Newtonsoft.Json.JsonException) { return null; }
         }
 
         static GameObject LoadPrefab(string path, string file)

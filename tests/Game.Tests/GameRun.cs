@@ -1,25 +1,50 @@
 using System;
 using System.IO;
+using System.Linq;
+using GameServer;
 using Start;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests
 {
-    /// <summary>A run of the game from scene 0 in a fresh data folder, as the start boots it.</summary>
+    /// <summary>A run of the game from scene 0 in a fresh data folder, as the start boots it, with
+    /// the game server stand-in on its own port when a data folder is given.</summary>
     public sealed class GameRun : IDisposable
     {
+        /// <summary>The game server stand-in's sample data.</summary>
+        public static readonly string SampleData = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/GameServer/data"));
+
         public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         public Phone Phone { get; }
+        public StandInServer Server { get; }
 
-        public GameRun(string serverUrl = null)
+        public GameRun(string serverData = null, Action<string> beforeBoot = null)
         {
-            Phone = Phone.Boot(DataFolder, serverUrl);
+            if (serverData != null)
+            {
+                Server = new StandInServer(serverData);
+                Server.Start();
+            }
+            Directory.CreateDirectory(DataFolder);
+            beforeBoot?.Invoke(Path.Combine(DataFolder, "persistent"));
+            Phone = Phone.Boot(DataFolder, Server?.BaseUrl);
         }
+
+        public string ActiveScene => SceneManager.GetActiveScene().name;
+
+        /// <summary>Runs frames until the given scene is loaded and active.</summary>
+        public void WaitForScene(string name, float seconds = 30f) =>
+            Assert.True(Phone.WaitUntil(() => ActiveScene == name, seconds), "scene " + name + " never became active; active: " + ActiveScene);
+
+        public bool Requested(string method, string path) => Server.Requests.Any(r => r.Method == method && r.Path == path);
 
         public void Dispose()
         {
+            Server?.Dispose();
             try { Directory.Delete(DataFolder, true); } catch (IOException) { }
         }
     }
