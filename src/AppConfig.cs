@@ -106,10 +106,11 @@ public class AppConfig : ScriptableObject
 		if (string.IsNullOrEmpty (baseURL))
 			return;
 		baseURL = baseURL.TrimEnd ('/');
+		string oldBase = serverBaseURL;
 		foreach (var field in typeof(AppConfig).GetFields ()) {
 			string value = field.GetValue (this) as string;
-			if (field.FieldType == typeof(string) && value != null && value.StartsWith (serverBaseURL))
-				field.SetValue (this, baseURL + value.Substring (serverBaseURL.Length));
+			if (field.FieldType == typeof(string) && value != null && value.StartsWith (oldBase))
+				field.SetValue (this, baseURL + value.Substring (oldBase.Length));
 		}
 	}
 }

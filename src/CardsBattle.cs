@@ -1224,7 +1224,7 @@ public class CardsBattle : MonoBehaviour
 
         if (card != null)
         {
-            PackwarsViewController.instance.ApplyRightCard(opponentCard);
+            PackwarsViewController.instance.ApplyRightCard(opponentCard, true);
             if (showtotalscore)
             {
                 UpdateRightCardResultText();

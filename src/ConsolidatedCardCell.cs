@@ -269,7 +269,7 @@ public class ConsolidatedCardCell : TableViewCell
 			if (!gameManager.IsRegisteredUser())
 				panel.GetComponent<BigCardView>().SetData(item, false, true);
 			else
-				panel.GetComponent<BigCardView>().SetData(item, false, isInTrade : isInTrade, showExpire : isExpiring,cardCellRefresh:UpdateTime);
+				panel.GetComponent<BigCardView>().SetData(item, false, isInTrade : isInTrade, showComboPanel : isExpiring,a:UpdateTime);
 		});
 	}
 

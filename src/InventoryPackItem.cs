@@ -152,7 +152,7 @@ public class InventoryPackItem : TableViewCell
                 topSprite = stripSprite;
                 GameObject storePackAnimationObject = Instantiate(Resources.Load("Prefabs/Store/StorePackAnimSet"), _sceneHandler.topCanvas.transform, false) as GameObject;
                 StorePackAnimationHandler storePackAnimationHandler = storePackAnimationObject.GetComponent<StorePackAnimationHandler>();
-                storePackAnimationHandler.SetPackImages(bottomSprite, topSprite, cards, "Purchase", false);
+                storePackAnimationHandler.SetPackImages(bottomSprite, topSprite, cards, "Purchase", false, 0, 1);
                 transform.parent.parent.parent.parent.GetComponent<InventoryPackTableView>().RemovePack(this.item);
             });
             gameManager.stopLoadingSpinner();

@@ -779,7 +779,7 @@ public class TradeDetailsViewController : EldalixBase, ISelectCell
             GameObject cardObj = (GameObject)Instantiate(Resources.Load("Prefabs/Album/AlbumCardPanel"));
             cardObj.transform.SetParent(UIManager.Instance.CurrentView.SceneHandler.topCanvas.transform, false);
             Card cardData = cell.GetComponent<CardCell>().cardData;
-            cardObj.GetComponent<BigCardView>().SetData(cardData, true);
+            cardObj.GetComponent<BigCardView>().SetData(cardData, true, true);
         }
         else if (cell is TradeCell)
         {

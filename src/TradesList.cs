@@ -565,6 +565,14 @@ public class TradesList : BaseView, ISelectCell, IDragHandler, IBeginDragHandler
         }
         return true;
     }
+    /// <summary>
+    /// A trades list names no direct-trade partner, so its cells get no controller data.
+    /// </summary>
+    public System.Collections.Hashtable OnGetControllerData()
+    {
+        return null;
+    }
+
     public void OnSelectCell(TableViewCell cell, bool isCellSelected)
     {
         TradeCell tradeCell = cell.GetComponent<TradeCell>();

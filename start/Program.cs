@@ -1,4 +1,4 @@
-// The start: `dotnet run --project start [-- --data DIR] [--server URL] [--quiet]`. It boots the
+// The start: `dotnet run --project start [-- --data DIR] [--server URL | --serve DATA] [--quiet]`. It boots the
 // game from scene 0 as a phone would, then reads commands from standard input, one a line:
 // frames N, wait SECONDS, click PATH, call Class.Method [args], type PATH TEXT, dump [PATH], back, quit.
 using System;
@@ -13,12 +13,18 @@ namespace Start
         {
             string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), ".game-data");
             string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            GameServer.StandInServer standIn = null;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
                 {
                     case "--data": data = args[++i]; break;
                     case "--server": server = args[++i]; break;
+                    case "--serve":
+                        standIn = new GameServer.StandInServer(args[++i]);
+                        standIn.Start();
+                        server = standIn.BaseUrl;
+                        break;
                     case "--quiet": Debug.WriteLogs = false; break;
                     default: Console.Error.WriteLine("unknown argument " + args[i]); return 2;
                 }
@@ -40,6 +46,7 @@ namespace Start
                     Console.WriteLine("error: " + (e.InnerException ?? e).Message);
                 }
             }
+            standIn?.Dispose();
             return 0;
         }
     }

@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Placeholders
     {
         /// <summary>How deep blanks are filled below a scene's or prefab's root component.</summary>
-        public const int MaxDepth = 3;
+        public const int MaxDepth = 4;
         /// <summary>How many blanks an array or list of objects gets.</summary>
         public const int ListCount = 2;
 

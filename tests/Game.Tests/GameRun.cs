@@ -22,15 +22,15 @@ namespace Game.Tests
         public Phone Phone { get; }
         public StandInServer Server { get; }
 
-        public GameRun(string serverData = null, Action<string> beforeBoot = null)
+        public GameRun(string serverData = null, Action beforeBoot = null)
         {
             if (serverData != null)
             {
                 Server = new StandInServer(serverData);
                 Server.Start();
             }
-            Directory.CreateDirectory(DataFolder);
-            beforeBoot?.Invoke(Path.Combine(DataFolder, "persistent"));
+            Application.DataRoot = DataFolder;
+            beforeBoot?.Invoke();
             Phone = Phone.Boot(DataFolder, Server?.BaseUrl);
         }
 
@@ -39,6 +39,19 @@ namespace Game.Tests
         /// <summary>Runs frames until the given scene is loaded and active.</summary>
         public void WaitForScene(string name, float seconds = 30f) =>
             Assert.True(Phone.WaitUntil(() => ActiveScene == name, seconds), "scene " + name + " never became active; active: " + ActiveScene);
+
+        /// <summary>Plays the transition scene's animation events, as its clip would (the stand-in has
+        /// no clips): the loop start lets the next scene in, the end closes the transition.</summary>
+        public void FinishTransition(string target)
+        {
+            Assert.True(Phone.WaitUntil(() => UnityEngine.Object.FindObjectOfType<TransitionAnimation>() != null), "no transition to " + target);
+            Phone.Wait(1f);
+            Phone.Execute("call TransitionAnimation.OnStartLoopAnimation");
+            Assert.True(Phone.WaitUntil(() => SceneManager.GetSceneByName(target).isLoaded), target + " never loaded");
+            Phone.Frames(3);
+            Phone.Execute("call TransitionAnimation.OnAnimationCompletion");
+            WaitForScene(target);
+        }
 
         public bool Requested(string method, string path) => Server.Requests.Any(r => r.Method == method && r.Path == path);
 

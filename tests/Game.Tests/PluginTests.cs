@@ -10,6 +10,7 @@ namespace Game.Tests
         {
             using var run = new GameRun();
             var go = new GameObject("arrow");
+            Object.DontDestroyOnLoad(go);
             var tween = go.AddComponent<Postiontween>();
             tween.targetPos = new Vector3(0, 50, 0);
             tween.speed = 1f;
