@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The game's settings asset (Resources/AppConfig): the servers' URLs and the paths of the files it
-/// saves. Every server URL starts with serverBaseURL; the run's GAME_SERVER_URL setting, when given,
-/// takes that base's place. The saved files lie under Application.persistentDataPath.
+/// saves. Every server URL, here and in the other settings assets, starts with serverBaseURL; the
+/// run's GAME_SERVER_URL setting, when given, takes that base's place (Rebase). The saved files lie
+/// under Application.persistentDataPath.
 /// </summary>
 public class AppConfig : ScriptableObject
 {
@@ -15,7 +16,7 @@ public class AppConfig : ScriptableObject
 		get {
 			if (instance == null) {
 				instance = Resources.Load<AppConfig> ("AppConfig");
-				instance.Rebase (Environment.GetEnvironmentVariable ("GAME_SERVER_URL"));
+				instance.Rebase (instance);
 			}
 			return instance;
 		}
@@ -100,17 +101,18 @@ public class AppConfig : ScriptableObject
 		return Path.Combine (Application.persistentDataPath, name);
 	}
 
-	/// <summary>Points every server URL at the given base instead of serverBaseURL.</summary>
-	void Rebase (string baseURL)
+	/// <summary>Points a settings asset's server URLs at the run's server (the GAME_SERVER_URL setting)
+	/// instead of serverBaseURL; without the setting they stay as they are.</summary>
+	public void Rebase (ScriptableObject settings)
 	{
-		if (string.IsNullOrEmpty (baseURL))
+		string baseURL = Environment.GetEnvironmentVariable ("GAME_SERVER_URL");
+		if (settings == null || string.IsNullOrEmpty (baseURL))
 			return;
 		baseURL = baseURL.TrimEnd ('/');
-		string oldBase = serverBaseURL;
-		foreach (var field in typeof(AppConfig).GetFields ()) {
-			string value = field.GetValue (this) as string;
-			if (field.FieldType == typeof(string) && value != null && value.StartsWith (oldBase))
-				field.SetValue (this, baseURL + value.Substring (oldBase.Length));
+		foreach (var field in settings.GetType ().GetFields ()) {
+			string value = field.GetValue (settings) as string;
+			if (field.FieldType == typeof(string) && value != null && field.Name != "serverBaseURL" && value.StartsWith (serverBaseURL))
+				field.SetValue (settings, baseURL + value.Substring (serverBaseURL.Length));
 		}
 	}
 }

@@ -52,6 +52,7 @@ public class Arena_confic : ScriptableObject
                 // If the asset is missing or of another type, this yields null and the next access
                 // tries loading again.
                 _instance = Resources.Load("Configuration/Arena_config") as Arena_confic;
+                AppConfig.Instance.Rebase(_instance);
             }
             return _instance;
         }

@@ -37,6 +37,7 @@ namespace Start
             Application.DataRoot = dataFolder;
             Lifecycle.ExceptionThrown += phone.Exceptions.Add;
             SceneManager.SetBuildScenes(SceneList.Build(phone.MissingClasses));
+            Placeholders.MadeAtRunTime = SceneList.Screens().Contains;
             SceneManager.LoadScene(0);
             phone.Frames(1);
             return phone;

@@ -39,6 +39,19 @@ namespace Start
             new[] { "CardHunterUnity", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "CardHunterController: CardHunterController" },
         };
 
+        /// <summary>The screens: the classes of the view prefabs (Resources/Prefabs/Views) that the game's
+        /// navigation makes at run time. No scene holds one, so a field that refers to one is the code's to set.</summary>
+        public static HashSet<Type> Screens()
+        {
+            var screens = new HashSet<Type>();
+            string views = System.IO.Path.Combine(Resources.Root, "Prefabs", "Views");
+            if (!System.IO.Directory.Exists(views)) return screens;
+            foreach (var file in System.IO.Directory.GetFiles(views, "*.prefab"))
+                foreach (var line in System.IO.File.ReadAllLines(file))
+                    if (line.Trim().Length > 0 && !line.StartsWith("#") && Resources.FindType(line) is Type t) screens.Add(t);
+            return screens;
+        }
+
         /// <summary>Builds the scene definitions; classes not in the build are listed in <paramref name="missing"/>.</summary>
         public static List<SceneDefinition> Build(List<string> missing)
         {

@@ -71,6 +71,9 @@ namespace GameServer
             Task.Run(() => AcceptLoop(running));
         }
 
+        /// <summary>The address that the sample data and the game's settings name for this server.</summary>
+        public const string DefaultBaseUrl = "http://127.0.0.1:5080/";
+
         public void Stop()
         {
             var l = listener;
@@ -115,6 +118,9 @@ namespace GameServer
                 {
                     status = 200;
                     body = File.ReadAllBytes(file + ".json");
+                    // The sample data names this server at its default address; it answers with the one it listens on.
+                    if (BaseUrl != DefaultBaseUrl && Array.IndexOf(body, (byte)0) < 0)
+                        body = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(body).Replace(DefaultBaseUrl, BaseUrl));
                     if (File.Exists(file + ".status") && int.TryParse(File.ReadAllText(file + ".status").Trim(), out int s))
                         status = s;
                 }

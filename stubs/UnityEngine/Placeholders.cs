@@ -14,9 +14,13 @@ namespace UnityEngine
         /// <summary>How deep blanks are filled below a scene's or prefab's root component.</summary>
         public const int MaxDepth = 4;
         /// <summary>How many blanks an array or list of objects gets.</summary>
-        public const int ListCount = 2;
+        public const int ListCount = 16;
 
         [ThreadStatic] static int depth;
+
+        /// <summary>Set by the host: the classes that the game's code only ever makes at run time, which
+        /// a scene or prefab therefore never holds.</summary>
+        public static Func<Type, bool> MadeAtRunTime;
 
         internal static bool CanBlank(Type type) =>
             typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface
@@ -51,7 +55,9 @@ namespace UnityEngine
         static object Blank(Type type, string name, Transform owner, object current)
         {
             if (current is Object o && !Object.IsNull(o)) return current;
-            if (current != null && !(current is Object)) return current;
+            // An empty array or list of objects from a field initializer is what the scene's own list replaces.
+            bool emptyObjectList = current is ICollection c && c.Count == 0 && ElementType(type) is Type et && typeof(Object).IsAssignableFrom(et);
+            if (current != null && !(current is Object) && !emptyObjectList) return current;
             if (type == typeof(string)) return "";
             if (typeof(Object).IsAssignableFrom(type)) return BlankObject(type, name, owner);
             if (type.IsArray && type.GetArrayRank() == 1)
@@ -77,6 +83,9 @@ namespace UnityEngine
             return current;
         }
 
+        static Type ElementType(Type type) =>
+            type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+
         static object BlankObject(Type type, string name, Transform owner)
         {
             if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, true, owner, true);
@@ -89,6 +98,11 @@ namespace UnityEngine
                 {
                     var above = owner.gameObject.GetComponentInParent(type);
                     if (above != null) return above;
+                    // A prefab can't hold a reference to a scene's object: the code sets it.
+                    if (owner.gameObject.isAsset && SceneManagement.SceneManager.IsRootClass(type)) return null;
+                    // Objects that the code makes at run time (the host names them) are in no scene or
+                    // prefab: a field that holds one is set by the code.
+                    if (MadeAtRunTime != null && MadeAtRunTime(type)) return null;
                 }
                 return CanBlank(type) ? BlankChild(owner, name, type) : null;
             }

@@ -138,6 +138,7 @@ namespace UnityEngine
 
         static GameObject LoadPrefab(string path, string file)
         {
+            bool wasLoading = loadingAsset;
             loadingAsset = true;
             try
             {
@@ -154,7 +155,7 @@ namespace UnityEngine
                 }
                 return go;
             }
-            finally { loadingAsset = false; }
+            finally { loadingAsset = wasLoading; }
         }
 
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));

@@ -89,6 +89,9 @@ namespace UnityEngine.SceneManagement
             active = null;
         }
 
+        /// <summary>Whether a class sits on a root object of a scene of the build list.</summary>
+        internal static bool IsRootClass(Type type) => build.Any(s => s.Roots.Any(r => r.Classes.Contains(type)));
+
         public static int sceneCount => loaded.Count;
         public static int sceneCountInBuildSettings => build.Count;
 
