@@ -53,6 +53,19 @@ namespace Game.Tests
             WaitForScene(target);
         }
 
+        /// <summary>A game run of a player with a saved token, on the server stand-in's sample data.</summary>
+        public static GameRun SignedIn() => new GameRun(SampleData, () =>
+            FileEncryptor.Write(AppConfig.Instance.TokenPath, JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = true })));
+
+        /// <summary>Makes a call whose answer comes to a callback, and runs frames until it has come.</summary>
+        public T Answer<T>(Action<Action<T>> call) where T : class
+        {
+            T answer = null;
+            call(a => answer = a);
+            Assert.True(Phone.WaitUntil(() => answer != null, 10f), "no answer");
+            return answer;
+        }
+
         public bool Requested(string method, string path) => Server.Requests.Any(r => r.Method == method && r.Path == path);
 
         public void Dispose()

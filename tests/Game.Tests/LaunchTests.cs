@@ -1,5 +1,4 @@
 using System.Linq;
-using API;
 using UnityEngine;
 using Xunit;
 
@@ -23,8 +22,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerWithASavedTokenGoesToTheHomeSceneWithTheirDetails()
         {
-            using var run = new GameRun(GameRun.SampleData, () =>
-                FileEncryptor.Write(AppConfig.Instance.TokenPath, JsonUtility.ToJson(new TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = true })));
+            using var run = GameRun.SignedIn();
             run.FinishTransition("HomeScene");
 
             Assert.Contains("/playerNameText \"ROOKIERUNNER\"", run.Phone.Dump());
