@@ -4,15 +4,21 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
-using System.Text;
+using MiniJSON;
 using Newtonsoft.Json;
 
 namespace WyrmTale
 {
     public class JSON
     {
-        readonly Dictionary<string, object> fields = new Dictionary<string, object>();
+        readonly Dictionary<string, object> fields;
+
+        public JSON() : this(new Dictionary<string, object>()) { }
+
+        JSON(Dictionary<string, object> fields)
+        {
+            this.fields = fields;
+        }
 
         /// <summary>The value stored under key (the same object that was set), or null.</summary>
         public object this[string key]
@@ -24,23 +30,15 @@ namespace WyrmTale
         /// <summary>The JSON text of all fields; setting it replaces the fields with the parsed text.</summary>
         public string serialized
         {
-            get
-            {
-                var sb = new StringBuilder();
-                using (var writer = new JsonTextWriter(new StringWriter(sb, CultureInfo.InvariantCulture)) { Formatting = Formatting.None })
-                {
-                    Write(writer, this);
-                }
-                return sb.ToString();
-            }
+            get => JsonValues.Write(this, AsPlain);
             set
             {
                 fields.Clear();
                 if (string.IsNullOrWhiteSpace(value)) return;
-                using (var reader = new JsonTextReader(new StringReader(value)) { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Double })
+                using (var reader = JsonValues.Reader(value))
                 {
                     if (reader.Read() && reader.TokenType == JsonToken.StartObject)
-                        ReadFields(reader, this);
+                        JsonValues.ReadFields(reader, fields, ToJSON, ItemArray);
                 }
             }
         }
@@ -75,46 +73,10 @@ namespace WyrmTale
         }
 
         // ---- text -------------------------------------------------------------------------------
-        static void ReadFields(JsonReader reader, JSON into)
-        {
-            while (reader.Read() && reader.TokenType != JsonToken.EndObject)
-            {
-                if (reader.TokenType == JsonToken.Comment) continue;
-                string key = (string)reader.Value;
-                reader.Read();
-                into.fields[key] = ReadValue(reader);
-            }
-        }
+        // A nested object reads back as a JSON, and an array of objects as JSON[], as they were written;
+        // any other array as object[].
+        static object ToJSON(Dictionary<string, object> fields) => new JSON(fields);
 
-        static object ReadValue(JsonReader reader)
-        {
-            switch (reader.TokenType)
-            {
-                case JsonToken.StartObject:
-                    var obj = new JSON();
-                    ReadFields(reader, obj);
-                    return obj;
-                case JsonToken.StartArray:
-                    var items = new List<object>();
-                    while (reader.Read() && reader.TokenType != JsonToken.EndArray)
-                    {
-                        if (reader.TokenType == JsonToken.Comment) continue;
-                        items.Add(ReadValue(reader));
-                    }
-                    return ItemArray(items);
-                case JsonToken.Integer:
-                    return Convert.ToInt64(reader.Value, CultureInfo.InvariantCulture);
-                case JsonToken.Float:
-                    return Convert.ToDouble(reader.Value, CultureInfo.InvariantCulture);
-                case JsonToken.String:
-                case JsonToken.Boolean:
-                    return reader.Value;
-                default:
-                    return null;
-            }
-        }
-
-        // An array of objects reads back as JSON[], as it was written; any other array as object[].
         static object ItemArray(List<object> items)
         {
             if (items.Count > 0 && items.TrueForAll(i => i is JSON))
@@ -122,58 +84,6 @@ namespace WyrmTale
             return items.ToArray();
         }
 
-        static void Write(JsonWriter writer, object value)
-        {
-            switch (value)
-            {
-                case null:
-                    writer.WriteNull();
-                    break;
-                case JSON json:
-                    writer.WriteStartObject();
-                    foreach (var pair in json.fields)
-                    {
-                        writer.WritePropertyName(pair.Key);
-                        Write(writer, pair.Value);
-                    }
-                    writer.WriteEndObject();
-                    break;
-                case string s:
-                    writer.WriteValue(s);
-                    break;
-                case bool b:
-                    writer.WriteValue(b);
-                    break;
-                case float f:
-                    writer.WriteRawValue(float.IsFinite(f) ? f.ToString("R", CultureInfo.InvariantCulture) : "null");
-                    break;
-                case double d:
-                    writer.WriteRawValue(double.IsFinite(d) ? d.ToString("R", CultureInfo.InvariantCulture) : "null");
-                    break;
-                case decimal m:
-                    writer.WriteValue(m);
-                    break;
-                case sbyte or byte or short or ushort or int or uint or long or ulong:
-                    writer.WriteRawValue(Convert.ToString(value, CultureInfo.InvariantCulture));
-                    break;
-                case IDictionary dict:
-                    writer.WriteStartObject();
-                    foreach (DictionaryEntry entry in dict)
-                    {
-                        writer.WritePropertyName(entry.Key.ToString());
-                        Write(writer, entry.Value);
-                    }
-                    writer.WriteEndObject();
-                    break;
-                case IEnumerable items:
-                    writer.WriteStartArray();
-                    foreach (object item in items) Write(writer, item);
-                    writer.WriteEndArray();
-                    break;
-                default:
-                    writer.WriteValue(value.ToString());
-                    break;
-            }
-        }
+        static object AsPlain(object value) => value is JSON json ? json.fields : value;
     }
 }

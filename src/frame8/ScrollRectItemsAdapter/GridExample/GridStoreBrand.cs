@@ -8,39 +8,21 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
     /// Sits on a tab's StoreBrandScrollView and shows its brands, one BrandItem per cell. StoreView
     /// refreshes it once the tab's table is shown.
     /// </summary>
-    public class GridStoreBrand : GridAdapter<GridParams, CellViewsHolder>
+    public class GridStoreBrand : ViewListGrid<StoreBrandScrollView, BrandDetail>
     {
-        StoreBrandScrollView scrollView;
-
-        /// <summary>
-        /// Rebuilds the cells for the brands the scroll view holds now; none while it has no list.
-        /// </summary>
-        public override void Refresh(bool contentPanelEndEdgeStationary = false, bool keepVelocity = false)
+        protected override List<BrandDetail> Items
         {
-            List<BrandDetail> items = ScrollView.items;
-            _CellsCount = items != null ? items.Count : 0;
-            base.Refresh(contentPanelEndEdgeStationary, keepVelocity);
+            get { return View.items; }
         }
 
         /// <summary>
         /// The cell's BrandItem gets its brand with the tab's store context, which a tap uses to open
         /// the brand's boxes, packs or VIP items.
         /// </summary>
-        protected override void UpdateCellViewsHolder(CellViewsHolder viewsHolder)
+        protected override void FillCell(CellViewsHolder viewsHolder, BrandDetail model)
         {
-            StoreBrandScrollView view = ScrollView;
-            BrandDetail model = view.items[viewsHolder.ItemIndex];
+            StoreBrandScrollView view = View;
             viewsHolder.views.GetComponent<BrandItem>().SetData(model, view._drivenFrom, view._sceneHandler, view._type, view.xpPanel);
-        }
-
-        StoreBrandScrollView ScrollView
-        {
-            get
-            {
-                if (scrollView == null)
-                    scrollView = GetComponent<StoreBrandScrollView>();
-                return scrollView;
-            }
         }
     }
 }

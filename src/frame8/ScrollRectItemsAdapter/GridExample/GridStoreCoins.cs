@@ -8,18 +8,11 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
     /// Sits on the StoreCoinsScrollView and shows its coin bundles, one StoreCoinsItem per cell.
     /// StoreView refreshes it once the coins tab is shown, and again after the in-app store is ready.
     /// </summary>
-    public class GridStoreCoins : GridAdapter<GridParams, CellViewsHolder>
+    public class GridStoreCoins : ViewListGrid<StoreCoinsScrollView, CoinsBundle>
     {
-        StoreCoinsScrollView scrollView;
-
-        /// <summary>
-        /// Rebuilds the cells for the bundles the scroll view holds now; none while it has no list.
-        /// </summary>
-        public override void Refresh(bool contentPanelEndEdgeStationary = false, bool keepVelocity = false)
+        protected override List<CoinsBundle> Items
         {
-            List<CoinsBundle> items = ScrollView.items;
-            _CellsCount = items != null ? items.Count : 0;
-            base.Refresh(contentPanelEndEdgeStationary, keepVelocity);
+            get { return View.items; }
         }
 
         /// <summary>
@@ -27,12 +20,10 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
         /// bundle's icon is loaded here (the item loads it itself only for the onboarding dummy), and
         /// the shine is hidden once the load reports back.
         /// </summary>
-        protected override void UpdateCellViewsHolder(CellViewsHolder viewsHolder)
+        protected override void FillCell(CellViewsHolder viewsHolder, CoinsBundle model)
         {
-            StoreCoinsScrollView view = ScrollView;
-            CoinsBundle model = view.items[viewsHolder.ItemIndex];
             StoreCoinsItem item = viewsHolder.views.GetComponent<StoreCoinsItem>();
-            item.SetData(model, view._drivenFrom, view._sceneHandler, view, false);
+            item.SetData(model, View._drivenFrom, View._sceneHandler, View, false);
             if (string.IsNullOrEmpty(model.a_img))
                 return;
             item.iconImage.Load(model.a_img, true, (bool fromCache, bool success) =>
@@ -40,16 +31,6 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
                 if (item != null)
                     item.shineObject.SetActive(false);
             });
-        }
-
-        StoreCoinsScrollView ScrollView
-        {
-            get
-            {
-                if (scrollView == null)
-                    scrollView = GetComponent<StoreCoinsScrollView>();
-                return scrollView;
-            }
         }
     }
 }

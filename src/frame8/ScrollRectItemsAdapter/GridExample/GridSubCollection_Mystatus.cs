@@ -1,5 +1,4 @@
 // The game's GridSubCollection_Mystatus, written from its callers: the My Status grid of one collection's groups and their progress.
-using System;
 using System.Collections.Generic;
 using frame8.ScrollRectItemsAdapter.Util.GridView;
 
@@ -9,67 +8,19 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
     /// The grid of a SubCollectionGroupView: one SubCollectionDetails per group of the view's list,
     /// or of its search results while isSearch is set.
     /// </summary>
-    public class GridSubCollection_Mystatus : GridAdapter<GridParams, CellViewsHolder>
+    public class GridSubCollection_Mystatus : CountedViewListGrid<SubCollectionGroupView, CollectionGroup>
     {
-        /// <summary>True while the cells show the view's search results rather than its whole list.</summary>
-        public bool isSearch;
-
-        /// <summary>
-        /// The number of cells, as the single entry the view puts in on each change of its list.
-        /// </summary>
-        public List<int> Data { get; private set; } = new List<int>();
-
-        SubCollectionGroupView subCollectionView;
-
-        /// <summary>
-        /// The view gets its list when the groups arrive and sets Data only on later changes,
-        /// so until Data has its entry the grid takes the list's count as soon as it holds any.
-        /// </summary>
-        void Update()
+        protected override List<CollectionGroup> Items
         {
-            if (Data.Count > 0 || isSearch)
-                return;
-            List<CollectionGroup> items = Items;
-            if (items != null && items.Count > 0)
-            {
-                Data.Add(items.Count);
-                Refresh();
-            }
-        }
-
-        /// <summary>
-        /// Rebuilds the cells for the count in Data, within the list shown.
-        /// </summary>
-        public override void Refresh(bool contentPanelEndEdgeStationary = false, bool keepVelocity = false)
-        {
-            List<CollectionGroup> items = Items;
-            int count = Data.Count > 0 ? Data[0] : 0;
-            _CellsCount = items != null ? Math.Min(count, items.Count) : 0;
-            base.Refresh(contentPanelEndEdgeStationary, keepVelocity);
+            get { return isSearch ? View.searchedItems : View.items; }
         }
 
         /// <summary>
         /// The cell shows the group's name and the share of its cards the user owns.
         /// </summary>
-        protected override void UpdateCellViewsHolder(CellViewsHolder viewsHolder)
+        protected override void FillCell(CellViewsHolder viewsHolder, CollectionGroup model)
         {
-            CollectionGroup model = Items[viewsHolder.ItemIndex];
             viewsHolder.views.GetComponent<SubCollectionDetails>().SetSubCollectionCellData(model);
-        }
-
-        List<CollectionGroup> Items
-        {
-            get { return isSearch ? View.searchedItems : View.items; }
-        }
-
-        SubCollectionGroupView View
-        {
-            get
-            {
-                if (subCollectionView == null)
-                    subCollectionView = GetComponentInParent<SubCollectionGroupView>();
-                return subCollectionView;
-            }
         }
     }
 }
