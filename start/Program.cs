@@ -21,7 +21,7 @@ namespace Start
                     case "--data": data = args[++i]; break;
                     case "--server": server = args[++i]; break;
                     case "--serve":
-                        standIn = new GameServer.StandInServer(args[++i]);
+                        standIn = new GameServer.StandInServer(args[++i], Console.Error);
                         standIn.Start();
                         server = standIn.BaseUrl;
                         break;

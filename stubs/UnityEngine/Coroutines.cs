@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal IEnumerator root;
         internal string methodName;
         internal object waitingOn;
         internal int yieldFrame;
@@ -26,14 +25,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -68,7 +59,6 @@ namespace UnityEngine
         bool allow = true;
         public bool isDone => done;
         public float progress => done ? 1f : progressField;
-        public int priority { get; set; }
         public virtual bool allowSceneActivation { get => allow; set => allow = value; }
         public event Action<AsyncOperation> completed;
         internal void Complete()
@@ -88,7 +78,7 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             running.Add(co);
             Step(co);
@@ -173,12 +163,6 @@ namespace UnityEngine
         internal static void Stop(MonoBehaviour owner, Coroutine co)
         {
             if (co.owner == owner) Finish(co);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in running.ToArray())
-                if (co.owner == owner && (co.root == routine || co.stack.Contains(routine))) Finish(co);
         }
 
         internal static void Stop(MonoBehaviour owner, string methodName)

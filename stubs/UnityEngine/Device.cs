@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public enum TouchPhase { Began = 0, Moved = 1 }
 

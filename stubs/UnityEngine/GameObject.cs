@@ -20,12 +20,7 @@ namespace UnityEngine
         internal bool isAsset;
         internal SceneManagement.Scene sceneField;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, null, true) { }
-        public GameObject(string name, params Type[] components) : this(name, false, null, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool placeholder, Transform parent, bool active)
         {
@@ -46,8 +41,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
-        public SceneManagement.Scene scene => transform.root.gameObject.sceneField;
 
         public bool activeSelf => activeField;
         public bool activeInHierarchy
@@ -76,8 +69,6 @@ namespace UnityEngine
                 if (activeInHierarchy) Lifecycle.Activated(this);
             }
         }
-
-        public bool CompareTag(string t) => tag == t;
 
         // ---- components ----------------------------------------------------------------------
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -116,23 +107,10 @@ namespace UnityEngine
                 return AddComponent(type);
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components)
-                if (!IsNull(c) && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = (T)(object)components.FirstOrDefault(c => !IsNull(c) && c is T);
-            return component != null;
-        }
         public T[] GetComponents<T>() => components.Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => components.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (var go in SelfAndDescendants(includeInactive))
@@ -145,8 +123,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
             SelfAndDescendants(includeInactive).SelectMany(g => g.components).Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
-            SelfAndDescendants(includeInactive).SelectMany(g => g.components).Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
         public Component GetComponentInParent(Type type)
@@ -156,13 +132,6 @@ namespace UnityEngine
                     if (!IsNull(c) && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                list.AddRange(t.gameObject.components.Where(c => !IsNull(c) && c is T).Cast<T>());
-            return list.ToArray();
-        }
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
@@ -171,18 +140,6 @@ namespace UnityEngine
             foreach (Transform child in transform.children.ToArray())
                 foreach (var g in child.gameObject.SelfAndDescendants(includeInactive))
                     yield return g;
-        }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            foreach (var c in components.ToArray())
-                if (c is MonoBehaviour mb) Lifecycle.Call(mb, methodName, value);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in SelfAndDescendants(false).ToArray()) go.SendMessage(methodName, value, options);
         }
 
         // ---- finding -------------------------------------------------------------------------
@@ -214,19 +171,11 @@ namespace UnityEngine
                     if (go.name == name) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         internal override void OnDestroyedByEngine()
         {
             base.OnDestroyedByEngine();
             live.Remove(this);
         }
-
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

@@ -48,8 +48,6 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(0f);
     }
 
-    public class Animation : Behaviour { }
-
     public enum WrapMode { Once = 1, Loop = 2 }
 
     public class AnimationClip : Object
@@ -192,19 +190,13 @@ namespace UnityEngine
         }
     }
 
-    public class RenderTexture : Texture
-    {
-        internal RenderTexture() { }
-    }
-
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect };
+            new Sprite { texture = texture };
     }
 
     public class Material : Object
@@ -234,11 +226,6 @@ namespace UnityEngine
             }
             return m;
         }
-    }
-
-    public class Shader : Object
-    {
-        internal Shader() { }
     }
 
     public class Renderer : Component
@@ -340,25 +327,7 @@ namespace UnityEngine.Video
             }
         }
     }
-
-    public class VideoClip : Object
-    {
-        internal VideoClip() { }
-    }
 }
-namespace UnityEngine.Audio
-{
-    public class AudioMixer : Object
-    {
-        internal AudioMixer() { }
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        internal AudioMixerGroup() { }
-    }
-}
-namespace UnityEngine.Playables
-{
-    public class PlayableDirector : Behaviour { }
-}
+// src/ imports these namespaces but takes nothing from them: each is declared by a marker.
+namespace UnityEngine.Audio { internal static class AudioNamespaceMarker { } }
+namespace UnityEngine.Playables { internal static class PlayablesNamespaceMarker { } }

@@ -24,22 +24,6 @@ namespace UnityEngine
             request.SendWebRequest();
         }
 
-        public WWW(string url, WWWForm form)
-        {
-            request = UnityWebRequest.Post(url, form);
-            request.SendWebRequest();
-        }
-
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-        {
-            string method = postData == null ? UnityWebRequest.kHttpVerbGET : UnityWebRequest.kHttpVerbPOST;
-            UploadHandler upload = postData == null ? null : new UploadHandlerRaw(postData);
-            request = new UnityWebRequest(url, method, new DownloadHandlerBuffer(), upload);
-            if (headers != null)
-                foreach (var h in headers) request.SetRequestHeader(h.Key, h.Value);
-            request.SendWebRequest();
-        }
-
         public static string EscapeURL(string s) => Web.Escape(s);
 
         public override bool keepWaiting => !isDone;
@@ -56,21 +40,8 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes => request.isDone ? request.downloadHandler.data ?? new byte[0] : new byte[0];
         public string text => request.isDone ? request.downloadHandler.text : string.Empty;
 
-        public Texture2D texture
-        {
-            get
-            {
-                var t = new Texture2D(2, 2);
-                if (request.isDone) t.LoadImage(bytes);
-                return t;
-            }
-        }
-
-        public Dictionary<string, string> responseHeaders =>
-            request.isDone ? request.GetResponseHeaders() ?? new Dictionary<string, string>() : new Dictionary<string, string>();
 
         public void Dispose() => request.Dispose();
     }
@@ -85,8 +56,6 @@ namespace UnityEngine
         {
             parts.Add((fieldName, Encoding.UTF8.GetBytes(value ?? string.Empty), null, "text/plain; charset=\"utf-8\""));
         }
-
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
         {
@@ -187,7 +156,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
@@ -201,7 +170,6 @@ namespace UnityEngine.Networking
             public string statusLine;
             public string reason;
             public byte[] body;
-            public Dictionary<string, string> headers;
             public string failure;
         }
 
@@ -210,7 +178,6 @@ namespace UnityEngine.Networking
         Task<Reply> transfer;
         CancellationTokenSource cancel;
         bool aborted;
-        Dictionary<string, string> responseHeaders;
 
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
@@ -238,17 +205,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) =>
             new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE, null, null);
-
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(Web.Escape(postData)))
-            {
-                contentType = "application/x-www-form-urlencoded"
-            };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
             var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
@@ -264,29 +220,17 @@ namespace UnityEngine.Networking
             return request;
         }
 
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-
-        public static UnityWebRequest Put(string uri, string bodyData) =>
-            Put(uri, Encoding.UTF8.GetBytes(bodyData ?? string.Empty));
-
         public void SetRequestHeader(string name, string value)
         {
             requestHeaders.RemoveAll(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase));
             requestHeaders.Add(new KeyValuePair<string, string>(name, value));
         }
 
-        public string GetResponseHeader(string name) =>
-            responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
-
-        public Dictionary<string, string> GetResponseHeaders() =>
-            responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders, StringComparer.OrdinalIgnoreCase);
-
         /// <summary>Starts the transfer now; it is marked done at the start of the next frame.</summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             int seconds = timeout > 0 ? timeout : Web.DefaultTimeout;
             cancel = new CancellationTokenSource(TimeSpan.FromSeconds(seconds));
             HttpRequestMessage message;
@@ -343,9 +287,6 @@ namespace UnityEngine.Networking
                 using (var response = await Web.Client.SendAsync(message, HttpCompletionOption.ResponseContentRead, token).ConfigureAwait(false))
                 {
                     byte[] body = await response.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
-                    var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var h in response.Headers.Concat(response.Content.Headers))
-                        headers[h.Key] = string.Join(", ", h.Value);
                     int code = (int)response.StatusCode;
                     string reason = Web.StatusName(code, response.ReasonPhrase);
                     return new Reply
@@ -354,7 +295,6 @@ namespace UnityEngine.Networking
                         reason = response.ReasonPhrase,
                         statusLine = "HTTP/1.1 " + code + " " + reason,
                         body = body,
-                        headers = headers,
                     };
                 }
             }
@@ -392,7 +332,6 @@ namespace UnityEngine.Networking
             {
                 responseCode = reply.code;
                 reasonPhrase = reply.reason;
-                responseHeaders = reply.headers;
                 downloadHandler?.Receive(reply.body);
                 if (reply.code >= 400)
                 {
@@ -407,10 +346,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public static class UnityWebRequestTexture
     {
@@ -448,23 +384,6 @@ namespace UnityEngine.Networking
         }
 
         public static Texture2D GetContent(UnityWebRequest www) => ((DownloadHandlerTexture)www.downloadHandler).texture;
-    }
-
-    public sealed class DownloadHandlerFile : DownloadHandler
-    {
-        readonly string path;
-
-        public DownloadHandlerFile(string path) { this.path = path; }
-
-        public override byte[] data => throw new NotSupportedException("Raw data access is not supported");
-        public override string text => throw new NotSupportedException("String access is not supported");
-
-        internal override void Receive(byte[] bytes)
-        {
-            string dir = Path.GetDirectoryName(path);
-            if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-            File.WriteAllBytes(path, bytes ?? new byte[0]);
-        }
     }
 
     public abstract class UploadHandler

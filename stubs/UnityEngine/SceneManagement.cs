@@ -28,17 +28,11 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal int handle;
-        public int handleValue => handle;
         internal SceneManager.LoadedScene Loaded => SceneManager.ByHandle(handle);
         public int buildIndex => Loaded?.buildIndex ?? -1;
         public string name => Loaded?.name;
-        public string path => "Assets/Scenes/" + name + ".unity";
         public bool isLoaded => Loaded != null && Loaded.activated;
-        public bool IsValid() => Loaded != null;
-        public int rootCount => Loaded?.roots.Count ?? 0;
         public GameObject[] GetRootGameObjects() => Loaded?.roots.Where(g => !Object.IsNull(g)).ToArray() ?? new GameObject[0];
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
         public override int GetHashCode() => handle;
     }
@@ -69,10 +63,6 @@ namespace UnityEngine.SceneManagement
         static LoadedScene active;
         static int nextHandle = 1;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-
         /// <summary>Sets the build's scene list; the index in the list is the build index.</summary>
         public static void SetBuildScenes(IEnumerable<SceneDefinition> scenes)
         {
@@ -92,26 +82,12 @@ namespace UnityEngine.SceneManagement
         /// <summary>Whether a class sits on a root object of a scene of the build list.</summary>
         internal static bool IsRootClass(Type type) => build.Any(s => s.Roots.Any(r => r.Classes.Contains(type)));
 
-        public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => build.Count;
-
         internal static LoadedScene ByHandle(int handle) =>
             handle == -1 ? dontDestroy : loaded.FirstOrDefault(s => s.handle == handle);
 
         static Scene Wrap(LoadedScene s) => new Scene { handle = s?.handle ?? 0 };
 
         public static Scene GetActiveScene() => Wrap(active);
-        public static bool SetActiveScene(Scene scene)
-        {
-            var s = ByHandle(scene.handle);
-            if (s == null || s == dontDestroy) return false;
-            var old = active;
-            active = s;
-            activeSceneChanged?.Invoke(Wrap(old), scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) => Wrap(loaded[index]);
-        public static Scene GetSceneByBuildIndex(int index) => Wrap(loaded.FirstOrDefault(s => s.buildIndex == index));
         public static Scene GetSceneByName(string name) => Wrap(loaded.FirstOrDefault(s => s.name == name));
 
         // ---- roots ---------------------------------------------------------------------------
@@ -173,17 +149,11 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Request(sceneBuildIndex, mode);
         public static void LoadScene(string sceneName) => Request(IndexOf(sceneName), LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Request(IndexOf(sceneName), mode);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Request(sceneBuildIndex, mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Request(IndexOf(sceneName), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Request(IndexOf(sceneName), mode);
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(loaded.FirstOrDefault(s => s.name == sceneName));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(ByHandle(scene.handle));
 
         static AsyncOperation Unload(LoadedScene s)
         {
@@ -202,13 +172,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var root in s.roots.ToArray()) Object.DestroyImmediate(root);
             loaded.Remove(s);
-            if (active == s)
-            {
-                var old = active;
-                active = loaded.FirstOrDefault(x => x.activated);
-                activeSceneChanged?.Invoke(Wrap(old), Wrap(active));
-            }
-            sceneUnloaded?.Invoke(Wrap(s));
+            if (active == s) active = loaded.FirstOrDefault(x => x.activated);
         }
 
         /// <summary>Runs at the start of each frame: requests of an earlier frame load now, unless held back.</summary>
@@ -233,9 +197,7 @@ namespace UnityEngine.SceneManagement
             var def = build[p.buildIndex];
             var scene = new LoadedScene { handle = nextHandle++, buildIndex = p.buildIndex, name = def.Name };
             loaded.Add(scene);
-            var previous = active;
             if (p.mode == LoadSceneMode.Single || active == null) active = scene;
-            Time.levelLoadTime = Time.time;
 
             // Every root object exists before any Awake runs, as when Unity loads a scene.
             Lifecycle.Defer();
@@ -255,15 +217,12 @@ namespace UnityEngine.SceneManagement
                 scene.activated = true;
                 Lifecycle.Resume();
             }
-            if (active != previous) activeSceneChanged?.Invoke(Wrap(previous), Wrap(active));
-            sceneLoaded?.Invoke(Wrap(scene), p.mode);
             p.op.Complete();
         }
 
         static void UnloadRoots(LoadedScene s)
         {
             foreach (var root in s.roots.ToArray()) Object.DestroyImmediate(root);
-            sceneUnloaded?.Invoke(Wrap(s));
         }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal }
 
     public class Font : Object { }
 
@@ -33,8 +33,6 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        public int left { get; set; }
-        public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
     }
@@ -103,15 +101,11 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         Sprite spriteField;
-        Type typeField;
         float fillAmountField = 1f;
         bool preserveAspectField;
 
         public Sprite sprite { get => spriteField; set => spriteField = value; }
-        public Type type { get => typeField; set => typeField = value; }
         public float fillAmount { get => fillAmountField; set => fillAmountField = Mathf.Clamp01(value); }
         public bool preserveAspect { get => preserveAspectField; set => preserveAspectField = value; }
         /// <summary>Would size the rect to the sprite's pixels; nothing is drawn, so the rect is left as it is.</summary>
@@ -219,34 +213,12 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-
         string textField = "";
-        int characterLimitField;
         Graphic placeholderField;
         bool focused;
-        OnChangeEvent onValueChangedField = new OnChangeEvent();
-        SubmitEvent onEndEditField = new SubmitEvent();
 
-        public OnChangeEvent onValueChanged { get => onValueChangedField; set => onValueChangedField = value; }
-        public SubmitEvent onEndEdit { get => onEndEditField; set => onEndEditField = value; }
-        public int characterLimit { get => characterLimitField; set => characterLimitField = Math.Max(0, value); }
         public bool isFocused => focused;
-
-        /// <summary>Setting the text raises onValueChanged when it changes, as typing does.</summary>
-        public string text
-        {
-            get => textField;
-            set
-            {
-                value ??= "";
-                if (characterLimitField > 0 && value.Length > characterLimitField) value = value.Substring(0, characterLimitField);
-                if (value == textField) return;
-                textField = value;
-                onValueChangedField.Invoke(textField);
-            }
-        }
+        public string text { get => textField; set => textField = value ?? ""; }
 
         /// <summary>A scene's input field has its placeholder label; a blank one stands in for it.</summary>
         public Graphic placeholder
@@ -262,13 +234,8 @@ namespace UnityEngine.UI
 
         /// <summary>Gives the field the keyboard focus (the host's typing uses it).</summary>
         public void ActivateInputField() => focused = true;
-        /// <summary>Ends the edit: the focus goes and onEndEdit is raised with the text.</summary>
-        public void DeactivateInputField()
-        {
-            if (!focused) return;
-            focused = false;
-            onEndEditField.Invoke(textField);
-        }
+        /// <summary>Ends the edit: the focus goes.</summary>
+        public void DeactivateInputField() => focused = false;
     }
 
     public class Dropdown : Selectable
@@ -288,7 +255,6 @@ namespace UnityEngine.UI
         DropdownEvent onValueChangedField = new DropdownEvent();
 
         public DropdownEvent onValueChanged { get => onValueChangedField; set => onValueChangedField = value; }
-        public List<OptionData> options { get => optionsField; set { optionsField = value ?? new List<OptionData>(); RefreshShownValue(); } }
 
         /// <summary>A scene's dropdown has its caption label; a blank one stands in for it.</summary>
         public Text captionText
@@ -330,28 +296,6 @@ namespace UnityEngine.UI
             caption.text = valueField < optionsField.Count ? optionsField[valueField].text : "";
         }
     }
-
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-
-        float valueField;
-        SliderEvent onValueChangedField = new SliderEvent();
-        public SliderEvent onValueChanged { get => onValueChangedField; set => onValueChangedField = value; }
-        public float value
-        {
-            get => valueField;
-            set
-            {
-                value = Mathf.Clamp01(value);
-                if (value == valueField) return;
-                valueField = value;
-                onValueChangedField.Invoke(valueField);
-            }
-        }
-    }
-
-    public class Scrollbar : Selectable { }
 
     // ---- scrolling ---------------------------------------------------------------------------
     /// <summary>The view is this object's own rect; the content moves inside it.</summary>
@@ -487,8 +431,4 @@ namespace UnityEngine.UI
     // ---- others ------------------------------------------------------------------------------
     public class GraphicRaycaster : UIBehaviour { }
     public class Mask : UIBehaviour { }
-    public class RectMask2D : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { }
-    public class Shadow : UIBehaviour { }
-    public class Outline : Shadow { }
 }

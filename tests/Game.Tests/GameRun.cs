@@ -66,12 +66,29 @@ namespace Game.Tests
             return answer;
         }
 
+        /// <summary>A copy of the sample data with some replies replaced (path under the data folder, then its
+        /// text); a ".status" file beside a reply gives its HTTP status.</summary>
+        public static string SampleDataWith(params (string path, string text)[] replies)
+        {
+            string copy = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(SampleData, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(SampleData, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            foreach (var (path, text) in replies) File.WriteAllText(Path.Combine(copy, path), text);
+            return copy;
+        }
+
         public bool Requested(string method, string path) => Server.Requests.Any(r => r.Method == method && r.Path == path);
 
         public void Dispose()
         {
             Server?.Dispose();
             try { Directory.Delete(DataFolder, true); } catch (IOException) { }
+            if (Server != null && Server.DataFolder.Contains("game-data-"))
+                try { Directory.Delete(Server.DataFolder, true); } catch (IOException) { }
         }
     }
 }

@@ -30,5 +30,28 @@ namespace Game.Tests
             Assert.Equal("Bearer tk-123", details.Headers["Authorization"]);
             Assert.Empty(run.Phone.Exceptions);
         }
+
+        [Fact]
+        public void LoginRefusesABadAddressAtOnceAndShowsTheServersRefusal()
+        {
+            using var run = new GameRun(GameRun.SampleDataWith(
+                ("POST/auth/login.json", "{\"status\":401,\"message\":\"Wrong e-mail or password\",\"timestamp\":1717000000}"),
+                ("POST/auth/login.status", "401")));
+            run.FinishTransition("LoginScene");
+            run.Phone.Execute("call LaunchScreen.ExistingUserButtonAction");
+            const string form = "LaunchScreen/LoginScreen(Clone)/";
+            run.Phone.Execute("type " + form + "emailInputField rookie-at-example");
+            run.Phone.Execute("type " + form + "passwordInputField secret123");
+            run.Phone.Execute("call LoginScreen.LoginButtonAction");
+            Assert.Contains("/warningText \"" + LocalizationManager.Instance.GetText("ValidEmail") + "\"", run.Phone.Dump(form));
+            Assert.False(run.Requested("POST", "/auth/login"));
+
+            run.Phone.Execute("type " + form + "emailInputField rookie@example.com");
+            run.Phone.Execute("call LoginScreen.LoginButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.alertViewController.CurrentAlertView != null, 5f));
+            Assert.Equal("Wrong e-mail or password", UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+            Assert.False(System.IO.File.Exists(AppConfig.Instance.TokenPath));
+            Assert.Equal("LoginScene", run.ActiveScene);
+        }
     }
 }

@@ -21,7 +21,5 @@ public static class PermissionGranter
 /// <summary>A permission as AndroidPermissionManager passes it to the device.</summary>
 public class AndroidPermission
 {
-    public readonly string permissionValue;
-
-    public AndroidPermission(string permissionValue) { this.permissionValue = permissionValue; }
+    public string permissionValue { get; }
 }

@@ -30,10 +30,6 @@ public class JSONObject
     {
     }
 
-    public JSONObject(string str) : this(str, false)
-    {
-    }
-
     public JSONObject(string str, bool strict)
     {
         if (string.IsNullOrWhiteSpace(str)) return;
@@ -128,9 +124,7 @@ public class JSONObject
     }
 
     static JSONObject Create(string value) => value == null ? new JSONObject(Kind.NULL) : new JSONObject(Kind.STRING) { str = value };
-    static JSONObject Create(bool value) => new JSONObject(Kind.BOOL) { b = value };
     static JSONObject Create(long value) { var o = new JSONObject(); o.SetNumber(value); return o; }
-    static JSONObject Create(double value) { var o = new JSONObject(); o.SetNumber(value); return o; }
 
     // ---- building ---------------------------------------------------------------------------
     public void AddField(string name, JSONObject obj)
@@ -142,11 +136,7 @@ public class JSONObject
     }
 
     public void AddField(string name, string val) => AddField(name, Create(val));
-    public void AddField(string name, bool val) => AddField(name, Create(val));
     public void AddField(string name, int val) => AddField(name, Create((long)val));
-    public void AddField(string name, long val) => AddField(name, Create(val));
-    public void AddField(string name, float val) => AddField(name, Create(Widen(val)));
-    public void AddField(string name, double val) => AddField(name, Create(val));
 
     public void Add(JSONObject obj)
     {
@@ -155,10 +145,6 @@ public class JSONObject
     }
 
     public void Add(string val) => Add(Create(val));
-    public void Add(bool val) => Add(Create(val));
-    public void Add(int val) => Add(Create((long)val));
-    public void Add(long val) => Add(Create(val));
-    public void Add(float val) => Add(Create(Widen(val)));
 
     public bool HasField(string name) => kind == Kind.OBJECT && keys.Contains(name);
 
@@ -182,13 +168,6 @@ public class JSONObject
             return index < 0 ? null : list[index];
         }
     }
-
-    public JSONObject this[int index]
-    {
-        get => list != null && index >= 0 && index < list.Count ? list[index] : null;
-    }
-
-    public int Count => list == null ? 0 : list.Count;
 
     // ---- writing ----------------------------------------------------------------------------
     /// <summary>Compact JSON text of the value.</summary>
@@ -235,9 +214,6 @@ public class JSONObject
                 break;
         }
     }
-
-    // 1.1f is written as 1.1, not as the double nearest to the float.
-    static double Widen(float value) => double.Parse(value.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
 
     static string FormatDouble(double value)
     {

@@ -1,5 +1,5 @@
-// Stand-in for Prime31's Google in-app billing plugin: billing is there, but every purchase answers unpaid
-// unless a test's own call approves it. Each answer arrives on the next frame, as the device's would.
+// Stand-in for Prime31's Google in-app billing plugin: billing is there, but every purchase answers unpaid.
+// Each answer arrives on the next frame, as the device's would.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -67,9 +67,7 @@ namespace Prime31
         internal static void BillingSupported() => Later(() => billingSupportedEvent?.Invoke());
         internal static void QueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) =>
             Later(() => queryInventorySucceededEvent?.Invoke(purchases, skus));
-        internal static void PurchaseSucceeded(GooglePurchase purchase) => Later(() => purchaseSucceededEvent?.Invoke(purchase));
         internal static void PurchaseFailed(string error, int response) => Later(() => purchaseFailedEvent?.Invoke(error, response));
-        internal static void ConsumeSucceeded(GooglePurchase purchase) => Later(() => consumePurchaseSucceededEvent?.Invoke(purchase));
         internal static void ConsumeFailed(string error) => Later(() => consumePurchaseFailedEvent?.Invoke(error));
     }
 
@@ -80,13 +78,6 @@ namespace Prime31
 
         /// <summary>The response code of a purchase that was not paid: the user cancelled.</summary>
         const int UserCancelled = -1005;
-
-        static bool approveNext;
-        static int orders;
-        static readonly Dictionary<string, GooglePurchase> owned = new Dictionary<string, GooglePurchase>();
-
-        /// <summary>For tests only: the next purchaseProduct succeeds, with a purchase of that sku.</summary>
-        public static void TestApproveNextPurchase() => approveNext = true;
 
         /// <summary>The service is there: billingSupportedEvent follows.</summary>
         public static void init(string publicKey)
@@ -104,37 +95,18 @@ namespace Prime31
             GoogleIABManager.QueryInventorySucceeded(new List<GooglePurchase>(), new List<GoogleSkuInfo>());
         }
 
-        /// <summary>Unpaid: purchaseFailedEvent (user cancelled), unless a test approved this purchase.</summary>
+        /// <summary>Unpaid: purchaseFailedEvent (user cancelled).</summary>
         public static void purchaseProduct(string sku)
         {
             Calls.Add("purchaseProduct(" + sku + ")");
-            if (!approveNext)
-            {
-                GoogleIABManager.PurchaseFailed("User canceled. (response: " + UserCancelled + ":User cancelled)", UserCancelled);
-                return;
-            }
-            approveNext = false;
-            orders++;
-            var purchase = new GooglePurchase
-            {
-                orderId = "GPA.0000-0000-0000-" + orders.ToString("00000"),
-                packageName = Application.identifier,
-                productId = sku,
-                purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-                purchaseState = GooglePurchase.GooglePurchaseState.Purchased,
-                purchaseToken = Guid.NewGuid().ToString("N"),
-                signature = string.Empty,
-            };
-            owned[sku] = purchase;
-            GoogleIABManager.PurchaseSucceeded(purchase);
+            GoogleIABManager.PurchaseFailed("User canceled. (response: " + UserCancelled + ":User cancelled)", UserCancelled);
         }
 
-        /// <summary>Consumes an owned purchase of the sku; with none, consumePurchaseFailedEvent follows.</summary>
+        /// <summary>Nothing is ever bought, so nothing is owned: consumePurchaseFailedEvent follows.</summary>
         public static void consumeProduct(string sku)
         {
             Calls.Add("consumeProduct(" + sku + ")");
-            if (sku != null && owned.Remove(sku, out GooglePurchase purchase)) GoogleIABManager.ConsumeSucceeded(purchase);
-            else GoogleIABManager.ConsumeFailed("Item not owned: " + sku);
+            GoogleIABManager.ConsumeFailed("Item not owned: " + sku);
         }
     }
 

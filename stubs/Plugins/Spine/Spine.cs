@@ -18,8 +18,6 @@ namespace Spine
 
     public class TrackEntry
     {
-        internal int trackIndex;
-        internal string animationName;
         internal bool loop;
         internal int startFrame;
     }
@@ -41,7 +39,7 @@ namespace Spine
                 tracks.Remove(trackIndex);
                 End?.Invoke(previous);
             }
-            var entry = new TrackEntry { trackIndex = trackIndex, animationName = animationName, loop = loop, startFrame = Time.frameCount };
+            var entry = new TrackEntry { loop = loop, startFrame = Time.frameCount };
             tracks[trackIndex] = entry;
             Start?.Invoke(entry);
             return entry;

@@ -12,7 +12,6 @@ namespace frame8.ScrollRectItemsAdapter.Util.GridView
     {
         /// <summary>Where the cells go. Empty: the ScrollRect's content, else the adapter's own transform.</summary>
         public RectTransform content;
-        public RectTransform viewport;
         /// <summary>The template that each cell is instantiated from.</summary>
         public RectTransform cellPrefab;
     }
@@ -55,8 +54,6 @@ namespace frame8.ScrollRectItemsAdapter.Util.GridView
         protected int _CellsCount;
 
         readonly List<TCellVH> cells = new List<TCellVH>();
-
-        public TParams Parameters { get { InitParams(); return _Params; } }
 
         protected virtual void Awake() => InitParams();
 
