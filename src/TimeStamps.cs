@@ -141,7 +141,7 @@ public class TimeStamps
         string persistentDataPath = Application.persistentDataPath;
 
 		bool isTeamDirectoryEmpty = true;
-		if (Directory.Exists(logoImagesPath))
+		if (!Directory.Exists(logoImagesPath))
 		{
 			DirectoryInfo teamsCachePath = Directory.CreateDirectory(logoImagesPath);
 			FileInfo[] teamsCacheFiles = teamsCachePath.GetFiles();
