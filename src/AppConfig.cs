@@ -46,6 +46,7 @@ public class AppConfig : ScriptableObject
 	public string remoteNotificationURL;
 	public string remoteTicketURL;
 	public string connectivityCheckURL;
+	public string newsFeedURL;
 	public string contactEmailURL;
 	public string faqURL;
 	public string privacyPolicyURL;

@@ -87,6 +87,7 @@ public class DeepLinkManager  {
 			break;
 		case "contest_Start":
 		if (GameManager.getInstance ().IsRegisteredUser ()) {
+			sceneType = SceneType.ProfileScene;
 			CreateScreen (notificationOthers.contestId,0);
 		}
 			break;
@@ -95,6 +96,7 @@ public class DeepLinkManager  {
 		case "game_Completed":
 
 		if (GameManager.getInstance ().IsRegisteredUser ()) {
+			sceneType = SceneType.ProfileScene;
 			CreateScreen (notificationOthers.contestId,2);
 		}
 			break;

@@ -46,7 +46,7 @@ public class InboxView : EldalixBase
         {
             tabValue = (int)sceneData.data["loadTab"];
         }
-			newsFeed.SetActive (true);
+		if (tabValue == 1) OnNewsFeedAction (); else OnAlertAction ();
 		SceneHandler.OnSceneLoaded();
 
 	}

@@ -30,7 +30,7 @@ public class NewsFeedViewController : PaniniBase, ISelectCell
 
     List<RssParser> rssReaders;
 
-    public string feedUrl = "http://news.sportsfeed.example/feed";
+    public string feedUrl;
 
     int limit = 10;
     public int maxPageCount = 5;
@@ -57,6 +57,7 @@ public class NewsFeedViewController : PaniniBase, ISelectCell
     {
         base.Start();
         this.SceneHandler = this.SceneHandler;
+        if (string.IsNullOrEmpty(feedUrl)) feedUrl = AppConfig.Instance.newsFeedURL;
         GameManager.getInstance().startLoadingSpinner(this.SceneHandler.topCanvas.transform);
         // Must exist before LoadData runs, because LoadMoreAction appends to it.
         rssReaders = new List<RssParser>();
