@@ -419,8 +419,8 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts the VIP countdown up to expireTime (the server time, in seconds, at which the bought
-	/// VIP ends); with none, the VIP state is fetched.
+	/// Starts the VIP countdown for expireTime (the bought VIP span, in seconds, from now); with
+	/// none, the VIP state is fetched.
 	/// </summary>
 	public void EnableVIP (bool isIAP, int expireTime)
 	{
@@ -429,7 +429,7 @@ public class GameManager : MonoBehaviour
 			return;
 		}
 		UserVIPResponseData vip = new UserVIPResponseData ();
-		vip.exp_at = expireTime;
+		vip.exp_at = apiHandler.GetCurrentTimeStamp () + expireTime;
 		vipManager.StartVIP (vip.RemainingTime (apiHandler.GetCurrentTimeStamp ()));
 	}
 

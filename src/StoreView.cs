@@ -769,6 +769,8 @@ public class StoreView : PaniniBase
             float pos = allTabs[type].transform.localPosition.x;
             DOTween.Init();
             tabSelectionTrans.DOAnchorPosX(pos, 0.2f);
+            // The selected tab's table shows its list.
+            Invoke("RefreshTableView", Time.deltaTime);
         }
 
     }

@@ -150,8 +150,11 @@ public class VIPData
     public bool isHighlight;
 }
 
+/// <summary>
+/// An in-app product as the store's bundle list sends it: the billing product's fields.
+/// </summary>
 [Serializable]
-public class IAPBundle
+public class IAPBundle : InAppPurchaseModel
 {
 }
 

@@ -53,8 +53,8 @@ namespace Game.Tests
             WaitForScene(target);
         }
 
-        /// <summary>A game run of a player with a saved token, on the server stand-in's sample data.</summary>
-        public static GameRun SignedIn() => new GameRun(SampleData, () =>
+        /// <summary>A game run of a player with a saved token, on the server stand-in's sample data (or the given data).</summary>
+        public static GameRun SignedIn(string serverData = null) => new GameRun(serverData ?? SampleData, () =>
             FileEncryptor.Write(AppConfig.Instance.TokenPath, JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = true })));
 
         /// <summary>Makes a call whose answer comes to a callback, and runs frames until it has come.</summary>

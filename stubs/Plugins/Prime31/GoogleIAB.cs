@@ -1,5 +1,6 @@
-// Stand-in for Prime31's Google in-app billing plugin: billing is there, but every purchase answers unpaid.
-// Each answer arrives on the next frame, as the device's would.
+// Stand-in for Prime31's Google in-app billing plugin: billing is there, but every purchase answers unpaid,
+// unless a test's own call (PayNextPurchase) pays for the next one. Each answer arrives on the next frame, as
+// the device's would.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -68,6 +69,8 @@ namespace Prime31
         internal static void QueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) =>
             Later(() => queryInventorySucceededEvent?.Invoke(purchases, skus));
         internal static void PurchaseFailed(string error, int response) => Later(() => purchaseFailedEvent?.Invoke(error, response));
+        internal static void PurchaseSucceeded(GooglePurchase purchase) => Later(() => purchaseSucceededEvent?.Invoke(purchase));
+        internal static void ConsumeSucceeded(GooglePurchase purchase) => Later(() => consumePurchaseSucceededEvent?.Invoke(purchase));
         internal static void ConsumeFailed(string error) => Later(() => consumePurchaseFailedEvent?.Invoke(error));
     }
 
@@ -78,6 +81,16 @@ namespace Prime31
 
         /// <summary>The response code of a purchase that was not paid: the user cancelled.</summary>
         const int UserCancelled = -1005;
+
+        /// <summary>The package that a receipt names.</summary>
+        public const string PackageName = "com.example.cards";
+
+        static bool payNext;
+        /// <summary>Bought and not consumed yet, by product id.</summary>
+        static readonly Dictionary<string, GooglePurchase> owned = new Dictionary<string, GooglePurchase>();
+
+        /// <summary>For a test's own use only: the next purchase is paid, and answers with a receipt.</summary>
+        public static void PayNextPurchase() => payNext = true;
 
         /// <summary>The service is there: billingSupportedEvent follows.</summary>
         public static void init(string publicKey)
@@ -95,18 +108,38 @@ namespace Prime31
             GoogleIABManager.QueryInventorySucceeded(new List<GooglePurchase>(), new List<GoogleSkuInfo>());
         }
 
-        /// <summary>Unpaid: purchaseFailedEvent (user cancelled).</summary>
+        /// <summary>Unpaid: purchaseFailedEvent (user cancelled). Paid (after PayNextPurchase): the product is
+        /// owned and purchaseSucceededEvent brings its receipt.</summary>
         public static void purchaseProduct(string sku)
         {
             Calls.Add("purchaseProduct(" + sku + ")");
-            GoogleIABManager.PurchaseFailed("User canceled. (response: " + UserCancelled + ":User cancelled)", UserCancelled);
+            if (!payNext)
+            {
+                GoogleIABManager.PurchaseFailed("User canceled. (response: " + UserCancelled + ":User cancelled)", UserCancelled);
+                return;
+            }
+            payNext = false;
+            string token = Guid.NewGuid().ToString("N");
+            var purchase = new GooglePurchase
+            {
+                orderId = "GPA." + token.Substring(0, 16),
+                packageName = PackageName,
+                productId = sku,
+                purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                purchaseState = GooglePurchase.GooglePurchaseState.Purchased,
+                purchaseToken = token,
+                signature = Convert.ToBase64String(Guid.NewGuid().ToByteArray()),
+            };
+            owned[sku] = purchase;
+            GoogleIABManager.PurchaseSucceeded(purchase);
         }
 
-        /// <summary>Nothing is ever bought, so nothing is owned: consumePurchaseFailedEvent follows.</summary>
+        /// <summary>An owned product is used up (consumePurchaseSucceededEvent); any other fails.</summary>
         public static void consumeProduct(string sku)
         {
             Calls.Add("consumeProduct(" + sku + ")");
-            GoogleIABManager.ConsumeFailed("Item not owned: " + sku);
+            if (owned.Remove(sku, out GooglePurchase purchase)) GoogleIABManager.ConsumeSucceeded(purchase);
+            else GoogleIABManager.ConsumeFailed("Item not owned: " + sku);
         }
     }
 
