@@ -30,12 +30,13 @@ public class GameManager : MonoBehaviour
 	AchievementController _achievementController;
 
 	/// <summary>
-	/// Made on first use, which starts the fetch of the achievements.
+	/// Made on first use, which starts the fetch of the achievements; its cell is the AchievementCell prefab.
 	/// </summary>
 	public AchievementController achievementController {
 		get {
 			if (_achievementController == null) {
 				_achievementController = new AchievementController (this);
+				_achievementController.achiementCellObject = Resources.Load<GameObject> ("Prefabs/User_Profile/AchievementCell");
 			}
 			return _achievementController;
 		}

@@ -87,10 +87,13 @@ namespace Start
         }
 
         /// <summary>Invokes a public method on the active component of a class, as a button the scene wires up would.</summary>
-        public object Call(string className, string method, params string[] args)
+        public object Call(string className, string method, params string[] args) => CallAt(null, className, method, args);
+
+        /// <summary>The same on the component of that class at PATH (one cell of a list); all objects when the path is null.</summary>
+        public object CallAt(string path, string className, string method, params string[] args)
         {
             Type type = Resources.FindType(className) ?? throw new ArgumentException("no class " + className);
-            var target = UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + className);
+            var target = (path == null ? UnityEngine.Object.FindObjectOfType(type) : Find(path).GetComponent(type)) ?? throw new ArgumentException("no active " + className);
             var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
                 ?? throw new ArgumentException("no public " + className + "." + method + " with " + args.Length + " arguments");
@@ -101,6 +104,9 @@ namespace Start
         static object Convert(string value, Type type)
         {
             if (type == typeof(string)) return value;
+            // An object argument that the scene wires (a toggle, a tab's page) is given by its PATH.
+            if (type == typeof(GameObject)) return Find(value);
+            if (typeof(Component).IsAssignableFrom(type)) return Find(value).GetComponent(type);
             if (type.IsEnum) return Enum.Parse(type, value, true);
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
@@ -135,8 +141,9 @@ namespace Start
                 case "call":
                     {
                         string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                        string[] target = a[0].Split('.');
-                        object result = Call(target[0], target[1], a.Skip(1).ToArray());
+                        int slash = a[0].LastIndexOf('/');
+                        string[] target = a[0].Substring(slash + 1).Split('.');
+                        object result = CallAt(slash < 0 ? null : a[0].Substring(0, slash), target[0], target[1], a.Skip(1).ToArray());
                         Frames(1);
                         return result == null ? "" : result.ToString();
                     }

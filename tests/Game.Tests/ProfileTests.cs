@@ -1,0 +1,87 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The player's own pages: My status (the Profile scene) and the Settings scene, driven from the start.</summary>
+    public class ProfileTests
+    {
+        const string Profile = "Canvas/mainCanvas/ProfilePanel(Clone)";
+
+        /// <summary>A signed-in player who opened a side menu row (1 My status, 13 Settings) from Home.</summary>
+        static GameRun Open(int row, string scene, string data = null)
+        {
+            var run = GameRun.SignedIn(data);
+            run.FinishTransition("HomeScene");
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("call SideMenuPanel.TapAction " + row);
+            run.FinishTransition(scene);
+            run.Phone.Wait(2f);
+            return run;
+        }
+
+        [Fact]
+        public void MyStatusShowsTheStatsLevelBarTeamCollectionsAndTheClaimableAchievement()
+        {
+            using var run = Open(1, "ProfileScene");
+            string dump = run.Phone.Dump(Profile);
+            Assert.Contains("/playerNameText \"ROOKIERUNNER\"", dump);
+            Assert.Contains("/coinsCountText \"1550\"", dump);
+            Assert.Contains("/xpCountText \"2150\"", dump);
+            Assert.Contains("/levelNumber \"7\"", dump);
+            Assert.Contains("/teamNameText \"HARBOR CITY GULLS\"", dump);
+            Assert.Contains("/collectionCellName \"BASE SET\"", dump);
+            Assert.Contains("/collectionPercentage \"14%\"", dump);
+            Assert.Contains("/achievementCellTrans/AchievementCell(Clone)/title \"TRADER\"", dump);
+            var bar = Object.FindObjectOfType<ProfileView>().levelProgressBar;
+            Assert.Equal(2150f / 2800f, bar.fillAmount, 3);
+            Assert.True(ColorUtility.TryParseHtmlString("#673AB7", out Color level7));
+            Assert.Equal(level7, bar.color);
+
+            var titles = SeeAllAchievements(run).Select(c => c.title.text);
+            Assert.Equal(new[] { "TRADER", "PACK OPENER", "DAILY VISITOR", "SOCIAL STAR" }, titles);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        /// <summary>The achievements list opened from My status, one cell an achievement.</summary>
+        static AchievementCell[] SeeAllAchievements(GameRun run)
+        {
+            run.Phone.Execute("call ProfileView.OnSeeAllTapAction");
+            run.Phone.Wait(1f);
+            return Object.FindObjectOfType<AchievementsViewController>().content.GetComponentsInChildren<AchievementCell>();
+        }
+
+        [Fact]
+        public void ClaimingFinishedTiersSendsEachClaimAndAddsItsCoinsAndXp()
+        {
+            using var run = Open(1, "ProfileScene");
+            var cells = SeeAllAchievements(run);
+            cells[0].OnClaimAction();   // Trader: 5 trades done, 150 coins
+            run.Phone.Wait(1f);
+            cells[1].OnClaimAction();   // Pack Opener: 25 packs done, 250 XP
+            run.Phone.Wait(1f);
+
+            var claims = run.Server.Requests.Where(r => r.Path == "/users/v2/user/achievements/claim").Select(r => r.Body).ToArray();
+            Assert.Equal(new[] { "{\"attributes\":{\"count\":5,\"activity_key\":\"Trades\"}}", "{\"attributes\":{\"count\":25,\"activity_key\":\"open_packs\"}}" }, claims);
+            string dump = run.Phone.Dump(Profile);
+            Assert.Contains("/coinsCountText \"1700\"", dump);
+            Assert.Contains("/xpCountText \"2400\"", dump);
+            Assert.False(cells[0].claimButton.interactable);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void AnUnfinishedTierCannotBeClaimed()
+        {
+            using var run = Open(1, "ProfileScene");
+            var dailyVisitor = SeeAllAchievements(run)[2];
+            Assert.False(dailyVisitor.claimButton.interactable);
+            dailyVisitor.OnClaimAction();
+            run.Phone.Wait(1f);
+            Assert.False(run.Requested("POST", "/users/v2/user/achievements/claim"));
+            Assert.Contains("/coinsCountText \"1550\"", run.Phone.Dump(Profile));
+        }
+    }
+}
