@@ -102,7 +102,7 @@ namespace Game.Tests
             using var run = AtHome();
             UIManager.Instance.CreateSubScreen("Prefabs/Views/AchievementsPanel");
             UIManager.Instance.alertViewController.CreateAlert("Note", "text", AlertType.Information, null);
-            run.Phone.Frames(1);
+            run.Phone.Wait(1f); // the achievements load (Back waits while the spinner runs)
 
             run.Phone.Back();
             Assert.Null(UIManager.Instance.alertViewController.CurrentAlertView);
