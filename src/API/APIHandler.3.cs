@@ -160,11 +160,11 @@ namespace API
 
                         // The saved model is read back and only its token field is replaced, so
                         // refreshToken and any other stored fields are written back unchanged.
-                        string readText = File.ReadAllText(jsonFilePath);
+                        string readText = FileEncryptor.Read(jsonFilePath);
                         _RefreshTokenModel = JsonUtility.FromJson<TokenModel>(readText);
                         _RefreshTokenModel.token = authToken;
                         string writeText = JsonUtility.ToJson(_RefreshTokenModel);
-                        File.WriteAllText(jsonFilePath, writeText);
+                        FileEncryptor.Write(jsonFilePath, writeText);
                     }
                     else if (_RefreshTokenResponse.status.Equals(400))
                     {

@@ -38,7 +38,7 @@ public class UserDetailsResponseModel
 	/// When the player joined (server seconds, as text); user lists page from the last one's.
 	/// </summary>
 	public string created_date_time;
-	public Score score;
+	public Score score = new Score();
 	public Combo combo;
 
 	/// <summary>

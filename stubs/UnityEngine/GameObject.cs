@@ -104,7 +104,14 @@ namespace UnityEngine
             foreach (var c in components)
                 if (!IsNull(c) && type.IsInstanceOfType(c)) return c;
             if (isPlaceholder && !destroyed && Placeholders.CanBlank(type))
-                return AddComponent(type);
+            {
+                // A blank of a game class's base (a table's cell template) stood for the prefab's one
+                // component of the class asked for: the new blank takes over the values set on it.
+                var baseBlank = components.FirstOrDefault(c => !IsNull(c) && type.IsSubclassOf(c.GetType()) && c.GetType().Assembly != typeof(Object).Assembly);
+                var added = AddComponent(type);
+                if (baseBlank != null) Placeholders.CopyFields(baseBlank, added);
+                return added;
+            }
             return null;
         }
         public T[] GetComponents<T>() => components.Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();

@@ -34,6 +34,14 @@ namespace UnityEngine
             return go.AddComponent(type);
         }
 
+        /// <summary>Copies the fields that a component's class and its bases (below MonoBehaviour) declare.</summary>
+        internal static void CopyFields(Component from, Component to)
+        {
+            for (Type t = from.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(to, f.GetValue(from));
+        }
+
         /// <summary>Fills the null serialized fields of a scene's or prefab's component.</summary>
         public static void Fill(Component c)
         {
