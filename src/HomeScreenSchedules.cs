@@ -17,7 +17,10 @@ public class HomeScreenSchedules : MonoBehaviour
 
     private void OnEnable()
     {
-
+        // Each showing fills the slots anew from the server's schedule.
+        firstSchedule.SetActive(false);
+        SecondSchedule.SetActive(false);
+        getAllSchedules();
     }
 
     void getAllSchedules()

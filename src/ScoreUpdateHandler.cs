@@ -93,9 +93,9 @@ public class ScoreUpdateHandler : MonoBehaviour
 
     private void UpdateXP(int value)
     {
-        // This adds the delta to the XP read on enable. For example, 120 + 30 = 150, and with
-        // end_xp 300 the fill is 0.5.
-        currentXP_Value += value;
+        // value is the player's XP total (AddLocalUserScore raises the running total). For
+        // example, 150 with end_xp 300 fills half the bar.
+        currentXP_Value = value;
         if (nextLevelDetails != null)
         {
             xpFillAmount.fillAmount = (float)currentXP_Value / (float)nextLevelDetails.end_xp;

@@ -25,9 +25,8 @@ public class VIPBannerTimerView : MonoBehaviour
         int m = vipManager.minutes;
         int s = vipManager.seconds;
 
-        // Under a day it shows hh:mm:ss, e.g. 5, 3, 9 gives 05:03:09. From 24 hours on, 50 hours
-        // gives " 2 D 2H", but 49 hours leaves only one hour, so the localized Days text shows
-        // instead.
+        // Under a day it shows hh:mm:ss, e.g. 5, 3, 9 gives 05:03:09. From 24 hours on, 49 hours
+        // gives " 2 D 1H", and 48 hours the localized Days text.
         if (h < 24)
         {
             timerText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", h, m, s);
@@ -39,14 +38,14 @@ public class VIPBannerTimerView : MonoBehaviour
             
             if (day > 1)
             {
-                if (hour > 1)
+                if (hour > 0)
                     timerText.text = " "+day+" D "+hour+"H";
                 else
                     timerText.text = " " + day + " "+LocalizationManager.Instance.GetText("Days");                
             }
             else if (day == 1)
             {
-                if (hour > 1)
+                if (hour > 0)
                     timerText.text = " " + day + " D " + hour + "H";
                 else
                     timerText.text = " " + day + " DAY";
@@ -77,14 +76,14 @@ public class VIPBannerTimerView : MonoBehaviour
             int hour = h % 24;
             if (day > 1)
             {
-                if (hour > 1)
+                if (hour > 0)
                     timerText.text = " " + day + " D " + hour + "H";
                 else
                     timerText.text = " " + day + " "+ LocalizationManager.Instance.GetText("Days");
             }
             else if (day == 1)
             {
-                if (hour > 1)
+                if (hour > 0)
                     timerText.text = " " + day + " D " + hour + "H";
                 else
                     timerText.text = " " + day + " DAY";

@@ -1075,6 +1075,7 @@ namespace API
     /// <summary>
     /// JsonUtility matches fields by exact name, so these field names must equal the server's keys.
     /// </summary>
+    [Serializable]
     public class DailyRewardsResponseModel
     {
         public int status;
@@ -1087,6 +1088,7 @@ namespace API
         public string timestamp;
         public DailyRewardsResponseModel() { }
     }
+    [Serializable]
     public class DailyRewardsDataModel
     {
         public int rwrd;

@@ -56,11 +56,22 @@ public class RemainingHours
     {
     }
 
+    /// <summary>
+    /// A waiting reward comes with the next day, which begins at the player's midnight (the claim
+    /// sends the player's time zone): the time left is the time until then.
+    /// </summary>
     public RemainingHours(bool isAvailable, bool isClaimOn, bool isWaiting)
     {
         this.isAvailable = isAvailable;
         this.isClaimOn = isClaimOn;
         this.isWaiting = isWaiting;
+        if (isWaiting)
+        {
+            int seconds = (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;
+            h = seconds / 3600;
+            m = (seconds % 3600) / 60;
+            s = seconds % 60;
+        }
     }
 }
 

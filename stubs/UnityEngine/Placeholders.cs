@@ -94,8 +94,13 @@ namespace UnityEngine
         static Type ElementType(Type type) =>
             type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 
+        /// <summary>While a prefab loads: its fields that hold the object of another field.</summary>
+        internal static Dictionary<string, string> SameObject;
+
         static object BlankObject(Type type, string name, Transform owner)
         {
+            if (SameObject != null && SameObject.TryGetValue(name, out var other) && owner.FindExisting(other) is Transform same)
+                return type == typeof(GameObject) ? same.gameObject : typeof(Transform).IsAssignableFrom(type) ? same : same.gameObject.GetComponent(type);
             if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, true, owner, true);
             if (type == typeof(Transform) || type == typeof(RectTransform)) return new GameObject(name, true, owner, true).transform;
             if (typeof(Component).IsAssignableFrom(type))

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Resources and its asset types. Resources reads src/Assets/Resources, copied
-// beside the build: a prefab is a text file naming its root's component classes, one a line; a
+// beside the build: a prefab is a text file naming its root's component classes, one a line (and
+// "a = b" lines for two fields that hold one object); a
 // ScriptableObject asset is JSON of its fields; a TextAsset is any other file. Art is not on these
 // machines: a sprite, texture, sound, video or missing prefab gives a blank placeholder.
 using System;
@@ -143,9 +144,12 @@ namespace UnityEngine
                 var go = new GameObject(Path.GetFileName(path), true, null, true);
                 if (file != null)
                 {
+                    // A line "a = b" wires the root's field a to the object of its field b, as the prefab held one object for both.
+                    Placeholders.SameObject = File.ReadAllLines(file).Where(l => l.Contains('=') && !l.TrimStart().StartsWith("#"))
+                        .ToDictionary(l => l.Split('=')[0].Trim(), l => l.Split('=')[1].Trim());
                     foreach (var line in File.ReadAllLines(file))
                     {
-                        if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
+                        if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#") || line.Contains('=')) continue;
                         Type t = FindType(line);
                         if (t == null) { Debug.LogError("Prefab " + path + ": no class " + line.Trim()); continue; }
                         go.AddComponent(t);
@@ -153,7 +157,7 @@ namespace UnityEngine
                 }
                 return go;
             }
-            finally { loadingAsset = wasLoading; }
+            finally { loadingAsset = wasLoading; Placeholders.SameObject = null; }
         }
 
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
