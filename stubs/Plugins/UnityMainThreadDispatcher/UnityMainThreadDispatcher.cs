@@ -63,6 +63,9 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 
     void OnDestroy()
     {
-        if (instance == this) instance = null;
+        if (instance != this) return;
+        instance = null;
+        // The actions still queued go with the game's dispatcher: the next run starts with none.
+        lock (queue) queue.Clear();
     }
 }
