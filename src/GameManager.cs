@@ -199,11 +199,12 @@ public class GameManager : MonoBehaviour
 
 	/// <summary>
 	/// Ends the launch: a player with a saved token goes to the Home scene, a new one to the Login
-	/// scene.
+	/// scene. Push deep links are followed from then on.
 	/// </summary>
 	public void StartGame ()
 	{
 		IsGameLaunched = true;
+		deepLinkManager.IsInitialized = true;
 		if (File.Exists (AppConfig.Instance.TokenPath)) {
 			if (OnTokenReceived != null) {
 				OnTokenReceived ();

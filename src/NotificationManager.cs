@@ -172,10 +172,7 @@ public class NotificationManager : MonoBehaviour
     /// </summary>
     public void UploadDeviceTokenToServer()
     {
-        using (AndroidJavaClass obj = new AndroidJavaClass("com.paninidigitalinc.fifatrader.push.MyFirebaseInstanceIDService"))
-        {
-            deviceToken = obj.CallStatic<string>("getToken");
-        }
+        deviceToken = PaniniBlitzPushPlugin.GetPushToken();
 
         if (string.IsNullOrEmpty(deviceToken))
         {

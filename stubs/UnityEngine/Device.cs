@@ -1,6 +1,6 @@
 // Stand-in for Unity's input and device types (Input, Touch, TouchScreenKeyboard, ScreenCapture,
 // WebCamTexture, AndroidJavaClass/Object): plain stand-ins that answer with this machine's values
-// where there are any, or do nothing. There is no input unless the host queues a key press.
+// where there are any (and with the push token the phone was given, StandIn.Firebase), or do nothing. There is no input unless the host queues a key press.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -204,8 +204,10 @@ namespace UnityEngine
                 if (member == "getCountry")
                     return (T)(object)Country(culture);
             }
+            if (className == StandIn.Firebase.InstanceIdClass && member == "getToken" && typeof(T) == typeof(string))
+                return (T)(object)StandIn.Firebase.Token;
             if (typeof(T) == typeof(AndroidJavaObject))
-                return (T)(object)new AndroidJavaObject(className == "java.util.Locale" && member == "getDefault" ? className : "", true);
+                return (T)(object)new AndroidJavaObject((className == "java.util.Locale" && member == "getDefault") || (className == StandIn.Firebase.InstanceIdClass && member == "getInstance") ? className : "", true);
             return default;
         }
 
@@ -220,5 +222,17 @@ namespace UnityEngine
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className, true) { }
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    /// <summary>The phone's push registration (Firebase Cloud Messaging): the token this install was given, which the
+    /// game reads through FirebaseInstanceId.getInstance().getToken(). A fresh one a run; the host may set another.</summary>
+    public static class Firebase
+    {
+        internal const string InstanceIdClass = "com.google.firebase.iid.FirebaseInstanceId";
+
+        public static string Token { get; set; } = Guid.NewGuid().ToString("N") + ":APA91b" + Guid.NewGuid().ToString("N");
     }
 }

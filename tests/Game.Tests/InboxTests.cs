@@ -1,5 +1,7 @@
 using System.Linq;
+using SendBird;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -77,6 +79,63 @@ namespace Game.Tests
             run.Phone.Execute("call NewsFeedCell.OnTapNewsFeed");
             Assert.Equal(run.Server.BaseUrl + "news/articles/1", Assert.Single(Application.OpenedUrls));
             Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void PushTokenIsUploadedAndRegisteredWithTheChatAndAPushFollowsItsLink()
+        {
+            using var run = new GameRun(GameRun.SampleData, () =>
+            {
+                ChatService.Reset();
+                FileEncryptor.Write(AppConfig.Instance.TokenPath, JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = true }));
+            });
+            run.FinishTransition("HomeScene");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("PUT", "/users/v2/user"), 5f));
+            var update = run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/users/v2/user");
+            Assert.Contains("\"device_token\":\"" + Firebase.Token + "\"", System.Net.WebUtility.UrlDecode(update.Body));
+            Assert.StartsWith("u_1", ChatService.UserOfPushToken(Firebase.Token));
+
+            run.Phone.Execute("call NotificationManager.onTokenRefresh fresh-token-2");
+            Assert.Equal("fresh-token-2", NotificationManager.Instance.deviceToken);
+
+            run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"BK_DATA\":{\"t\":\"store_coins\"}}");
+            Assert.Contains("SendPushPayload({\"t\":\"store_coins\"})", BrandKinesis.BrandKinesis.Calls);
+            run.FinishTransition("StoreScene");
+            Assert.Contains("StorePanel(Clone)/allTabs2 on", run.Phone.Dump());
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void EachLinkTypeOfAPushPayloadOpensItsSceneOnItsTab()
+        {
+            using var run = GameRun.SignedIn();
+            run.FinishTransition("HomeScene");
+            var links = new (string t, string scene, int tab)[]
+            {
+                ("trade_Request", "TradeScene", 3), ("follow", "SocialScene", 2), ("trade_Bid", "TradeScene", 3), ("friend", "SocialScene", 1),
+                ("trade_Success", "TradeScene", 3), ("store_packs", "StoreScene", 0), ("trade_Reject", "TradeScene", 3), ("store_boxes", "StoreScene", 1),
+                ("trade_Create", "TradeScene", 2), ("store_coins", "StoreScene", 2), ("trade_All", "TradeScene", 0), ("store_powerups", "StoreScene", 4),
+                ("trade_Mine", "TradeScene", 3), ("store_vip", "StoreScene", 3), ("trade_Feature", "TradeScene", 1), ("contest_Start", "ProfileScene", 0),
+                ("case_breaker_live", "CaseBreakerScene", 1), ("contest_Winner", "ProfileScene", 2), ("case_breaker_completed", "CaseBreakerScene", 2),
+                ("season_Winner", "ProfileScene", 2), ("case_breaker_active", "CaseBreakerScene", 0), ("game_Completed", "ProfileScene", 2),
+                ("case_breaker_help", "CaseBreakerScene", 3), ("season_Rewards", "ProfileScene", 0), ("packBattle", "PackwarScene", 3),
+                ("contest_Rewards", "ProfileScene", 0), ("stadium", "ArenaScene", 3), ("settings", "SettingsScene", 0), ("cardHunter", "CardHunterUnity", 3),
+                ("newsFeed", "InboxScene", 1),
+            };
+            var scenes = GameManager.getInstance().sceneController;
+            foreach (var (t, scene, tab) in links)
+            {
+                run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"t\":\"" + t + "\",\"tradeId\":\"trd_2001\",\"contestId\":\"c_2024_w1\"}");
+                Assert.True(scenes.Data?.data != null, t + " opened nothing");
+                Assert.Equal((scene, tab), (scenes.CurrentScene.ToString(), (int)scenes.Data.data["loadTab"]));
+                run.FinishTransition(scene);
+            }
+
+            run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"t\":\"url\",\"url\":\"http://127.0.0.1:5080/news/articles/3\"}");
+            Assert.Equal("http://127.0.0.1:5080/news/articles/3", Assert.Single(Application.OpenedUrls));
+            run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"t\":\"logout\"}");
+            run.FinishTransition("LoginScene");
+            Assert.False(System.IO.File.Exists(AppConfig.Instance.TokenPath));
         }
     }
 }

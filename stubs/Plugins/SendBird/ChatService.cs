@@ -1,7 +1,7 @@
 // Stand-in for the SendBird chat service itself: an in-memory service inside the process that holds
 // the users, the channels and their messages, and hands new messages to the client's channel
 // handlers. Every SDK callback runs before the call that caused it returns. The public members are
-// the host's hooks (tests): Reset, SetUser and ActAs.
+// the host's hooks (tests): Reset, SetUser, ActAs and UserOfPushToken.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,7 @@ namespace SendBird
 
         static readonly Dictionary<string, User> users = new Dictionary<string, User>();
         static readonly Dictionary<string, BaseChannel> channels = new Dictionary<string, BaseChannel>();
+        static readonly Dictionary<string, string> pushTokens = new Dictionary<string, string>();
         static readonly List<KeyValuePair<string, SendBirdClient.ChannelHandler>> handlers = new List<KeyValuePair<string, SendBirdClient.ChannelHandler>>();
         // The process's own connection, to which the channel handlers belong; and the session the
         // SDK calls act for (the connection, except inside ActAs).
@@ -33,6 +34,7 @@ namespace SendBird
         {
             users.Clear();
             channels.Clear();
+            pushTokens.Clear();
             handlers.Clear();
             connection = acting = new Session();
             messageSeq = groupSeq = lastCreatedAt = 0;
@@ -64,6 +66,11 @@ namespace SendBird
                 acting = saved;
             }
         }
+
+        /// <summary>The user for whom a push token was registered (the service pushes that user's messages to it), or null.</summary>
+        public static string UserOfPushToken(string token) => pushTokens.TryGetValue(token, out string userId) ? userId : null;
+
+        internal static void RegisterPushToken(string token) => pushTokens[token] = CurrentUser.UserId;
 
         // ---- the service ----------------------------------------------------------------------
         internal static User CurrentUser => acting.User;

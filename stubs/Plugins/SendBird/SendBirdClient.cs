@@ -54,6 +54,7 @@ namespace SendBird
                 ChatService.Callback(() => handler?.Invoke(PushTokenRegistrationStatus.ERROR, new SendBirdException("Invalid push token.")));
                 return;
             }
+            ChatService.RegisterPushToken(token);
             ChatService.Callback(() => handler?.Invoke(PushTokenRegistrationStatus.SUCCESS, null));
         }
     }
