@@ -132,7 +132,7 @@ public class NotificationManager : MonoBehaviour
 		CancelNotification(androidCoinsLocalnotificationID);
 
 		
-        AndroidNotificationConfiguration config = new AndroidNotificationConfiguration((long)(timeInSec / 2), title, message, "test");
+        AndroidNotificationConfiguration config = new AndroidNotificationConfiguration((long)timeInSec, title, message, "test");
 
         // The returned id is kept so the next call can cancel this notification.
         androidCoinsLocalnotificationID = EtceteraAndroid.scheduleNotification(config);

@@ -145,6 +145,8 @@ namespace Game.Tests
             Assert.True(System.TimeSpan.Parse(timer.text) < left, "no countdown");
             var notification = Prime31.EtceteraAndroid.Calls.Last(c => c.StartsWith("scheduleNotification("));
             Assert.Contains(LocalizationManager.Instance.GetText("DailyBonusAvailable"), notification);
+            long delay = long.Parse(notification.Substring("scheduleNotification(".Length).Split(',')[0]);
+            Assert.InRange(delay, left.TotalSeconds - 2, left.TotalSeconds + 2);
             Assert.Empty(run.Phone.Exceptions);
         }
 
