@@ -111,6 +111,8 @@ namespace Game.Tests
         {
             using var run = AtHome();
             Assert.Contains(Home + "titleText \"TRADE\"", run.Phone.Dump(Home.TrimEnd('/')));
+            // The carousel counts the player's power-up packs (3 + 2 in the server's reply).
+            Assert.Equal(5, GameManager.getInstance().inventoryPacksCount);
             var items = new[] { (0, "TradeScene"), (1, "PackwarScene"), (3, "SocialScene"), (2, "ProfileScene") };
             foreach (var (item, scene) in items)
             {
