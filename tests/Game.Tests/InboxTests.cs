@@ -102,6 +102,11 @@ namespace Game.Tests
             Assert.Contains("SendPushPayload({\"t\":\"store_coins\"})", BrandKinesis.BrandKinesis.Calls);
             run.FinishTransition("StoreScene");
             Assert.Contains("StorePanel(Clone)/allTabs2 on", run.Phone.Dump());
+
+            // The engagement service's in-app message, tapped: its deep link.
+            run.Phone.Execute("call UpshotCallback.performedAction {\"actitityType\":\"survey\",\"deepLink\":{\"t\":\"follow\",\"friend_id\":\"u_3\"}}");
+            run.FinishTransition("SocialScene");
+            Assert.Contains("SocialPanel(Clone)/tabs2 on", run.Phone.Dump());
             Assert.Empty(run.Phone.Exceptions);
         }
 
