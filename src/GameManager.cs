@@ -183,8 +183,8 @@ public class GameManager : MonoBehaviour
 
 	#region Launch
 	/// <summary>
-	/// Starts the launch: the scene controller, the data handler and the launch downloads (which
-	/// the launch scene's loading bar follows).
+	/// Starts the launch: the scene controller, the data handler, analytics and the launch downloads
+	/// (which the launch scene's loading bar follows).
 	/// </summary>
 	public void Initialize ()
 	{
@@ -192,6 +192,7 @@ public class GameManager : MonoBehaviour
 		dataHandler = new DataHandler (this);
 		deepLinkManager = new DeepLinkManager ();
 		requestHandler = new HTTPRequestHandler ();
+		AnalyticsManager.StartAnalyticsManager ();
 
 		dataHandler.timestamps = TimeStamps.Read ();
 		dataHandler.timestamps.GetLatestTimeStamps ();

@@ -62,7 +62,7 @@ public class NotificationManager : MonoBehaviour
 
 	/// <summary>
 	/// Defaults to off: a missing key is stored as 0 on the first read. Turning it on calls
-	/// RegisterDeviceForPushNotifications.
+	/// RegisterDeviceForPushNotifications; turning it off cancels the pending notifications.
 	/// </summary>
 	public bool IsNotificationEnabled
 	{
@@ -84,6 +84,7 @@ public class NotificationManager : MonoBehaviour
 			else
 			{
 				Barrier += Convert.ToInt32(1);
+				CancelAllNotifications();
 			}
 		}
 	}

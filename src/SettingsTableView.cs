@@ -198,14 +198,14 @@ public class SettingsTableView : MonoBehaviour {
 		if(toggle.isOn) {
 			toggle.GetComponentInChildren<Text>().color = Color.white;
 			if(notification_toggles[1].isOn) {
-				PlayerPrefs.SetInt("Notifications", 1);
+				NotificationManager.Instance.IsNotificationEnabled = true;
 				notification_toggles[1].GetComponent<Image>().sprite = left_onSprite;
 				notification_toggles[0].GetComponent<Image>().sprite = right_offSprite;
 				notification_toggles[0].GetComponentInChildren<Text>().color = blueColor;
-				// Enabling registers for push. Disabling only writes the preference.
+				// Enabling registers for push. Disabling cancels the pending notifications.
 				NotificationManager.Instance.RegisterDeviceForPushNotifications();
 			} else {
-				PlayerPrefs.SetInt("Notifications", 0);
+				NotificationManager.Instance.IsNotificationEnabled = false;
 				notification_toggles[1].GetComponent<Image>().sprite = left_offSprite;
 				notification_toggles[1].GetComponentInChildren<Text>().color = blueColor;
 				notification_toggles[0].GetComponent<Image>().sprite = right_onSprite;

@@ -1,4 +1,5 @@
 using System.Linq;
+using Prime31;
 using SendBird;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -78,6 +79,7 @@ namespace Game.Tests
 
             run.Phone.Execute("call NewsFeedCell.OnTapNewsFeed");
             Assert.Equal(run.Server.BaseUrl + "news/articles/1", Assert.Single(Application.OpenedUrls));
+            Assert.Contains("CreateEvent(ViewArticle, {\"ArticleName\":\"Week 1 packs land in the store\"})", BrandKinesis.BrandKinesis.Calls);
             Assert.Empty(run.Phone.Exceptions);
         }
 
@@ -141,6 +143,99 @@ namespace Game.Tests
             run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"t\":\"logout\"}");
             run.FinishTransition("LoginScene");
             Assert.False(System.IO.File.Exists(AppConfig.Instance.TokenPath));
+        }
+
+        [Fact]
+        public void DailyRewardReminderIsScheduledAtItsDelayAndSwitchingNotificationsOffCancelsIt()
+        {
+            using var run = GameRun.SignedIn();
+            run.FinishTransition("HomeScene");
+            EtceteraAndroid.Calls.Clear();
+            run.Phone.Execute("call RewardData.RewardsTapAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/inventory/user/rewards"), 5f));
+            run.Phone.Frames(2);
+            var wait = GameManager.getInstance().dailyRewardStatus.remainingTime;
+            long delay = System.Math.Max(10, wait.h * 3600 + wait.m * 60 + wait.s);
+            Assert.StartsWith("scheduleNotification(" + delay + ", " + LocalizationManager.Instance.GetText("DailyBonus") + ", ", EtceteraAndroid.Calls.Last());
+
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("call SideMenuPanel.TapAction 13");
+            run.FinishTransition("SettingsScene");
+            const string toggles = "Canvas/mainCanvas/SettingsPanel(Clone)/notification_toggles";
+            run.Phone.Execute("click " + toggles + "1");
+            run.Phone.Execute("call SettingsTableView.OnNotificationToggleAction " + toggles + "1");
+            Assert.True(NotificationManager.Instance.IsNotificationEnabled);
+            EtceteraAndroid.Calls.Clear();
+            run.Phone.Execute("click " + toggles + "1");
+            run.Phone.Execute("click " + toggles + "0");
+            run.Phone.Execute("call SettingsTableView.OnNotificationToggleAction " + toggles + "0");
+            Assert.False(NotificationManager.Instance.IsNotificationEnabled);
+            Assert.Equal(new[] { "cancelAllNotifications()" }, EtceteraAndroid.Calls);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        /// <summary>A new player's first start on a phone that holds no permission yet and answers its prompt as set.</summary>
+        static GameRun StartHoldingNoPermission(DevicePermissions.Answer prompt)
+        {
+            DevicePermissions.Setting = prompt;
+            var run = new GameRun(GameRun.SampleData);
+            run.Phone.Frames(2);
+            var launch = Object.FindObjectOfType<Videolaunch>();
+            Assert.True(launch.permissionHelper.gameObject.activeSelf && launch.permissionHelper.onPermissionDismiss != null, "no permission popup");
+            Assert.Empty(PermissionGranter.Calls);
+            return run;
+        }
+
+        [Fact]
+        public void StoragePermissionPopUpAsksTheDeviceAndItsGrantStartsTheGame()
+        {
+            PermissionGranter.Calls.Clear();
+            try
+            {
+                using var run = StartHoldingNoPermission(DevicePermissions.Answer.Ask);
+                Assert.False(run.Requested("GET", "/teams/mobile/teams"));
+                run.Phone.Execute("call PermissionHelper.OnClickAccept");
+                Assert.Equal(new[] { "WRITE_EXTERNAL_STORAGE" }, PermissionGranter.Calls);
+                run.FinishTransition("LoginScene");
+                Assert.True(run.Requested("GET", "/teams/mobile/teams"));
+                Assert.Empty(run.Phone.Exceptions);
+            }
+            finally { DevicePermissions.Setting = DevicePermissions.Answer.Granted; }
+        }
+
+        [Fact]
+        public void RefusedStoragePermissionShowsTheDeniedAlertAndTheGameDoesNotStart()
+        {
+            PermissionGranter.Calls.Clear();
+            try
+            {
+                using var run = StartHoldingNoPermission(DevicePermissions.Answer.Refuse);
+                run.Phone.Execute("call PermissionHelper.OnClickAccept");
+                Assert.Equal(new[] { "WRITE_EXTERNAL_STORAGE" }, PermissionGranter.Calls);
+                var launch = Object.FindObjectOfType<Videolaunch>();
+                Assert.False(launch.permissionHelper.gameObject.activeSelf);
+                Assert.True(launch.permissionDeniedAlertView.activeSelf);
+                run.Phone.Wait(3f);
+                Assert.Equal("Video", run.ActiveScene);
+                Assert.Empty(run.Server.Requests);
+            }
+            finally { DevicePermissions.Setting = DevicePermissions.Answer.Granted; }
+        }
+
+        [Fact]
+        public void AnalyticsStartAtLaunchAndRecordTheScreensAndThePlayer()
+        {
+            BrandKinesis.BrandKinesis.Calls.Clear();
+            using var run = GameRun.SignedIn();
+            run.FinishTransition("HomeScene");
+            Assert.Equal("StartBrandKinesisEngine()", BrandKinesis.BrandKinesis.Calls.First());
+            Assert.Contains("createPageViewEvent(HOME, {})", BrandKinesis.BrandKinesis.Calls);
+            Assert.True(run.Phone.WaitUntil(() => BrandKinesis.BrandKinesis.Calls.Any(c => c.StartsWith("SetUserInfo({\"appuID\":\"u_1\"")), 5f));
+
+            OpenInbox(run);
+            Assert.Contains("createPageViewEvent(INBOX, {})", BrandKinesis.BrandKinesis.Calls);
+            Assert.Contains("ShowActivity(-1, NewsFeed)", BrandKinesis.BrandKinesis.Calls);
+            Assert.Empty(run.Phone.Exceptions);
         }
     }
 }

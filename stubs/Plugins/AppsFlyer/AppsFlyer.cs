@@ -5,11 +5,14 @@ using Newtonsoft.Json;
 /// <summary>The callers outside AnalyticsManager name it with no using, so it is in the global namespace.</summary>
 public static class AppsFlyer
 {
-    /// <summary>One entry a tracked event: "name {json of the values}".</summary>
+    /// <summary>One entry a tracked event: "name {json of the values}"; each is also logged.</summary>
     public static readonly List<string> Calls = new List<string>();
 
-    public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues) =>
+    public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
+    {
         Calls.Add(eventName + " " + JsonConvert.SerializeObject(eventValues));
+        UnityEngine.Debug.Log("AppsFlyer.trackRichEvent " + Calls[Calls.Count - 1]);
+    }
 }
 
 namespace AppsFlyerSDK

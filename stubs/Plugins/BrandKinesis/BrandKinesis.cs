@@ -8,22 +8,28 @@ namespace BrandKinesis
         /// <summary>Shown activity types; the game only passes -1 (any).</summary>
         public enum ActivityType { }
 
-        /// <summary>What the game sent, one entry a call, e.g. "CreateEvent(TapOnFreeCoins, {})".</summary>
+        /// <summary>What the game sent, one entry a call, e.g. "CreateEvent(TapOnFreeCoins, {})"; each is also logged.</summary>
         public static readonly List<string> Calls = new List<string>();
 
-        public static void StartBrandKinesisEngine() => Calls.Add("StartBrandKinesisEngine()");
+        static void Record(string call)
+        {
+            Calls.Add(call);
+            UnityEngine.Debug.Log("BrandKinesis." + call);
+        }
 
-        public static void CreateEvent(string json, string eventName) => Calls.Add("CreateEvent(" + eventName + ", " + json + ")");
+        public static void StartBrandKinesisEngine() => Record("StartBrandKinesisEngine()");
 
-        public static void createPageViewEvent(string pageName, string json) => Calls.Add("createPageViewEvent(" + pageName + ", " + json + ")");
+        public static void CreateEvent(string json, string eventName) => Record("CreateEvent(" + eventName + ", " + json + ")");
 
-        public static void ShowActivity(ActivityType activityType, string tag) => Calls.Add("ShowActivity(" + (int)activityType + ", " + tag + ")");
+        public static void createPageViewEvent(string pageName, string json) => Record("createPageViewEvent(" + pageName + ", " + json + ")");
 
-        public static void SetUserInfo(string json) => Calls.Add("SetUserInfo(" + json + ")");
+        public static void ShowActivity(ActivityType activityType, string tag) => Record("ShowActivity(" + (int)activityType + ", " + tag + ")");
 
-        public static void Terminate() => Calls.Add("Terminate()");
+        public static void SetUserInfo(string json) => Record("SetUserInfo(" + json + ")");
 
-        public static void SendPushPayload(string json) => Calls.Add("SendPushPayload(" + json + ")");
+        public static void Terminate() => Record("Terminate()");
+
+        public static void SendPushPayload(string json) => Record("SendPushPayload(" + json + ")");
     }
 }
 

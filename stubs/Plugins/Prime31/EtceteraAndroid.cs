@@ -1,5 +1,5 @@
-// Stand-in for Prime31's Etcetera plugin for Android: a device with every permission granted that records
-// what it is asked to share and notify.
+// Stand-in for Prime31's Etcetera plugin for Android: a device whose permissions are DevicePermissions'
+// (all granted by default) and that records what it is asked to share and notify.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,31 +23,37 @@ namespace Prime31
 
     public static class EtceteraAndroid
     {
-        /// <summary>What the game asked of the device, one entry a call, e.g. "cancelNotification(1)".</summary>
+        /// <summary>What the game asked of the device, one entry a call, e.g. "cancelNotification(1)"; each is also logged.</summary>
         public static readonly List<string> Calls = new List<string>();
+
+        static void Record(string call)
+        {
+            Calls.Add(call);
+            Debug.Log("EtceteraAndroid." + call);
+        }
 
         static int lastNotificationId;
 
         public static bool checkSelfPermission(string permission)
         {
-            Calls.Add("checkSelfPermission(" + permission + ")");
-            return true;
+            Record("checkSelfPermission(" + permission + ")");
+            return DevicePermissions.IsGranted(permission);
         }
 
         public static void shareImageWithNativeShareIntent(string pathToImage, string text) =>
-            Calls.Add("shareImageWithNativeShareIntent(" + pathToImage + ", " + text + ")");
+            Record("shareImageWithNativeShareIntent(" + pathToImage + ", " + text + ")");
 
         /// <summary>Returns the new notification's id, for cancelNotification.</summary>
         public static int scheduleNotification(AndroidNotificationConfiguration config)
         {
             int id = ++lastNotificationId;
-            Calls.Add("scheduleNotification(" + config.secondsFromNow + ", " + config.title + ", " + config.subtitle + ", " + config.tickerText + ") -> " + id);
+            Record("scheduleNotification(" + config.secondsFromNow + ", " + config.title + ", " + config.subtitle + ", " + config.tickerText + ") -> " + id);
             return id;
         }
 
-        public static void cancelNotification(int notificationId) => Calls.Add("cancelNotification(" + notificationId + ")");
+        public static void cancelNotification(int notificationId) => Record("cancelNotification(" + notificationId + ")");
 
-        public static void cancelAllNotifications() => Calls.Add("cancelAllNotifications()");
+        public static void cancelAllNotifications() => Record("cancelAllNotifications()");
     }
 
     /// <summary>The base of Prime31's demo scripts.</summary>
