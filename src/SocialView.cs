@@ -18,6 +18,13 @@ public class SocialView : PaniniBase
 
     private GameObject shownTabView;
 
+    /// <summary>The content of each tab view, in SocialTab order.</summary>
+    private static readonly System.Type[] TabContent =
+    {
+        typeof(SocialUserTableView), typeof(SocialUserTableView), typeof(SocialUserTableView), typeof(SocialUserTableView),
+        typeof(ChatListViewController), typeof(CommunityChat),
+    };
+
     protected override void Start()
     {
         base.Start();
@@ -42,6 +49,16 @@ public class SocialView : PaniniBase
         for (int i = 0; i < tabViews.Count; i++)
         {
             tabViews[i].SetActive(false);
+        }
+        // Each tab view holds its content below it: a user list for each of the first four tabs, then
+        // the chat list and the forum. A user list lists the players of its own tab.
+        for (int i = 0; i < tabViews.Count && i < TabContent.Length; i++)
+        {
+            SocialUserTableView userList = tabViews[i].GetComponentInChildren(TabContent[i], true) as SocialUserTableView;
+            if (userList != null)
+            {
+                userList.currentTab = (SocialTab)i;
+            }
         }
         SelectTab(currentTab);
 

@@ -71,9 +71,10 @@ namespace Start
         {
             var go = Find(path);
             var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
-            var toggle = go.GetComponent<Toggle>();
+            // The components the object holds: a placeholder would answer GetComponent with a blank.
+            var toggle = go.GetComponents<Toggle>().FirstOrDefault();
             if (toggle != null) { toggle.OnPointerClick(data); return; }
-            var button = go.GetComponent<Button>() ?? throw new ArgumentException("no Button or Toggle at " + path);
+            var button = go.GetComponents<Button>().FirstOrDefault() ?? throw new ArgumentException("no Button or Toggle at " + path);
             button.OnPointerClick(data);
         }
 

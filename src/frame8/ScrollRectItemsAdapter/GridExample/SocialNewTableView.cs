@@ -66,6 +66,12 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
             }
             UserDetailsResponseModel user = Owner.items[viewsHolder.ItemIndex];
             int itemIndex = viewsHolder.ItemIndex;
+            viewsHolder.root.name = user.user_id;
+            if (viewsHolder.button != null)
+            {
+                viewsHolder.button.onClick.RemoveAllListeners();
+                viewsHolder.button.onClick.AddListener(() => OpenProfile(user));
+            }
 
             if (viewsHolder.nameText != null)
             {
@@ -87,6 +93,22 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
         }
 
         /// <summary>
+        /// Opens the user's profile over the list. Unfollowing a friend or a followed player there takes
+        /// them out of the Friends or Following list.
+        /// </summary>
+        private void OpenProfile(UserDetailsResponseModel user)
+        {
+            GameObject panel = UIManager.Instance.CreateSubScreen("Prefabs/User_Profile/FriendsProfileViewPanel", 2, null, true);
+            panel.GetComponent<OtherUserProfileView>().SetView(user, (bool isFollowing) =>
+            {
+                if (!isFollowing && Owner != null && (Owner.currentTab == SocialTab.Friends || Owner.currentTab == SocialTab.Following))
+                {
+                    Owner.RemoveUser(user.user_id);
+                }
+            });
+        }
+
+        /// <summary>
         /// Asks once each time the list reaches its bottom edge.
         /// </summary>
         private void OnScroll(Vector2 position)
@@ -101,16 +123,19 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
     }
 
     /// <summary>
-    /// One user's cell: the nickname (the NameText child of its views) and the profile picture (ProfileImage).
+    /// One user's cell: the nickname (the NameText child of its views), the profile picture (ProfileImage) and
+    /// the cell's button, which opens the user's profile.
     /// </summary>
     public class SocialUserViewsHolder : CellViewsHolder
     {
         public Text nameText;
         public Image profileImage;
+        public Button button;
 
         public override void CollectViews()
         {
             base.CollectViews();
+            button = root.GetComponent<Button>();
             Transform name = views.Find("NameText");
             Transform picture = views.Find("ProfileImage");
             nameText = name != null ? name.GetComponent<Text>() : null;
