@@ -77,6 +77,7 @@ public class AppConfig : ScriptableObject
 
 	public string ANDROID_PUBLIC_KEY;
 	public string googleTranslateAPIKey;
+	public string googleTranslateURL;
 	public string LOGO_IMAGES_FOLDER;
 
 	public string TokenPath { get { return SavedFile ("token" + Encrypted); } }

@@ -151,7 +151,7 @@ public class ChatCellSizeController : MonoBehaviour
     public IEnumerator Process(string targetLang, string sourceText)
     {
         var sourceLang = "auto";
-        string url = "https://translation.googleapis.com/language/translate/v2?q=" + Uri.EscapeDataString(sourceText ?? string.Empty) + "&target=" + targetLang + "&key=" + AppConfig.Instance.googleTranslateAPIKey;
+        string url = AppConfig.Instance.googleTranslateURL + "?q=" + Uri.EscapeDataString(sourceText ?? string.Empty) + "&target=" + targetLang + "&key=" + AppConfig.Instance.googleTranslateAPIKey;
 
         WWW www = new WWW(url);
         yield return www;

@@ -360,8 +360,8 @@ public class ChatListCell : TableViewCell
             unreadMsgCount.transform.parent.gameObject.SetActive(false);
         }
         // Only messages whose last sender is someone else are translated. The sender id is
-        // compared by the part before its first '_', so "abc_x" is compared as "abc".
-        if(!string.IsNullOrEmpty(dataModel.lastestChatSenderUserId) && !dataModel.lastestChatSenderUserId.Split('_')[0].Equals(details.user_id)) {
+        // compared with the player's chat id, the user id with "_fifa" appended.
+        if(!string.IsNullOrEmpty(dataModel.lastestChatSenderUserId) && !dataModel.lastestChatSenderUserId.Equals(details.user_id + "_fifa")) {
             StartCoroutine(Process(LocalizationManager.Instance.GetCurrentLanguage(), dataModel.lastMsg));
         }
     }
@@ -374,7 +374,7 @@ public class ChatListCell : TableViewCell
     {
         var sourceLang = "auto";
         // Only the message text is URL-escaped; targetLang is inserted as given.
-        string url = "https://translation.googleapis.com/language/translate/v2?q=" + Uri.EscapeDataString(sourceText ?? string.Empty) + "&target=" + targetLang + "&key=" + AppConfig.Instance.googleTranslateAPIKey;
+        string url = AppConfig.Instance.googleTranslateURL + "?q=" + Uri.EscapeDataString(sourceText ?? string.Empty) + "&target=" + targetLang + "&key=" + AppConfig.Instance.googleTranslateAPIKey;
 
         WWW www = new WWW(url);
         yield return www;

@@ -259,9 +259,9 @@ public class CommunityChat : MonoBehaviour
             GameManager.getInstance().startLoadingSpinner(UIManager.Instance.CurrentView.SceneHandler.topCanvas.transform);
             if (SendBirdClient.GetConnectionState() != SendBirdClient.ConnectionState.OPEN)
             {
-                // The SendBird user id is the app user id with "_nba" appended. GetForum strips
+                // The SendBird user id is the app user id with "_fifa" appended. GetForum strips
                 // that suffix to recognise the user's own messages.
-                SendBirdClient.Connect(userDetails.user_id + "_nba", delegate (User user, SendBirdException _e)
+                SendBirdClient.Connect(userDetails.user_id + "_fifa", delegate (User user, SendBirdException _e)
                 {
                     if (_e != null)
                     {
@@ -335,11 +335,11 @@ public class CommunityChat : MonoBehaviour
 
                             GameObject playerGameObject;
                             string userId = userMessage.Sender.UserId;
-                            // Removes the last four characters, e.g. "123_nba" becomes "123",
+                            // Removes the last five characters, e.g. "123_fifa" becomes "123",
                             // before comparing with the app user id.
-                            if (userId.Contains("_nba"))
+                            if (userId.Contains("_fifa"))
                             {
-                                userId = userId.Substring(0, userId.Length - 4);
+                                userId = userId.Substring(0, userId.Length - 5);
                             }
 
                             if (userId.Equals(userDetails.user_id))

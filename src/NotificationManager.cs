@@ -192,7 +192,7 @@ public class NotificationManager : MonoBehaviour
                 // not already connected.
                 if (SendBirdClient.GetConnectionState() != SendBirdClient.ConnectionState.OPEN)
                 {
-                    SendBirdClient.Connect((latestUserDetails.user_id + "_tormetro"), (User user, SendBirdException e) =>
+                    SendBirdClient.Connect((latestUserDetails.user_id + "_fifa"), (User user, SendBirdException e) =>
                     {
                         // Registration runs inside the connect callback, after the connect attempt
                         // finishes.

@@ -323,9 +323,9 @@ public class OneToOneChat : MonoBehaviour
                     {
 
                         GameObject playerGameObject;
-                        // Compares the part before the first underscore with the app user id, e.g.
-                        // "42_fifa" gives "42".
-                        if (userMessage.Sender.UserId.Split('_')[0].Equals(userDetails.user_id))
+                        // Compares the sender with the player's chat id, the app user id with
+                        // "_fifa" appended, e.g. "42_fifa" for "42".
+                        if (userMessage.Sender.UserId.Equals(userDetails.user_id + "_fifa"))
                         {
                             playerGameObject = Instantiate(prefab, content.transform, false);
                             playerGameObject.name = userDetails.nick_name;

@@ -12,6 +12,7 @@ using UnityEngine.UI;
 public class SocialView : PaniniBase
 {
     public List<Toggle> tabs;
+    public ToggleGroup tabGroup;
     public List<GameObject> tabViews;
     public Text totalFriendsCount;
     public int currentTab;
@@ -38,6 +39,8 @@ public class SocialView : PaniniBase
         for (int i = 0; i < tabs.Count; i++)
         {
             Toggle tab = tabs[i];
+            // One tab is on at a time.
+            tab.group = tabGroup;
             tab.onValueChanged.AddListener((bool isOn) =>
             {
                 if (isOn)

@@ -150,6 +150,13 @@ namespace Start
                     }
                 case "dump": return Dump(rest.Length > 0 ? rest : null);
                 case "back": Back(); return "";
+                case "chat":
+                    {
+                        // Another player's phone: USER sends TEXT to the chat channel; with no USER, the channel's stored messages.
+                        string[] a = rest.Split(' ', 3);
+                        if (a.Length == 3) { SendBird.ChatService.Send(a[1], a[0], a[2]); Frames(1); return ""; }
+                        return string.Join("\n", SendBird.ChatService.Messages(a[0]).Select(m => m.Key + ": " + m.Value));
+                    }
                 case "quit": Application.Quit(); return "";
                 default: throw new ArgumentException("unknown command " + parts[0]);
             }

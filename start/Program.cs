@@ -1,6 +1,7 @@
 // The start: `dotnet run --project start [-- --data DIR] [--server URL | --serve DATA] [--quiet]`. It boots the
 // game from scene 0 as a phone would, then reads commands from standard input, one a line:
-// frames N, wait SECONDS, click PATH, call Class.Method [args], type PATH TEXT, dump [PATH], back, quit.
+// frames N, wait SECONDS, click PATH, call Class.Method [args], type PATH TEXT, dump [PATH], back, chat CHANNEL
+// [USER TEXT], quit.
 using System;
 using System.IO;
 using UnityEngine;
@@ -21,6 +22,9 @@ namespace Start
                     case "--data": data = args[++i]; break;
                     case "--server": server = args[++i]; break;
                     case "--serve":
+                        // The chat service's records (chat.json) lie beside the server's data.
+                        string chat = Path.Combine(args[i + 1], "chat.json");
+                        if (File.Exists(chat)) SendBird.ChatService.Load(chat);
                         standIn = new GameServer.StandInServer(args[++i], Console.Error);
                         standIn.Start();
                         server = standIn.BaseUrl;

@@ -1,5 +1,6 @@
-// The game's HTTP transport under APIHandler: each call is a UnityWebRequest run on this component's
-// coroutines, and its callback gets the reply's text (empty when no reply came) on the main thread.
+// The game's HTTP transport under APIHandler: each asynchronous call is a UnityWebRequest run on this
+// component's coroutines, a call with isAsync false is waited for, and the callback gets the reply's
+// text (empty when no reply came) on the main thread.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,9 +30,8 @@ public static class HTTPResponseCodes
 }
 
 /// <summary>
-/// Sends the API handler's requests. Every call answers on a later frame, through a coroutine of
-/// this component, whatever isAsync says: the callers that pass false read the reply only in their
-/// callback. An HTTP error status still hands on the reply's body (the server's JSON status and
+/// Sends the API handler's requests. An asynchronous call answers on a later frame, through a
+/// coroutine of this component; one with isAsync false answers before it returns. An HTTP error status still hands on the reply's body (the server's JSON status and
 /// message); a request that got no reply hands on an empty string, which the callers' parsing
 /// treats as a failure.
 /// </summary>
@@ -46,17 +46,17 @@ public class APIHandlerNativeAndroid : MonoBehaviour
 		if (!string.IsNullOrEmpty (queryParam)) {
 			url += Uri.EscapeDataString (queryParam);
 		}
-		Send (UnityWebRequest.kHttpVerbGET, url, null, contentType, headers, onSuccess);
+		Send (UnityWebRequest.kHttpVerbGET, url, null, contentType, headers, isAsync, onSuccess);
 	}
 
 	public void Post (string url, string body, string contentType, Dictionary<string, string> headers, bool isAsync, Action<string> onSuccess)
 	{
-		Send (UnityWebRequest.kHttpVerbPOST, url, Encoding.UTF8.GetBytes (body ?? string.Empty), contentType, headers, onSuccess);
+		Send (UnityWebRequest.kHttpVerbPOST, url, Encoding.UTF8.GetBytes (body ?? string.Empty), contentType, headers, isAsync, onSuccess);
 	}
 
 	public void Put (string url, string body, string contentType, Dictionary<string, string> headers, bool isAsync, Action<string> onSuccess)
 	{
-		Send (UnityWebRequest.kHttpVerbPUT, url, Encoding.UTF8.GetBytes (body ?? string.Empty), contentType, headers, onSuccess);
+		Send (UnityWebRequest.kHttpVerbPUT, url, Encoding.UTF8.GetBytes (body ?? string.Empty), contentType, headers, isAsync, onSuccess);
 	}
 
 	/// <summary>
@@ -65,7 +65,7 @@ public class APIHandlerNativeAndroid : MonoBehaviour
 	public void Delete (string url, string body, string contentType, Dictionary<string, string> headers, bool isAsync, Action<string> onSuccess)
 	{
 		byte[] data = string.IsNullOrEmpty (body) ? null : Encoding.UTF8.GetBytes (body);
-		Send (UnityWebRequest.kHttpVerbDELETE, url, data, contentType, headers, onSuccess);
+		Send (UnityWebRequest.kHttpVerbDELETE, url, data, contentType, headers, isAsync, onSuccess);
 	}
 
 	/// <summary>
@@ -98,11 +98,18 @@ public class APIHandlerNativeAndroid : MonoBehaviour
 			string mimeType = string.IsNullOrEmpty (fileMimeType) ? null : fileMimeType;
 			form.AddBinaryData (key, File.ReadAllBytes (file.FullName), file.Name, mimeType);
 		}
-		Send (method, url, form.data, form.headers ["Content-Type"], headers, onSuccess);
+		Send (method, url, form.data, form.headers ["Content-Type"], headers, true, onSuccess);
 	}
 
-	void Send (string method, string url, byte[] body, string contentType, Dictionary<string, string> headers, Action<string> onSuccess)
+	void Send (string method, string url, byte[] body, string contentType, Dictionary<string, string> headers, bool isAsync, Action<string> onSuccess)
 	{
+		if (!isAsync) {
+			string reply = SendNow (method, url, body, contentType, headers);
+			if (onSuccess != null) {
+				onSuccess (reply);
+			}
+			return;
+		}
 		UploadHandler upload = body == null ? null : new UploadHandlerRaw (body);
 		UnityWebRequest request = new UnityWebRequest (url, method, new DownloadHandlerBuffer (), upload);
 		if (body != null && !string.IsNullOrEmpty (contentType)) {
@@ -114,6 +121,37 @@ public class APIHandlerNativeAndroid : MonoBehaviour
 			}
 		}
 		StartCoroutine (Run (request, onSuccess));
+	}
+
+	static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient ();
+
+	/// <summary>
+	/// A call that is not asynchronous blocks until its reply has come, and its callback runs before
+	/// the call returns: the callers read what it set right after the call.
+	/// </summary>
+	static string SendNow (string method, string url, byte[] body, string contentType, Dictionary<string, string> headers)
+	{
+		try {
+			var message = new System.Net.Http.HttpRequestMessage (new System.Net.Http.HttpMethod (method), url);
+			message.Content = new System.Net.Http.ByteArrayContent (body ?? new byte[0]);
+			if (body != null && !string.IsNullOrEmpty (contentType)) {
+				message.Content.Headers.TryAddWithoutValidation ("Content-Type", contentType);
+			}
+			if (headers != null) {
+				foreach (KeyValuePair<string, string> header in headers) {
+					if (!message.Headers.TryAddWithoutValidation (header.Key, header.Value)) {
+						message.Content.Headers.Remove (header.Key);
+						message.Content.Headers.TryAddWithoutValidation (header.Key, header.Value);
+					}
+				}
+			}
+			using (var response = client.Send (message)) {
+				return new StreamReader (response.Content.ReadAsStream ()).ReadToEnd ();
+			}
+		} catch (Exception e) when (e is System.Net.Http.HttpRequestException || e is InvalidOperationException || e is UriFormatException || e is OperationCanceledException) {
+			Debug.LogWarning (method + " " + url + ": " + e.Message);
+			return string.Empty;
+		}
 	}
 
 	IEnumerator Run (UnityWebRequest request, Action<string> onSuccess)

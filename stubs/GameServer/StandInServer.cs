@@ -1,4 +1,5 @@
 // The plain stand-in for the game's HTTP servers: answers METHOD /a/b/c with <data>/METHOD/a/b/c.json and records each request.
+// It also answers the chat's translation calls (TranslationStandIn).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -114,7 +115,12 @@ namespace GameServer
                 int status = 404;
                 byte[] body = NotFoundBody;
                 string file = FileFor(request.Method, request.Path);
-                if (file != null && File.Exists(file + ".json"))
+                if (request.Method == "GET" && request.Path == TranslationStandIn.Path)
+                {
+                    status = 200;
+                    body = TranslationStandIn.Answer(request.Query);
+                }
+                else if (file != null && File.Exists(file + ".json"))
                 {
                     status = 200;
                     body = File.ReadAllBytes(file + ".json");

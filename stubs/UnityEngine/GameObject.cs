@@ -128,8 +128,14 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
-            SelfAndDescendants(includeInactive).SelectMany(g => g.components).Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var found = SelfAndDescendants(includeInactive).SelectMany(g => g.components).Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
+            // A placeholder that holds none answers with a few blanks, as the scene or prefab would have held them.
+            if (found.Length == 0 && isPlaceholder && !destroyed && Placeholders.CanBlank(typeof(T)))
+                found = Enumerable.Range(0, Placeholders.ListCount).Select(i => (T)(object)Placeholders.BlankChild(transform, typeof(T).Name + i, typeof(T))).ToArray();
+            return found;
+        }
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
         public Component GetComponentInParent(Type type)

@@ -1,7 +1,7 @@
 // Stand-in for the SendBird chat service itself: an in-memory service inside the process that holds
 // the users, the channels and their messages, and hands new messages to the client's channel
 // handlers. Every SDK callback runs before the call that caused it returns. The public members are
-// the host's hooks (tests): Reset, SetUser, ActAs and UserOfPushToken.
+// the host's hooks (the start and tests): Reset, SetUser, ActAs, UserOfPushToken, Load, Send and Messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -71,6 +71,54 @@ namespace SendBird
         public static string UserOfPushToken(string token) => pushTokens.TryGetValue(token, out string userId) ? userId : null;
 
         internal static void RegisterPushToken(string token) => pushTokens[token] = CurrentUser.UserId;
+
+        /// <summary>
+        /// Loads the service's records from a JSON file, as the game's backend registered them: "users"
+        /// (user_id, nickname, profile_url), "open_channels" (url, messages) and "group_channels" (url,
+        /// members, messages), each message a sender's user id and a text. The messages are stored in
+        /// order, as sent by their senders.
+        /// </summary>
+        public static void Load(string file)
+        {
+            var records = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(file));
+            foreach (var u in records["users"] ?? new Newtonsoft.Json.Linq.JArray())
+                SetUser((string)u["user_id"], (string)u["nickname"], (string)u["profile_url"]);
+            foreach (var c in records["open_channels"] ?? new Newtonsoft.Json.Linq.JArray())
+                LoadMessages(OpenChannelAt((string)c["url"]), c["messages"]);
+            foreach (var c in records["group_channels"] ?? new Newtonsoft.Json.Linq.JArray())
+            {
+                var group = new GroupChannel((string)c["url"] ?? "sendbird_group_channel_" + (++groupSeq), true);
+                group.members.AddRange(c["members"].Select(m => UserOf((string)m)));
+                channels[group.Url] = group;
+                LoadMessages(group, c["messages"]);
+            }
+        }
+
+        static void LoadMessages(BaseChannel channel, Newtonsoft.Json.Linq.JToken messages)
+        {
+            foreach (var m in messages ?? new Newtonsoft.Json.Linq.JArray())
+                Post(channel, UserOf((string)m["sender"]), (string)m["text"], null);
+        }
+
+        /// <summary>
+        /// A user connected from elsewhere sends a message to the channel at channelUrl (entering it
+        /// first when it is an open channel); the process's connection receives it through its handlers.
+        /// </summary>
+        public static void Send(string userId, string channelUrl, string text)
+        {
+            if (!channels.TryGetValue(channelUrl, out BaseChannel channel)) throw new ArgumentException("no channel " + channelUrl);
+            ActAs(userId, () =>
+            {
+                if (channel is OpenChannel) acting.Entered.Add(channelUrl);
+                channel.SendUserMessage(text, DateTime.UtcNow.ToString(), null);
+            });
+        }
+
+        /// <summary>The messages stored in the channel at channelUrl, oldest first: each sender's user id and text.</summary>
+        public static List<KeyValuePair<string, string>> Messages(string channelUrl) =>
+            channels.TryGetValue(channelUrl, out BaseChannel channel)
+                ? channel.messages.OfType<UserMessage>().Select(m => new KeyValuePair<string, string>(m.Sender.UserId, m.Message)).ToList()
+                : new List<KeyValuePair<string, string>>();
 
         // ---- the service ----------------------------------------------------------------------
         internal static User CurrentUser => acting.User;
