@@ -131,8 +131,9 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var found = SelfAndDescendants(includeInactive).SelectMany(g => g.components).Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
-            // A placeholder that holds none answers with a few blanks, as the scene or prefab would have held them.
-            if (found.Length == 0 && isPlaceholder && !destroyed && Placeholders.CanBlank(typeof(T)))
+            // A placeholder that holds no engine component of the type (no Text, no Image) answers with a few
+            // blanks, as the scene or prefab would have held them; the game's own components are listed as added.
+            if (found.Length == 0 && isPlaceholder && !destroyed && Placeholders.CanBlank(typeof(T)) && typeof(T).Assembly == typeof(Object).Assembly)
                 found = Enumerable.Range(0, Placeholders.ListCount).Select(i => (T)(object)Placeholders.BlankChild(transform, typeof(T).Name + i, typeof(T))).ToArray();
             return found;
         }
