@@ -44,7 +44,7 @@ public class ProfilePicSelectionController : MonoBehaviour, ISelectCell {
         AnalyticsManager.FirePage("AVATAR");
 
         string path = AppConfig.Instance.ProfilePicsPath;
-        string avatarTimestamp = PlayerPrefs.GetString("avatarsTimestamp", "0");
+        string avatarTimestamp = PlayerPrefs.GetString("avatarTimestamp", "0");
         
         Transform canvas = null;
         // With no current view or scene handler, the spinner goes under the object named
@@ -66,8 +66,8 @@ public class ProfilePicSelectionController : MonoBehaviour, ISelectCell {
                 if (status) {
                     // Only a different timestamp triggers the download and unzip. Otherwise the
                     // files already in ProfilePicsPath are listed.
-                    if (!avatarTimestamp.Equals(userData.m_dt)) {
-                        PlayerPrefs.SetString("avatarTimestamp", userData.m_dt.ToString());
+                    if (!avatarTimestamp.Equals(userData.m_dt.ToString("o"))) {
+                        PlayerPrefs.SetString("avatarTimestamp", userData.m_dt.ToString("o"));
                         PlayerPrefs.SetString("ProfilePicAppendLink", userData.avtr_bkt_cloud_url);
                         GameManager.getInstance().DownloadFile(userData.avtr_cloud_url, Application.temporaryCachePath, "avatarimages.zip", QueuePriority.High, transform, sprite =>
                         {

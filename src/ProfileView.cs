@@ -451,6 +451,33 @@ public class ProfileView : PaniniBase
         this.OnProfilePicAction();
     }
 
+    /// <summary>
+    /// Opens the team picker over the profile. A tap there chooses the team; Save sends it as the
+    /// favourite team and closes the picker, and closing it reloads the team shown here.
+    /// </summary>
+    public void OnTeamEditAction()
+    {
+        this.gameManager.soundManager.PlaySound(ESoundEffect.button_tap);
+        TeamEditPanelView teamEditPanel = UIManager.Instance.CreateSubScreen("Prefabs/User_Profile/TeamEditPanel", UIManager.ScreenType.HomeMenu).GetComponent<TeamEditPanelView>();
+        teamEditPanel.action = (TeamCell teamCell) => this.team = teamCell.teamModel;
+        teamEditPanel.saveButton.interactable = false;
+        teamEditPanel.saveButton.onClick.AddListener(this.OnTeamSaveAction);
+    }
+
+    private void OnTeamSaveAction()
+    {
+        UserDetailsResponseModel userDetails = this.gameManager.dataHandler.GetLatestUserDetails();
+        userDetails.fav_team = this.team.FullTeamName;
+        userDetails.team_id = this.team.id.ToString();
+        JSONObject attributes = new JSONObject();
+        attributes.AddField(UserDetailsRequestKeys.fav_team, userDetails.fav_team);
+        attributes.AddField(UserDetailsRequestKeys.team_id, userDetails.team_id);
+        Dictionary<string, string> param = new Dictionary<string, string>();
+        param.Add(UserRequestKeys.attributes, attributes.ToString());
+        this.gameManager.apiHandler.UpdateUserDetails(param, null, string.Empty, string.Empty, true, (bool isSuccess) => { });
+        UIManager.Instance.BackToPreviousScreen();
+    }
+
     public void OnSeeAllTapAction()
     {
         this.gameManager.soundManager.PlaySound(ESoundEffect.button_tap);

@@ -42,7 +42,7 @@ public class TeamCell : MonoBehaviour
 
         UserDetailsResponseModel userModel = gm.dataHandler.GetLatestUserDetails();
 
-        if (teamModel.id.Equals(userModel.team_id))
+        if (teamModel.id.ToString().Equals(userModel.team_id))
         {
             selectedTeam.SetActive(true);
         }

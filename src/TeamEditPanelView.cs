@@ -45,7 +45,7 @@ public class TeamEditPanelView : MonoBehaviour
 
             UserDetailsResponseModel userModel = GameManager.getInstance().dataHandler.GetLatestUserDetails();
 
-            if (teamModel.id.Equals(userModel.team_id))
+            if (teamModel.id.ToString().Equals(userModel.team_id))
             {
                 prevTeamCell = teamGo.GetComponent<TeamCell>();
             }

@@ -83,5 +83,26 @@ namespace Game.Tests
             Assert.False(run.Requested("POST", "/users/v2/user/achievements/claim"));
             Assert.Contains("/coinsCountText \"1550\"", run.Phone.Dump(Profile));
         }
+
+        [Fact]
+        public void TheTeamPickerListsTheTeamsFileAndSavesTheChosenTeam()
+        {
+            using var run = Open(1, "ProfileScene");
+            run.Phone.Execute("call ProfileView.OnTeamEditAction");
+            var picker = Object.FindObjectOfType<TeamEditPanelView>();
+            var cells = picker.content.GetComponentsInChildren<TeamCell>();
+            Assert.Equal(new[] { "Harbor City Gulls", "Mesa Coyotes", "Lakeside Herons", "Summit Rams" }, cells.Select(c => c.teamNameText.text));
+            Assert.Same(cells[0], picker.prevTeamCell);
+
+            cells[1].TapAction();
+            run.Phone.Click(Profile + "/TeamEditPanel(Clone)/saveButton");
+            run.Phone.Wait(1f);
+            var put = run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/users/v2/user");
+            Assert.Contains("Mesa Coyotes", put.Body);
+            Assert.False(cells[0].selectedTeam.activeSelf);
+            Assert.Equal(0, UIManager.Instance.GetSubViewCount());
+            Assert.Contains("/teamNameText \"MESA COYOTES\"", run.Phone.Dump(Profile));
+            Assert.Empty(run.Phone.Exceptions);
+        }
     }
 }
