@@ -98,10 +98,36 @@ namespace Game.Tests
             run.Phone.Click(Profile + "/TeamEditPanel(Clone)/saveButton");
             run.Phone.Wait(1f);
             var put = run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/users/v2/user");
-            Assert.Contains("Mesa Coyotes", put.Body);
+            Assert.Contains("{\"fav_team\":\"Mesa Coyotes\",\"team_id\":\"2\"}", System.Net.WebUtility.UrlDecode(put.Body));
             Assert.False(cells[0].selectedTeam.activeSelf);
             Assert.Equal(0, UIManager.Instance.GetSubViewCount());
             Assert.Contains("/teamNameText \"MESA COYOTES\"", run.Phone.Dump(Profile));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void TheAvatarPickerListsTheAvatarsZipAndSavesTheChosenPictureWhileCancelChangesNothing()
+        {
+            using var run = Open(1, "ProfileScene");
+            const string firstCell = "Canvas/topCanvas/ProfilePicView(Clone)/tableView/Content/cellPrefab(Clone)";
+            var profilePic = Object.FindObjectOfType<ProfileView>().profilePic;
+            foreach (string button in new[] { "OnCancelButtonAction", "OnSaveButtonAction" })
+            {
+                run.Phone.Execute("call ProfileView.OnEditAction");
+                run.Phone.Wait(1f);
+                var pictures = Object.FindObjectOfType<ProfilePicSelectionController>().profilePics.Select(p => p.imageUrl.Substring(p.imageUrl.LastIndexOf('/') + 1));
+                Assert.Equal(Enumerable.Range(1, 8).Select(i => "avatar_0" + i + ".png"), pictures.OrderBy(p => p));
+                Assert.Equal("avatar_07.png", profilePic.sprite.name);
+                run.Phone.Click(firstCell + "/toggle");
+                run.Phone.Execute("call " + firstCell + "/ProfilePicView.OnTapAction");
+                run.Phone.Execute("call ProfilePicSelectionController." + button);
+                Assert.Null(Object.FindObjectOfType<ProfilePicSelectionController>());
+            }
+            string chosen = profilePic.sprite.name;
+            var put = run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/users/v2/user");
+            Assert.Contains("\"profile_picture\":\"" + run.Server.BaseUrl + "images/avatars/" + chosen, System.Net.WebUtility.UrlDecode(put.Body));
+            Assert.NotEqual("avatar_07.png", chosen);
+            Assert.Single(run.Server.Requests, r => r.Path == "/images/avatars.zip");
             Assert.Empty(run.Phone.Exceptions);
         }
     }
