@@ -17,6 +17,7 @@ namespace UnityEngine
         public const int ListCount = 16;
 
         [ThreadStatic] static int depth;
+        [ThreadStatic] static System.Reflection.Assembly filling;
 
         /// <summary>Set by the host: the classes that the game's code only ever makes at run time, which
         /// a scene or prefab therefore never holds.</summary>
@@ -47,8 +48,10 @@ namespace UnityEngine
         {
             if (depth >= MaxDepth) return;
             depth++;
+            var outer = filling;
             try
             {
+                filling = c.GetType().Assembly;
                 foreach (var f in Serialization.SerializedFields(c.GetType()))
                 {
                     if (c.GetType().Assembly == typeof(Object).Assembly) break;
@@ -57,7 +60,7 @@ namespace UnityEngine
                     if (!ReferenceEquals(value, current)) f.SetValue(c, value);
                 }
             }
-            finally { depth--; }
+            finally { depth--; filling = outer; }
         }
 
         static object Blank(Type type, string name, Transform owner, object current)
@@ -87,7 +90,18 @@ namespace UnityEngine
             // Unity's serializer never leaves a [Serializable] class field null (AnimationCurve, a game's settings class...).
             if (current == null && type.IsClass && !type.IsAbstract && (type.IsSerializable || type.Assembly == typeof(Object).Assembly)
                 && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                return Activator.CreateInstance(type, true);
+            {
+                object made = Activator.CreateInstance(type, true);
+                // A class of the component's own code is serialized with its fields, which the scene filled in turn (a
+                // sound manager's clips); a plugin's settings class is left as the plugin's stand-in expects it.
+                if (type.Assembly == filling && depth < MaxDepth)
+                {
+                    depth++;
+                    try { foreach (var f in Serialization.SerializedFields(type)) f.SetValue(made, Blank(f.FieldType, f.Name, owner, f.GetValue(made))); }
+                    finally { depth--; }
+                }
+                return made;
+            }
             return current;
         }
 

@@ -130,5 +130,48 @@ namespace Game.Tests
             Assert.Single(run.Server.Requests, r => r.Path == "/images/avatars.zip");
             Assert.Empty(run.Phone.Exceptions);
         }
+
+        const string Settings = "Canvas/mainCanvas/SettingsPanel(Clone)/";
+
+        /// <summary>Turns a two-button switch on (button 1) or off (button 0): the group turns the other button off, the
+        /// tapped one goes on, and the scene's wiring tells the settings.</summary>
+        static void Switch(GameRun run, string toggles, bool on, string action)
+        {
+            string tapped = Settings + toggles + (on ? "1" : "0"), other = Settings + toggles + (on ? "0" : "1");
+            if (run.Phone.Dump(other).StartsWith(other + " on")) run.Phone.Execute("click " + other);
+            run.Phone.Execute("click " + tapped);
+            run.Phone.Execute("call SettingsTableView." + action + " " + tapped);
+        }
+
+        [Fact]
+        public void SoundAndNotificationsSwitchOnAndOffAreKeptAndTheSoundManagersHonourSound()
+        {
+            using var run = Open(13, "SettingsScene");
+            var sounds = GameManager.getInstance().soundManager;
+            Assert.Contains("/sound_toggles0 off image right_onSprite", run.Phone.Dump(Settings + "sound_toggles0"));
+            Switch(run, "sound_toggles", true, "OnSoundToggleAction");
+            Switch(run, "notification_toggles", true, "OnNotificationToggleAction");
+            run.Phone.Execute("call SettingsTableView.OnTapAction 5");
+            Assert.Same(sounds.button_tap, sounds.commonAudioSource.clip);
+
+            foreach (int row in new[] { 0, 13 })
+            {
+                run.Phone.Execute("call TopPanel.LeftButtonAction");
+                run.Phone.Execute("call SideMenuPanel.TapAction " + row);
+                run.FinishTransition(row == 0 ? "HomeScene" : "SettingsScene");
+            }
+            Assert.True(NotificationManager.Instance.IsNotificationEnabled);
+            Assert.Contains("/notification_toggles1 off image left_onSprite", run.Phone.Dump(Settings + "notification_toggles1"));
+            Assert.Contains("/sound_toggles1 off image left_onSprite", run.Phone.Dump(Settings + "sound_toggles1"));
+
+            Switch(run, "sound_toggles", false, "OnSoundToggleAction");
+            Switch(run, "notification_toggles", false, "OnNotificationToggleAction");
+            sounds.commonAudioSource.clip = null;
+            run.Phone.Execute("call SettingsTableView.OnTapAction 5");
+            Assert.Null(sounds.commonAudioSource.clip);
+            Assert.False(NotificationManager.Instance.IsNotificationEnabled);
+            Assert.Contains("/sound_toggles0 on image right_onSprite", run.Phone.Dump(Settings + "sound_toggles0"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
     }
 }
