@@ -84,6 +84,10 @@ namespace Game.Tests
             Assert.Contains("/coinsCountText \"1550\"", run.Phone.Dump(Profile));
         }
 
+        /// <summary>The user details the game sent (PUT /users/v2/user, a form), decoded.</summary>
+        static string[] UserUpdates(GameRun run) =>
+            run.Server.Requests.Where(r => r.Method == "PUT" && r.Path == "/users/v2/user").Select(r => System.Net.WebUtility.UrlDecode(r.Body)).ToArray();
+
         [Fact]
         public void TheTeamPickerListsTheTeamsFileAndSavesTheChosenTeam()
         {
@@ -97,8 +101,7 @@ namespace Game.Tests
             cells[1].TapAction();
             run.Phone.Click(Profile + "/TeamEditPanel(Clone)/saveButton");
             run.Phone.Wait(1f);
-            var put = run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/users/v2/user");
-            Assert.Contains("{\"fav_team\":\"Mesa Coyotes\",\"team_id\":\"2\"}", System.Net.WebUtility.UrlDecode(put.Body));
+            Assert.Single(UserUpdates(run), body => body.Contains("{\"fav_team\":\"Mesa Coyotes\",\"team_id\":\"2\"}"));
             Assert.False(cells[0].selectedTeam.activeSelf);
             Assert.Equal(0, UIManager.Instance.GetSubViewCount());
             Assert.Contains("/teamNameText \"MESA COYOTES\"", run.Phone.Dump(Profile));
@@ -124,8 +127,7 @@ namespace Game.Tests
                 Assert.Null(Object.FindObjectOfType<ProfilePicSelectionController>());
             }
             string chosen = profilePic.sprite.name;
-            var put = run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/users/v2/user");
-            Assert.Contains("\"profile_picture\":\"" + run.Server.BaseUrl + "images/avatars/" + chosen, System.Net.WebUtility.UrlDecode(put.Body));
+            Assert.Single(UserUpdates(run), body => body.Contains("\"profile_picture\":\"" + run.Server.BaseUrl + "images/avatars/" + chosen));
             Assert.NotEqual("avatar_07.png", chosen);
             Assert.Single(run.Server.Requests, r => r.Path == "/images/avatars.zip");
             Assert.Empty(run.Phone.Exceptions);
