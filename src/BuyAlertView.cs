@@ -136,8 +136,9 @@ public class BuyAlertView : MonoBehaviour
 
 	/// <summary>
 	/// Runs only after a successful reserve. For coins, the balance is checked, Payment is sent
-	/// with event_id, and the local score is debited. For IAP, the store purchase runs and its
-	/// receipt is sent to Payment for validation.
+	/// with event_id, and the local score is debited. For IAP, the store purchase runs without the
+	/// store's own check, so that its receipt comes back here and is sent to Payment for validation,
+	/// and a cancelled purchase answers "PurchaseCancelled" and releases the reservation.
 	/// </summary>
 	private void SuccessForPayment ()
 	{
@@ -214,7 +215,7 @@ public class BuyAlertView : MonoBehaviour
 
 					DestroyMe ();
 				}
-			});
+			}, false);
 		}
 	}
 

@@ -209,7 +209,7 @@ public class CaseBreakerCell : TableViewCell
 				else
 				{
 					soldOutImage.SetActive(true);
-					soldOutImage.GetComponent<Image>().color = new Color(126f, 122f, 6f, 255f);
+					soldOutImage.GetComponent<Image>().color = new Color(126f / 255f, 122f / 255f, 6f / 255f);
 					soldOutText.gameObject.GetComponent<Text>().fontSize = 65;
 					soldOutText.text = LocalizationManager.Instance.GetText("BreakingSoon").ToUpper();
 					TimerAndBookSlotText.text = string.Empty;
@@ -286,7 +286,7 @@ public class CaseBreakerCell : TableViewCell
 
 	/// <summary>
 	/// Unregistered users only get a warning. Otherwise the tab decides: Completed opens results,
-	/// Live opens the live viewer, and anything else buys a random spot.
+	/// Live opens the live viewer, and anything else opens the spot chooser.
 	/// </summary>
 	public void BookSlotButtonAction()
 	{
@@ -322,7 +322,20 @@ public class CaseBreakerCell : TableViewCell
 		}
 		else
 		{
-			TapOnRandomSlot();
+			// The spot chooser, at the flat price: a random spot, or one chosen from the event's spots.
+			GameObject alert = (GameObject)Instantiate(Resources.Load("Prefabs/CaseBreaker/CaseBreakerAlertView"));
+			CaseBreakerAlertView view = alert.GetComponent<CaseBreakerAlertView>();
+			view.slotType = _slotType;
+			view.event_id = _id;
+			view.event_name = caseNameText.text;
+			view.bundleId = _bundleId;
+			view.bundleName = _bundleName;
+			view.currancy_price = currancy_price;
+			view.coin_price = coin_price;
+			view.CaseBreakerCell = base.transform.parent.parent.gameObject;
+			view.SetPrice(_flatPrice);
+			alert.transform.SetParent(UIManager.Instance.UINatigationController.topCanvasTrans, false);
+			alert.transform.SetAsLastSibling();
 		}
 	}
 
@@ -389,7 +402,7 @@ public class CaseBreakerCell : TableViewCell
 			{
 				stopAllTimers();
 				soldOutImage.SetActive(true);
-				soldOutImage.GetComponent<Image>().color = new Color(126f, 122f, 6f, 255f);
+				soldOutImage.GetComponent<Image>().color = new Color(126f / 255f, 122f / 255f, 6f / 255f);
 				soldOutText.gameObject.GetComponent<Text>().fontSize = 65;
 				soldOutText.text = LocalizationManager.Instance.GetText("BreakingSoon").ToUpper();
 			}

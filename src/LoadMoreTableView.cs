@@ -27,6 +27,11 @@ public class LoadMoreTableView : TableView {
 	protected override void Awake()
 	{
 		base.Awake();
+		// The rows' parent: the table's scroll view's content.
+		if (ScrollViewRect != null)
+		{
+			content = ScrollViewRect.content;
+		}
 		if( loadMore != null)
 		{
 			loadMore.gameObject.SetActive(false);

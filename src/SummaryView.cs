@@ -8,8 +8,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The summary panel of a completed event. Its opener sets event_id, the two event images and the box
 /// colour right after creating it; Start then shows the event and fetches the summary. The signed-in
-/// user's row comes first, then the other participants'. Each row holds a SpecialCardView with that user's
-/// insert cards.
+/// user's row comes first, then the other participants'. Each row is an OwnedCard, the user's summary, and
+/// holds a SpecialCardView with that user's insert cards.
 /// </summary>
 public class SummaryView : MonoBehaviour
 {
@@ -27,6 +27,7 @@ public class SummaryView : MonoBehaviour
 
     private List<UserSummary> users = new List<UserSummary>();
     private bool hasCurrentUser;
+    private int compensationCoins;
 
     private void OnEnable()
     {
@@ -58,6 +59,7 @@ public class SummaryView : MonoBehaviour
                 {
                     users = new List<UserSummary>();
                     hasCurrentUser = model.data.current_user != null;
+                    compensationCoins = model.data.compensation != null ? (int)model.data.compensation.coins : 0;
                     if (hasCurrentUser)
                     {
                         users.Add(model.data.current_user);
@@ -105,24 +107,23 @@ public class SummaryView : MonoBehaviour
     }
 
     /// <summary>
-    /// A row shows the user's name (its UserNameText child) and, in its SpecialCardView, their insert
-    /// cards.
+    /// A row shows the user's insert cards in its SpecialCardView, and the rest of their summary in its
+    /// OwnedCard.
     /// </summary>
     private void WillShowCellAtIndex(TableView sender, TableViewCell cell, int index)
     {
         UserSummary user = users[index];
-
-        Transform nameTransform = cell.transform.Find("UserNameText");
-        Text nameText = nameTransform != null ? nameTransform.GetComponent<Text>() : null;
-        if (nameText != null)
-        {
-            nameText.text = string.IsNullOrEmpty(user.user_name) ? string.Empty : user.user_name.ToUpper();
-        }
-
         SpecialCardView cardsView = cell.GetComponentInChildren<SpecialCardView>(true);
         cardsView.IsCurrentUser = hasCurrentUser && index == 0;
         cardsView.insertCard = user.insert_cards != null ? user.insert_cards : new List<Card>();
         cardsView.Reload();
+
+        // The row's OwnedCard shows the rest of the user's summary (teams, picture, base cards and, to the user
+        // themselves, the coins they got as the guaranteed reward) when it starts.
+        OwnedCard owned = cell.GetComponent<OwnedCard>();
+        owned.summary = user;
+        owned.isUser = cardsView.IsCurrentUser;
+        owned.coins = compensationCoins;
     }
 
     #endregion

@@ -10,7 +10,8 @@ namespace Start
 {
     public static class SceneList
     {
-        /// <summary>Scene name, then one "RootName: Class Class ..." entry per root object.</summary>
+        /// <summary>Scene name, then one "RootName: Class Class ..." entry per root object (or "RootName/a/b: ..." for
+        /// an object under a root that the code reaches by its place).</summary>
         static readonly string[][] Scenes =
         {
             // The managers come first, so that their Awake runs before Videolaunch's uses them. GameManager's
@@ -30,7 +31,9 @@ namespace Start
             new[] { "SocialScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "StoreScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "TradeScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
-            new[] { "CaseBreakerScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
+            // The main canvas's background is its first child, so the screen is its second (the Case Breaker
+            // screen's pop-ups find it there).
+            new[] { "CaseBreakerScene", "Canvas: Canvas SceneHandler", "Canvas/mainCanvas/Background: Image", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "PackwarScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "ArenaScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "Arena_Manger: ArenaUimanger Arena_Manger" },
             new[] { "InventoryScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },

@@ -318,11 +318,11 @@ namespace API
         }
 
         /// <summary>
-        /// Fetches the brand list filtered by eventState.
+        /// Fetches a page of the brand list filtered by eventState.
         /// </summary>
         public void GetBrandsData(bool isAsync, string eventState, string pageNo, string limit, Action<bool, BrandResponseModel> action)
         {
-            string url = AppConfig.Instance.remoteCaseBreakerURL + "/brands/list?status=" + eventState;
+            string url = AppConfig.Instance.remoteCaseBreakerURL + "/brands/list?status=" + eventState + "&page=" + pageNo + "&size=" + limit;
             string contentType = "application/json";
             Dictionary<string, string> headers = GetHeaders(EHeaderType.Generic, "");
             nativeAPIHandler.Get(url, contentType, headers, isAsync, (response) =>

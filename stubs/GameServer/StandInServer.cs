@@ -1,4 +1,5 @@
-// The plain stand-in for the game's HTTP servers: answers METHOD /a/b/c with <data>/METHOD/a/b/c.json and records each request.
+// The plain stand-in for the game's HTTP servers: answers METHOD /a/b/c with <data>/METHOD/a/b/c.json (or, for a
+// query that holds k=v, <data>/METHOD/a/b/c@k=v.json) and records each request.
 // It also answers the chat's translation calls (TranslationStandIn).
 using System;
 using System.Collections.Generic;
@@ -114,7 +115,7 @@ namespace GameServer
                 var request = Record(context.Request);
                 int status = 404;
                 byte[] body = NotFoundBody;
-                string file = FileFor(request.Method, request.Path);
+                string file = ForQuery(FileFor(request.Method, request.Path), request.Query);
                 if (request.Method == "GET" && request.Path == TranslationStandIn.Path)
                 {
                     status = 200;
@@ -166,6 +167,22 @@ namespace GameServer
             };
             lock (requests) requests.Add(recorded);
             return recorded;
+        }
+
+        // A reply that depends on the query: <c>@k=v.json (or @k=v&k2=v2) beside <c>.json answers a request
+        // whose query holds those pairs; the file with the most pairs wins.
+        static string ForQuery(string file, string query)
+        {
+            if (file == null || query.Length == 0 || !Directory.Exists(System.IO.Path.GetDirectoryName(file))) return file;
+            var pairs = new HashSet<string>(query.Split('&'));
+            string prefix = System.IO.Path.GetFileName(file) + "@", best = file;
+            int most = 0;
+            foreach (string f in Directory.GetFiles(System.IO.Path.GetDirectoryName(file), prefix + "*.json"))
+            {
+                string[] wanted = System.IO.Path.GetFileNameWithoutExtension(f).Substring(prefix.Length).Split('&');
+                if (wanted.Length > most && Array.TrueForAll(wanted, pairs.Contains)) { best = f.Substring(0, f.Length - 5); most = wanted.Length; }
+            }
+            return best;
         }
 
         // <data>/METHOD/a/b/c without the extension, or null when the path could leave the data folder.

@@ -29,7 +29,8 @@ namespace UnityEngine.StandIn
             return sb.ToString();
         }
 
-        /// <summary>The active object at a path from a root ("Root/Child/Leaf"), as GameObject.Find resolves one.</summary>
+        /// <summary>The active object at a path from a root ("Root/Child/Leaf", or "Root/Row[1]/Leaf" for the second
+        /// of same-named objects), as GameObject.Find resolves one.</summary>
         public static GameObject Resolve(string path)
         {
             if (string.IsNullOrEmpty(path)) return null;
@@ -47,15 +48,23 @@ namespace UnityEngine.StandIn
 
         static Transform Walk(Transform t, string[] parts, int i)
         {
-            if (t.name != parts[i] || !t.gameObject.activeInHierarchy) return null;
+            if (t.name != Name(parts[i]) || !t.gameObject.activeInHierarchy) return null;
             if (i == parts.Length - 1) return t;
+            // "Name[n]" is the n-th active child of that name (a list's rows), counting from 0.
+            int n = Index(parts[i + 1]), seen = 0;
             for (int c = 0; c < t.childCount; c++)
             {
-                var found = Walk(t.GetChild(c), parts, i + 1);
+                var child = t.GetChild(c);
+                if (n >= 0 && (child.name != Name(parts[i + 1]) || !child.gameObject.activeInHierarchy || seen++ != n)) continue;
+                var found = Walk(child, parts, i + 1);
                 if (found != null) return found;
             }
             return null;
         }
+
+        static string Name(string part) => Index(part) < 0 ? part : part.Substring(0, part.LastIndexOf('['));
+        static int Index(string part) =>
+            part.EndsWith("]") && part.LastIndexOf('[') > 0 && int.TryParse(part.Substring(part.LastIndexOf('[') + 1).TrimEnd(']'), out int n) ? n : -1;
 
         static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 

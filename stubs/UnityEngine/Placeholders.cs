@@ -105,6 +105,18 @@ namespace UnityEngine
             return current;
         }
 
+        /// <summary>The objects that prefab files' "path: classes" lines placed, and those on their paths.</summary>
+        internal static readonly HashSet<Transform> PlacedByPrefabs = new HashSet<Transform>();
+        /// <summary>The fields (owner, name) that prefab files' "path: None" lines leave empty.</summary>
+        internal static readonly HashSet<(Transform, string)> NoneByPrefabs = new HashSet<(Transform, string)>();
+
+        static Transform Placed(Transform owner, string name)
+        {
+            foreach (Transform child in owner.children)
+                if (PlacedByPrefabs.Contains(child) && (child.name == name ? child : Placed(child, name)) is Transform found) return found;
+            return null;
+        }
+
         static Type ElementType(Type type) =>
             type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 
@@ -115,6 +127,10 @@ namespace UnityEngine
         {
             if (SameObject != null && SameObject.TryGetValue(name, out var other) && owner.FindExisting(other) is Transform same)
                 return type == typeof(GameObject) ? same.gameObject : typeof(Transform).IsAssignableFrom(type) ? same : same.gameObject.GetComponent(type);
+            // A prefab file may leave the field empty, or have put its object deeper under its owner.
+            if (owner.gameObject.isAsset && NoneByPrefabs.Contains((owner, name))) return null;
+            if (owner.gameObject.isAsset && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && Placed(owner, name) is Transform placed)
+                return type == typeof(GameObject) ? placed.gameObject : placed.gameObject.GetComponent(type);
             if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, true, owner, true);
             if (type == typeof(Transform) || type == typeof(RectTransform)) return new GameObject(name, true, owner, true).transform;
             if (typeof(Component).IsAssignableFrom(type))

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Resources and its asset types. Resources reads src/Assets/Resources, copied
 // beside the build: a prefab is a text file naming its root's component classes, one a line (and
-// "a = b" lines for two fields that hold one object); a
+// "a = b" lines for two fields that hold one object, "path: classes" lines for an object under the
+// root that the code reaches by its place, or "path: None" for a field that the code sets); a
 // ScriptableObject asset is JSON of its fields; a TextAsset is any other file. Art is not on these
 // machines: a sprite, texture, sound, video or missing prefab gives a blank placeholder.
 using System;
@@ -150,9 +151,25 @@ namespace UnityEngine
                     foreach (var line in File.ReadAllLines(file))
                     {
                         if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#") || line.Contains('=')) continue;
-                        Type t = FindType(line);
-                        if (t == null) { Debug.LogError("Prefab " + path + ": no class " + line.Trim()); continue; }
-                        go.AddComponent(t);
+                        // "a/b: Class Class" names the classes of the object at a/b under the root, content that
+                        // the code reaches by its place; "a/b: None" leaves the field b of the object at a empty,
+                        // as a prefab's None does where the code sets the field.
+                        int colon = line.IndexOf(':');
+                        string where = colon < 0 ? "" : line.Substring(0, colon).Trim(), classes = line.Substring(colon + 1).Trim();
+                        if (classes == "None")
+                        {
+                            int slash = where.LastIndexOf('/');
+                            Placeholders.NoneByPrefabs.Add((slash < 0 ? go.transform : go.transform.Find(where.Substring(0, slash)), where.Substring(slash + 1)));
+                            continue;
+                        }
+                        GameObject target = colon < 0 ? go : go.transform.Find(where).gameObject;
+                        for (Transform t = target.transform; t != go.transform; t = t.parent) Placeholders.PlacedByPrefabs.Add(t);
+                        foreach (var name in classes.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                        {
+                            Type t = FindType(name);
+                            if (t == null) { Debug.LogError("Prefab " + path + ": no class " + name); continue; }
+                            target.AddComponent(t);
+                        }
                     }
                 }
                 return go;

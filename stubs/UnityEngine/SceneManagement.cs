@@ -207,7 +207,10 @@ namespace UnityEngine.SceneManagement
                 active = scene;
                 foreach (var r in def.Roots)
                 {
-                    var go = new GameObject(r.Name, true, null, true);
+                    // "Root/a/b" is an object under a root that the code reaches by its place (a canvas's child).
+                    int slash = r.Name.IndexOf('/');
+                    var go = slash < 0 ? new GameObject(r.Name, true, null, true)
+                        : scene.roots.First(g => g.name == r.Name.Substring(0, slash)).transform.Find(r.Name.Substring(slash + 1)).gameObject;
                     foreach (var t in r.Classes) go.AddComponent(t);
                 }
                 active = keep;
