@@ -9,11 +9,17 @@ public class StoreVIPScrollView : MonoBehaviour, ISelectCell
     public SceneHandler _sceneHandler;
     private GameObject xpPanel;
     private ScoreUpdateHandler scoreUpdateHandler;
+    [SerializeField]
+    private TableView tableView;
     private void OnEnable()
     {
+        tableView.cellCountForTableView = CellCountForTableView;
+        tableView.willShowCellAtIndex = WillShowCellAtIndex;
     }
     private void OnDisable()
     {
+        tableView.cellCountForTableView = null;
+        tableView.willShowCellAtIndex = null;
     }
     private void Start()
     {
@@ -21,6 +27,7 @@ public class StoreVIPScrollView : MonoBehaviour, ISelectCell
     }
     public void Reload()
     {
+        tableView.Reload();
     }
     private int CellCountForTableView(TableView sender)
     {

@@ -90,11 +90,15 @@ namespace Start
         /// <summary>Invokes a public method on the active component of a class, as a button the scene wires up would.</summary>
         public object Call(string className, string method, params string[] args) => CallAt(null, className, method, args);
 
-        /// <summary>The same on the component of that class at PATH (one cell of a list); all objects when the path is null.</summary>
+        /// <summary>The same on the component of that class at PATH (one cell of a list); all objects when the path is null.
+        /// "Class[N]" takes the N-th (from 0) such component at or under PATH, in the dump's order (one of cells of one name).</summary>
         public object CallAt(string path, string className, string method, params string[] args)
         {
+            int index = className.EndsWith("]") ? int.Parse(className.Substring(className.IndexOf('[') + 1).TrimEnd(']')) : -1;
+            if (index >= 0) className = className.Substring(0, className.IndexOf('['));
             Type type = Resources.FindType(className) ?? throw new ArgumentException("no class " + className);
-            var target = (path == null ? UnityEngine.Object.FindObjectOfType(type) : Find(path).GetComponent(type)) ?? throw new ArgumentException("no active " + className);
+            var target = (path == null ? UnityEngine.Object.FindObjectOfType(type) : index < 0 ? Find(path).GetComponent(type)
+                : Find(path).GetComponentsInChildren<Component>().Where(type.IsInstanceOfType).ElementAtOrDefault(index)) ?? throw new ArgumentException("no active " + className);
             var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
                 ?? throw new ArgumentException("no public " + className + "." + method + " with " + args.Length + " arguments");

@@ -1,6 +1,6 @@
 // The start: `dotnet run --project start [-- --data DIR] [--server URL | --serve DATA] [--quiet]`. It boots the
 // game from scene 0 as a phone would, then reads commands from standard input, one a line:
-// frames N, wait SECONDS, click PATH, call Class.Method [args], type PATH TEXT, dump [PATH], back, chat CHANNEL
+// frames N, wait SECONDS, click PATH, call [PATH/]Class.Method [args], type PATH TEXT, dump [PATH], back, chat CHANNEL
 // [USER TEXT], quit.
 using System;
 using System.IO;

@@ -1,5 +1,6 @@
 // The plain stand-in for the game's HTTP servers: answers METHOD /a/b/c with <data>/METHOD/a/b/c.json (or, for a
-// query that holds k=v, <data>/METHOD/a/b/c@k=v.json) and records each request.
+// query that holds k=v, <data>/METHOD/a/b/c@k=v.json; for a body that holds the JSON string "WORD",
+// <data>/METHOD/a/b/c@WORD.json) and records each request.
 // It also answers the chat's translation calls (TranslationStandIn).
 using System;
 using System.Collections.Generic;
@@ -115,7 +116,7 @@ namespace GameServer
                 var request = Record(context.Request);
                 int status = 404;
                 byte[] body = NotFoundBody;
-                string file = ForQuery(FileFor(request.Method, request.Path), request.Query);
+                string file = ForBody(ForQuery(FileFor(request.Method, request.Path), request.Query), request.Body);
                 if (request.Method == "GET" && request.Path == TranslationStandIn.Path)
                 {
                     status = 200;
@@ -183,6 +184,20 @@ namespace GameServer
                 if (wanted.Length > most && Array.TrueForAll(wanted, pairs.Contains)) { best = f.Substring(0, f.Length - 5); most = wanted.Length; }
             }
             return best;
+        }
+
+        // A reply that depends on what was posted: <c>@WORD.json beside <c>.json answers a request whose body
+        // holds the JSON string "WORD" (one address, several kinds of item).
+        static string ForBody(string file, string body)
+        {
+            if (file == null || body.Length == 0 || !Directory.Exists(System.IO.Path.GetDirectoryName(file))) return file;
+            string prefix = System.IO.Path.GetFileName(file) + "@";
+            foreach (string f in Directory.GetFiles(System.IO.Path.GetDirectoryName(file), prefix + "*.json"))
+            {
+                string word = System.IO.Path.GetFileNameWithoutExtension(f).Substring(prefix.Length);
+                if (!word.Contains('=') && body.Contains("\"" + word + "\"", StringComparison.Ordinal)) return f.Substring(0, f.Length - 5);
+            }
+            return file;
         }
 
         // <data>/METHOD/a/b/c without the extension, or null when the path could leave the data folder.
