@@ -21,11 +21,12 @@ namespace Game.Tests
             return run;
         }
 
-        /// <summary>Taps a store tab: its toggle goes on (the first tab's goes off, as the tab group would) and the
+        /// <summary>Taps a store tab: its toggle goes on (the one on goes off, as the tab group would) and the
         /// tab bar tells the store.</summary>
         static void OpenTab(GameRun run, int tab)
         {
-            run.Phone.Execute("click " + Store + "allTabs0");
+            int on = System.Array.FindIndex(Object.FindObjectOfType<StoreView>().allTabs, t => t.isOn);
+            run.Phone.Execute("click " + Store + "allTabs" + on);
             run.Phone.Execute("click " + Store + "allTabs" + tab);
             run.Phone.Execute("call StoreView.SelectTab " + tab);
             run.Phone.Frames(2);
@@ -34,6 +35,118 @@ namespace Game.Tests
         static T Cell<T>(System.Func<T, bool> which) where T : Object => Object.FindObjectsOfType<T>().First(which);
 
         static AlertView Alert => UIManager.Instance.alertViewController.CurrentAlertView;
+
+        /// <summary>Taps the first brand of a tab's list, and waits for its panel.</summary>
+        static string OpenBrand(GameRun run, string table, string panel)
+        {
+            run.Phone.Execute("call " + Store + table + "/BrandItem[0].TapAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains(Store + panel + "\n"), 5f), panel + " never opened");
+            run.Phone.Frames(2);
+            return Store + panel + "/";
+        }
+
+        /// <summary>Buys the Rookie Pack (the brand's second) with coins, quantity times, and waits for the success pop-up.</summary>
+        static void BuyRookiePacks(GameRun run, int quantity)
+        {
+            string packs = OpenBrand(run, "packsTableView", "PacksScrollPanel(Clone)");
+            for (int i = 1; i < quantity; i++) run.Phone.Execute("call " + packs + "StorePackItem[1].OnPlusAction");
+            run.Phone.Execute("call " + packs + "StorePackItem[1].BuyButtonAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<PurchaseSuccessPopUp>() != null, 5f), "no success pop-up");
+        }
+
+        [Fact]
+        public void StoreListsBrandsWhoseTapOpensTheirPacksBoxesAndVipItems()
+        {
+            using var run = AtStore();
+            Assert.True(run.Requested("GET", "/brands/brands") && run.Requested("GET", "/catalog/v2/coinBundle"));
+            Assert.Contains(Store + "packsTableView/Content/CellPrefab(Clone)/BrandItem(Clone)/brandName \"Court Kings\"", run.Phone.Dump());
+
+            string packs = OpenBrand(run, "packsTableView", "PacksScrollPanel(Clone)");
+            string dump = run.Phone.Dump(packs);
+            Assert.Contains("/packName \"Rookie Pack\"", dump);
+            Assert.Contains("/coinPurchaseValueText \"250\"", dump);
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+
+            OpenTab(run, 1);
+            Assert.Contains("/boxName \"Season Box\"", run.Phone.Dump(OpenBrand(run, "boxesTableView", "BoxesScrollPanel(Clone)")));
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+
+            OpenTab(run, 3);
+            dump = run.Phone.Dump(OpenBrand(run, "vipTableView", "VIPScrollPanel(Clone)"));
+            Assert.Contains("/itemName \"Collector Box\"", dump);
+            Assert.Contains("/itemName \"All-Star Pack\"", dump);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void DeepLinkToABoxOpensTheBoxesTabWithTheBrandOpenAndTheBoxFirst()
+        {
+            using var run = GameRun.SignedIn();
+            run.FinishTransition("HomeScene");
+            run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"t\":\"store_boxes\",\"bId\":\"br_1\",\"pId\":\"bx_2\"}");
+            run.FinishTransition("StoreScene");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains(Store + "BoxesScrollPanel(Clone)\n"), 5f));
+            run.Phone.Frames(2);
+
+            Assert.True(Object.FindObjectOfType<StoreView>().allTabs[1].isOn);
+            Assert.Equal("BOXES", UIManager.Instance.UINatigationController.topPanel.titleText.text);
+            Assert.Equal("Collector Box", Object.FindObjectsOfType<StoreBoxItem>()[0].boxName.text);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void PackBoughtWithCoinsOpensWithItsCardsAndTheirBacks()
+        {
+            using var run = AtStore();
+            BuyRookiePacks(run, 1);
+            var bought = run.Server.Requests.Single(r => r.Method == "POST" && r.Path == "/inventory/v3/buy/with/coin");
+            Assert.Contains("\"item_id\":\"pm_2\"", bought.Body);
+            Assert.Contains(Store + "totalCoinsText \"1300\"", run.Phone.Dump());
+
+            run.Phone.Execute("call PurchaseSuccessPopUp.OpenNowButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains("/cardBack/playerName \"Cole Whitaker\""), 5f), "no card back");
+            Assert.Contains("up_4", run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/inventory/v3/user/packs").Body);
+            Assert.Contains("/cardBack/gameInfo0 \"PASS ATT 34\"", run.Phone.Dump());
+
+            // The clip's end: the pack's cards are listed.
+            run.Phone.Execute("call StorePackAnimationHandler.OnPackUnlockAnimationFinished");
+            string list = run.Phone.Dump("Canvas/topCanvas/ConsolidatedView(Clone)");
+            foreach (var player in new[] { "Cole Whitaker", "Dante Brooks", "Garrett Lind", "Jalen Price", "Andre Castillo" })
+                Assert.Contains("/playerNameText \"" + player + "\"", list);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void PacksSentToTheInventoryCountOnTheTopBarsBadge()
+        {
+            using var run = AtStore();
+            string badge = UIManager.Instance.UINatigationController.topPanel.inventoryBadgeCount.text;
+            BuyRookiePacks(run, 2);
+            Assert.Contains(Store + "totalCoinsText \"1050\"", run.Phone.Dump());
+            Assert.DoesNotContain("/OpenObject\n", run.Phone.Dump("Canvas/topCanvas/StorePurchasePopUp(Clone)"));
+
+            run.Phone.Execute("call PurchaseSuccessPopUp.SendToInventoryButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<StorePackAnimationHandler>() != null, 5f));
+            run.Phone.Execute("call StorePackAnimationHandler.OnMoveToInventoryAnimationFinished");
+            Assert.Equal((int.Parse(badge) + 2).ToString(), UIManager.Instance.UINatigationController.topPanel.inventoryBadgeCount.text);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void PackTooDearForTheCoinsIsRefusedWithoutAPurchase()
+        {
+            using var run = AtStore(GameRun.SampleDataWith(("GET/users/v2/user.json",
+                System.IO.File.ReadAllText(System.IO.Path.Combine(GameRun.SampleData, "GET/users/v2/user.json")).Replace("\"coins\": 1550", "\"coins\": 200"))));
+            string packs = OpenBrand(run, "packsTableView", "PacksScrollPanel(Clone)");
+            Assert.Contains("/popupText \"YOU DON'T HAVE ENOUGH COINS\"", run.Phone.Dump(packs));
+
+            run.Phone.Execute("call " + packs + "StorePackItem[1].BuyButtonAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.Equal(LocalizationManager.Instance.GetText("insufficientcoins"), Alert.titleText.text);
+            Assert.False(run.Requested("POST", "/inventory/v3/buy/with/coin"));
+            Assert.Contains(Store + "totalCoinsText \"200\"", run.Phone.Dump());
+        }
 
         [Fact]
         public void CoinBundleBoughtWithMoneyIsUnpaidOnTheBillingStandInAndNothingIsCredited()

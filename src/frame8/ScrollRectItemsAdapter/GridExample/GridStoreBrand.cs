@@ -16,13 +16,14 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
         }
 
         /// <summary>
-        /// The cell's BrandItem gets its brand with the tab's store context, which a tap uses to open
-        /// the brand's boxes, packs or VIP items.
+        /// The cell's BrandItem (its "BrandItem(Clone)" child, where StoreView's deep link looks for it)
+        /// gets its brand with the tab's store context, which a tap uses to open the brand's boxes,
+        /// packs or VIP items.
         /// </summary>
         protected override void FillCell(CellViewsHolder viewsHolder, BrandDetail model)
         {
             StoreBrandScrollView view = View;
-            viewsHolder.views.GetComponent<BrandItem>().SetData(model, view._drivenFrom, view._sceneHandler, view._type, view.xpPanel);
+            viewsHolder.root.Find("BrandItem(Clone)").GetComponent<BrandItem>().SetData(model, view._drivenFrom, view._sceneHandler, view._type, view.xpPanel);
         }
     }
 }
