@@ -1,7 +1,8 @@
 // Stand-in for Unity's Resources and its asset types. Resources reads src/Assets/Resources, copied
 // beside the build: a prefab is a text file naming its root's component classes, one a line (and
 // "a = b" lines for two fields that hold one object, "path: classes" lines for an object under the
-// root that the code reaches by its place, or "path: None" for a field that the code sets); a
+// root that the code reaches by its place, "inactive" among them for one held hidden, or "path: None"
+// for a field that the code sets); a
 // ScriptableObject asset is JSON of its fields; a TextAsset is any other file. Art is not on these
 // machines: a sprite, texture, sound, video or missing prefab gives a blank placeholder.
 using System;
@@ -166,6 +167,8 @@ namespace UnityEngine
                         for (Transform t = target.transform; t != go.transform; t = t.parent) Placeholders.PlacedByPrefabs.Add(t);
                         foreach (var name in classes.Split(' ', StringSplitOptions.RemoveEmptyEntries))
                         {
+                            // "inactive": the prefab holds the object hidden until the code shows it.
+                            if (name == "inactive") { target.SetActive(false); continue; }
                             Type t = FindType(name);
                             if (t == null) { Debug.LogError("Prefab " + path + ": no class " + name); continue; }
                             target.AddComponent(t);

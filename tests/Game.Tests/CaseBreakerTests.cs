@@ -12,7 +12,7 @@ namespace Game.Tests
     {
         const string Panel = "Canvas/mainCanvas/CaseBreakerPanel(Clone)";
         const string Events = Panel + "/ActiveSubPanel(Clone)/Content/cellPrefab(Clone)";
-        const string Slots = Panel + "/CaseBreakerSlot(Clone)/Slots/SlotView/tableView/Content/cellPrefab(Clone)";
+        const string Slots = Panel + "/CaseBreakerSlot(Clone)/TeamSlot/SlotView/tableView/Content/cellPrefab(Clone)";
 
         /// <summary>A signed-in player on the given server data, taken from Home to Case Breaker by the side menu.</summary>
         static GameRun AtCaseBreaker(string serverData = null)
@@ -152,6 +152,31 @@ namespace Game.Tests
             run.Phone.Wait(1f);
             run.Phone.Execute("call " + Events + "/CaseBreakerCell.ShowPurchasedSlotsButtonAction");
             Assert.Contains("/PurchasedSlot(Clone)/teamName \"HARBOR CITY GULLS\"", run.Phone.Dump("Canvas/topCanvas"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void ATierSpotIsReservedAsATierAndTheWonTeamIsNamedFromTheTeamsList()
+        {
+            const string tiers = "{\"status\":200,\"message\":\"Success\",\"timestamp\":1717000000000,\"data\":{\"user_id\":1,\"exp_time\":300,\"slots\":["
+                + "{\"id\":\"cb_3_t1\",\"name\":\"Tier 1\",\"team_ids\":[1,2],\"coin_price\":800,\"currency_price\":7.99,\"purchased\":true,\"reserved_by\":[]},"
+                + "{\"id\":\"cb_3_t2\",\"name\":\"Tier 2\",\"team_ids\":[3,4],\"coin_price\":500,\"currency_price\":4.99,\"purchased\":false,\"reserved_by\":[]}]}}";
+            using var run = AtCaseBreaker(GameRun.SampleDataWith(("GET/casebreaker/cb_3/slots.json", tiers), ("POST/casebreaker/list.json",
+                File.ReadAllText(Path.Combine(GameRun.SampleData, "POST/casebreaker/list.json")).Replace("\"TEAM\"", "\"TIER\""))));
+            OpenSpotChooser(run);
+            run.Phone.Execute("call CaseBreakerAlertView.TapOnPurchaseSlot");
+            run.Phone.Wait(1f);
+            string row = Panel + "/CaseBreakerSlot(Clone)/TierSlot/SlotView/tableView/Content/cellPrefab(Clone)";
+            Assert.Contains("/soldImage", run.Phone.Dump(row + "[0]"));
+            Assert.Contains("/tierName \"Tier 2\"", run.Phone.Dump(row + "[1]"));
+            Assert.Equal(2, run.Phone.Dump(row + "[1]").Split("/teamLogo(Clone)").Length - 1);
+
+            run.Phone.Execute("call " + row + "[1]/TierCell.BuyTapAction");
+            run.Phone.Execute("call BuyAlertView.OnTapBuyCoins");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            run.Phone.Wait(6f);
+            Assert.Contains("\"tier_slots\":[{\"tier_id\":\"cb_3_t2\",\"slot_count\":1}]", run.Server.Requests.Single(r => r.Path == "/casebreaker/reserve-slots").Body);
+            Assert.Contains("/teamName \"UPCOMING CASE BREAK FOR LAKESIDE HERONS\"", run.Phone.Dump("Canvas/topCanvas"));
             Assert.Empty(run.Phone.Exceptions);
         }
 
