@@ -112,7 +112,8 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public Action OnTokenReceived;
 	/// <summary>
-	/// Raised with the new state when the device's network comes or goes.
+	/// Raised with the new state when the device's network or the servers come or go (going, the
+	/// no-internet alert shows).
 	/// </summary>
 	public Action<bool> OnQuanorexReachabilityChanged;
 	public Action<bool> GroupToggleAction;
@@ -124,6 +125,12 @@ public class GameManager : MonoBehaviour
 
 	GameObject loadingSpinner;
 	bool isReachable = true;
+	/// <summary>
+	/// The answer of the last connectivity check of the servers (NetworkCheck, on its AppConfig URL),
+	/// made every few seconds once the launch has started.
+	/// </summary>
+	bool serversReachable = true;
+	const float ConnectivityCheckSeconds = 5f;
 
 	const string LoadingSpinnerPath = "Prefabs/Common/LoadingSpinner";
 
@@ -168,9 +175,13 @@ public class GameManager : MonoBehaviour
 
 	void Update ()
 	{
-		bool reachable = Application.internetReachability != NetworkReachability.NotReachable;
+		bool reachable = Application.internetReachability != NetworkReachability.NotReachable && serversReachable;
 		if (reachable != isReachable) {
 			isReachable = reachable;
+			if (!reachable) {
+				UIManager.Instance.alertViewController.CreateAlert (LocalizationManager.Instance.GetText ("Warning"), LocalizationManager.Instance.GetText ("LostInternet"),
+					AlertType.NoInternet, new List<string> { LocalizationManager.Instance.GetText ("Ok").ToUpper () });
+			}
 			if (OnQuanorexReachabilityChanged != null) {
 				OnQuanorexReachabilityChanged (reachable);
 			}
@@ -179,6 +190,11 @@ public class GameManager : MonoBehaviour
 		if (startCounting) {
 			elapsedTime += Time.deltaTime;
 		}
+	}
+
+	void CheckConnectivity ()
+	{
+		serversReachable = NetworkCheck.CheckConnectivity ();
 	}
 
 	#region Launch
@@ -193,6 +209,7 @@ public class GameManager : MonoBehaviour
 		deepLinkManager = new DeepLinkManager ();
 		requestHandler = new HTTPRequestHandler ();
 		AnalyticsManager.StartAnalyticsManager ();
+		InvokeRepeating ("CheckConnectivity", ConnectivityCheckSeconds, ConnectivityCheckSeconds);
 
 		dataHandler.timestamps = TimeStamps.Read ();
 		dataHandler.timestamps.GetLatestTimeStamps ();

@@ -12,6 +12,7 @@ public class PaniniBase : EldalixBase {
 
     // Use this for initialization
     protected override void Start () {
+        startDelayCount = startDelay;
         // We are explicitly having a null check for better optimization.
         if (this.managerSceneName != null)
         {
@@ -40,7 +41,6 @@ public class PaniniBase : EldalixBase {
     // Update is called once per frame
     protected override void Update ()
     {
-        startDelayCount = startDelay;
     }
 
     protected override void OnDestroy()

@@ -237,5 +237,25 @@ namespace Game.Tests
             Assert.Contains("ShowActivity(-1, NewsFeed)", BrandKinesis.BrandKinesis.Calls);
             Assert.Empty(run.Phone.Exceptions);
         }
+
+        [Fact]
+        public void ServersGoneShowTheNoInternetAlertAndTheirReturnReloadsTheScreen()
+        {
+            using var run = AtInbox();
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectsOfType<NotificationCellView>().Length == 5, 5f));
+            int port = new System.Uri(run.Server.BaseUrl).Port;
+            run.Server.Stop();
+            var alerts = UIManager.Instance.alertViewController;
+            Assert.True(run.Phone.WaitUntil(() => alerts.CurrentAlertView != null, 12f), "no alert");
+            Assert.Equal(LocalizationManager.Instance.GetText("LostInternet"), alerts.CurrentAlertView.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+
+            run.Server.Start(port);
+            run.FinishTransition("InboxScene");
+            Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Count(r => r.Path == "/notifications/u_1/page/0/limit/49") == 2, 5f));
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectsOfType<NotificationCellView>().Length == 5, 5f));
+            Assert.Null(alerts.CurrentAlertView);
+            Assert.Empty(run.Phone.Exceptions);
+        }
     }
 }
