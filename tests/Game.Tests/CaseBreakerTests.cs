@@ -83,8 +83,8 @@ namespace Game.Tests
                 ("GET/casebreaker/brands/list.json", "{\"status\":200,\"message\":\"Success\",\"timestamp\":1717000000000,\"data\":[" + brands + "]}"),
                 ("GET/casebreaker/brands/list@page=1.json", "{\"status\":200,\"message\":\"Success\",\"timestamp\":1717000000000,\"data\":[{\"name\":\"Brand 11\",\"image\":\"\"}]}")), SaveToken);
             run.FinishTransition("HomeScene");
-            // A notification's link to a brand's active breaks, as a tap on it hands it on.
-            GameManager.getInstance().deepLinkManager.SwitchScreen(new Others { t = "case_breaker_active", bId = "Brand 7" });
+            // A push notification's link to a brand's active breaks.
+            run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"BK_DATA\":{\"t\":\"case_breaker_active\",\"bId\":\"Brand\\u00207\"}}");
             run.FinishTransition("CaseBreakerScene");
             run.Phone.Wait(1.5f);
             string[] Brands() => run.Phone.Dump(Panel + "/TabViews/tabViews0/ActiveBrands/tableView/Content")
