@@ -467,13 +467,13 @@ public class StoreBoxItem : TableViewCell
     }
 
     /// <summary>
-    /// The local counts are not refreshed after a successful buy, so the +1 counts the purchase
-    /// just made. Example: 10 created, 8 sold and 1 used gives 10 &gt;= 10, which marks it sold
-    /// out.
+    /// The local counts are not refreshed after a successful buy, so the quantity counts the
+    /// purchase just made. Example: 10 created, 7 sold, 1 used and 2 bought gives 10 &gt;= 10,
+    /// which marks it sold out.
     /// </summary>
     void CheckForSoldCondition()
     {
-        if (_boxData.sold_cnt + _boxData.used_cnt + 1 >= _boxData.cnt)
+        if (_boxData.sold_cnt + _boxData.used_cnt + quantity >= _boxData.cnt)
         {
             soldOutPanel.SetActive(true);
             canPurchase = false;

@@ -134,6 +134,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LastTwoBoxesBoughtWithCoinsOpenIntoPacksAndSellTheBoxOut()
+        {
+            string boxes = System.IO.File.ReadAllText(System.IO.Path.Combine(GameRun.SampleData, "GET/catalog/v2/box.json"));
+            using var run = AtStore(GameRun.SampleDataWith(("GET/catalog/v2/box.json", boxes.Replace("\"cnt\": 300", "\"cnt\": 48"))));
+            string badge = UIManager.Instance.UINatigationController.topPanel.inventoryBadgeCount.text;
+            OpenTab(run, 1);
+            string panel = OpenBrand(run, "boxesTableView", "BoxesScrollPanel(Clone)");
+            run.Phone.Execute("call " + panel + "StoreBoxItem[0].OnPlusAction");
+            run.Phone.Execute("call " + panel + "StoreBoxItem[0].OnPlusAction");
+            Assert.Contains("/quatityText \"2\"", run.Phone.Dump(panel));
+            Assert.Contains("/popupText \"The maximum you can buy is 2 BOXES.\"", run.Phone.Dump(panel));
+
+            run.Phone.Execute("call " + panel + "StoreBoxItem[0].BuyButtonAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<Box>() != null, 5f), "no box opening");
+            var bought = run.Server.Requests.Single(r => r.Method == "POST" && r.Path == "/inventory/v3/buy/with/coin").Body;
+            Assert.Contains("\"type\":\"box\"", bought);
+            Assert.Contains("\"quantity\":2", bought);
+            Assert.Contains(Store + "totalCoinsText \"150\"", run.Phone.Dump());
+            Assert.Contains("Box(Clone)/packCountText \"10\"", run.Phone.Dump("Canvas/topCanvas"));
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<Box>() == null, 10f), "the box never opened");
+            Assert.Equal((int.Parse(badge) + 10).ToString(), UIManager.Instance.UINatigationController.topPanel.inventoryBadgeCount.text);
+
+            // Sold out: the tile refuses another purchase.
+            Assert.Contains("/Views/soldOutPanel\n", run.Phone.Dump(panel));
+            run.Phone.Execute("call " + panel + "StoreBoxItem[0].BuyButtonAction");
+            Assert.Null(Alert);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void PackTooDearForTheCoinsIsRefusedWithoutAPurchase()
         {
             using var run = AtStore(GameRun.SampleDataWith(("GET/users/v2/user.json",
