@@ -165,6 +165,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PricedBoxIsUnpaidAndAPricedPackPaidByTheTestsOwnCallBringsItsCardsAndVip()
+        {
+            using var run = AtStore();
+            OpenTab(run, 1);
+            string boxes = OpenBrand(run, "boxesTableView", "BoxesScrollPanel(Clone)");
+            run.Phone.Execute("call " + boxes + "StoreBoxItem[1].BuyButtonAction");
+            Assert.Equal("You are about to buy \"Collector Box\" for\n$ 9.99.", Alert.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            run.Phone.Wait(1f);
+            Assert.Contains("purchaseProduct(com.example.cards.box.collector)", GoogleIAB.Calls);
+            Assert.Equal(LocalizationManager.Instance.GetText("PurchaseCancelled"), Alert.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.Null(Object.FindObjectOfType<Box>());
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+
+            OpenTab(run, 0);
+            string packs = OpenBrand(run, "packsTableView", "PacksScrollPanel(Clone)");
+            GoogleIAB.PayNextPurchase();
+            run.Phone.Execute("call " + packs + "StorePackItem[3].BuyButtonAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<PurchaseSuccessPopUp>() != null, 5f), "no success pop-up");
+            Assert.Contains("\"purchased\":\"pack\"", run.Server.Requests.Single(r => r.Path == "/iap/purchase").Body);
+            Assert.Single(run.Server.Requests, r => r.Path == "/iap/purchase");
+
+            run.Phone.Execute("call PurchaseSuccessPopUp.SendToCollectionsButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("PUT", "/inventory/v3/user/packs"), 5f));
+            run.Phone.Frames(2);
+            Assert.Contains("/playerNameText \"Cole Whitaker\"", run.Phone.Dump("Canvas/topCanvas/ConsolidatedView(Clone)"));
+            Assert.Contains("up_30", run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/inventory/v3/user/packs").Body);
+            Assert.True(GameManager.getInstance().vipManager.isUserVIPEnabled);
+            Assert.Contains(Store + "totalCoinsText \"1550\"", run.Phone.Dump());
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void PackTooDearForTheCoinsIsRefusedWithoutAPurchase()
         {
             using var run = AtStore(GameRun.SampleDataWith(("GET/users/v2/user.json",
