@@ -25,7 +25,9 @@ public class ContactSupportView : MonoBehaviour {
 
 	void Start () {
         // The options are rebuilt on every Start, so the dropdown always holds exactly the
-        // localized entries below, in this order.
+        // localized entries below, in this order. The topic label is the dropdown's caption, which
+        // shows the option chosen.
+        m_dropDown.captionText = selectIssueText;
         m_dropDown.ClearOptions ();
 
         string tapToSelect = LocalizationManager.Instance.GetText ("TapToSelectATop");

@@ -65,12 +65,12 @@ public class LocalizationManager
                 }
 	        }
 	        
+			m_eCurrentLanguage = newLanguage;
+
 			foreach (ILocalizable listener in m_pszListeners) 
 			{
 				listener.Refresh();
 			}
-
-			m_eCurrentLanguage = newLanguage;
 		}
     }
 

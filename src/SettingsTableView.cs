@@ -178,6 +178,7 @@ public class SettingsTableView : MonoBehaviour {
     }
 
     void ShowFAQsScreen() {
+        UIManager.Instance.CreateSubScreen("Prefabs/Settings/FAQPanel");
     }
 
 	void ShowPrivacyPolicyScreen() {

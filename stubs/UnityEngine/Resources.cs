@@ -2,7 +2,8 @@
 // beside the build: a prefab is a text file naming its root's component classes, one a line (and
 // "a = b" lines for two fields that hold one object, "path: classes" lines for an object under the
 // root that the code reaches by its place, "inactive" among them for one held hidden, or "path: None"
-// for a field that the code sets); a
+// for a field that the code sets; a line's last class may be followed by the JSON of the values that
+// the prefab held in its plain fields); a
 // ScriptableObject asset is JSON of its fields; a TextAsset is any other file. Art is not on these
 // machines: a sprite, texture, sound, video or missing prefab gives a blank placeholder.
 using System;
@@ -147,10 +148,13 @@ namespace UnityEngine
                 if (file != null)
                 {
                     // A line "a = b" wires the root's field a to the object of its field b, as the prefab held one object for both.
-                    Placeholders.SameObject = File.ReadAllLines(file).Where(l => l.Contains('=') && !l.TrimStart().StartsWith("#"))
+                    Placeholders.SameObject = File.ReadAllLines(file).Where(l => l.Contains('=') && !l.Contains('{') && !l.TrimStart().StartsWith("#"))
                         .ToDictionary(l => l.Split('=')[0].Trim(), l => l.Split('=')[1].Trim());
-                    foreach (var line in File.ReadAllLines(file))
+                    foreach (var raw in File.ReadAllLines(file))
                     {
+                        // "... Class {json}": the prefab's values of that class's plain fields (texts, lists of data).
+                        int values = raw.IndexOf('{');
+                        string line = values < 0 ? raw : raw.Substring(0, values);
                         if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#") || line.Contains('=')) continue;
                         // "a/b: Class Class" names the classes of the object at a/b under the root, content that
                         // the code reaches by its place; "a/b: None" leaves the field b of the object at a empty,
@@ -165,14 +169,16 @@ namespace UnityEngine
                         }
                         GameObject target = colon < 0 ? go : go.transform.Find(where).gameObject;
                         for (Transform t = target.transform; t != go.transform; t = t.parent) Placeholders.PlacedByPrefabs.Add(t);
+                        Component added = null;
                         foreach (var name in classes.Split(' ', StringSplitOptions.RemoveEmptyEntries))
                         {
                             // "inactive": the prefab holds the object hidden until the code shows it.
                             if (name == "inactive") { target.SetActive(false); continue; }
                             Type t = FindType(name);
                             if (t == null) { Debug.LogError("Prefab " + path + ": no class " + name); continue; }
-                            target.AddComponent(t);
+                            added = target.AddComponent(t);
                         }
+                        if (values >= 0 && added != null) JsonUtility.FromJsonOverwrite(raw.Substring(values), added);
                     }
                 }
                 return go;

@@ -175,5 +175,107 @@ namespace Game.Tests
             Assert.Contains("/sound_toggles0 on image right_onSprite", run.Phone.Dump(Settings + "sound_toggles0"));
             Assert.Empty(run.Phone.Exceptions);
         }
+
+        /// <summary>A label of the settings panel with its localizers, as the panel's prefab holds them.</summary>
+        static GameObject LocalizedLabel(string key)
+        {
+            var label = new GameObject("label");
+            label.SetActive(false);
+            label.transform.SetParent(Object.FindObjectOfType<SettingsTableView>().transform);
+            label.AddComponent<Text>();
+            label.AddComponent<SpriteRenderer>();
+            label.AddComponent<TextLocalizer>().TargetKeys = new[] { key };
+            label.AddComponent<SpriteLocalizer>().TargetKeys = new[] { key };
+            label.SetActive(true);
+            return label;
+        }
+
+        [Fact]
+        public void ChoosingALanguageReloadsTheLocalizedTextsAndImagesAndTheTermsAndBack()
+        {
+            using var run = Open(13, "SettingsScene");
+            var label = LocalizedLabel("Settings");
+            Assert.Equal("Settings", label.GetComponent<Text>().text);
+            foreach (var (code, settings, terms, tosText) in new[] { ("de", "Einstellungen", "Nutzungsbedingungen", 1), ("en", "Settings", "Terms of service", 0) })
+            {
+                run.Phone.Execute("call SettingsTableView.OnTapAction 10");
+                run.Phone.Execute("call LanguageSelection.LanguageSelectionButtonAction " + code);
+                run.Phone.Execute("call LanguageSelection.OkButtonAction");
+                Assert.Null(Object.FindObjectOfType<LanguageSelection>());
+                Assert.Equal(settings, label.GetComponent<Text>().text);
+                Assert.Equal("Settings_" + code, label.GetComponent<SpriteRenderer>().sprite.name);
+
+                run.Phone.Execute("call SettingsTableView.OnTapAction 9");
+                Assert.Contains("/titleText \"" + terms + "\"", run.Phone.Dump("Canvas/topPanel"));
+                Assert.Equal(new[] { "tosText" + tosText }, Object.FindObjectOfType<TOSView>().tosText.Where(t => t.activeSelf).Select(t => t.name));
+                run.Phone.Execute("call TopPanel.LeftButtonAction");
+            }
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void TheTermsShowThePrivacyPolicyAndTheFaqShowsItsListAndTheWebFaqAtTheirSettings()
+        {
+            using var run = Open(13, "SettingsScene");
+            UniWebView.Calls.Clear();
+            run.Phone.Execute("call SettingsTableView.OnTapAction 9");
+            Assert.Equal(new[] { "Load(" + AppConfig.Instance.privacyPolicyURL + ")", "Show(False, None)" }, UniWebView.Calls);
+            Assert.True(Object.FindObjectOfType<TabViewController>().tabs[0].isOn);
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+
+            UniWebView.Calls.Clear();
+            run.Phone.Execute("call SettingsTableView.OnTapAction 2");
+            Assert.Equal(new[] { "Load(" + AppConfig.Instance.faqURL + ")", "Show(False, None)" }, UniWebView.Calls);
+            run.Phone.Frames(2);
+            string faq = run.Phone.Dump(Settings + "FAQPanel(Clone)/content");
+            Assert.Contains("/questionText \"How do I get more packs?\"", faq);
+            Assert.Contains("/answerText \"Every card you open goes straight to your Album, sorted by collection and team.\"", faq);
+            Assert.StartsWith(run.Server.BaseUrl, AppConfig.Instance.faqURL);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void ContactSupportSendsTheChosenTopicAndRefusesAnEmptyMessage()
+        {
+            using var run = Open(13, "SettingsScene");
+            const string form = Settings + "ContactSupportPanel(Clone)/";
+            run.Phone.Execute("call SettingsTableView.OnTapAction 1");
+            run.Phone.Execute("type " + form + "emailIdInputfield rookie@example.com");
+            run.Phone.Execute("type " + form + "contactNo_InputField 5550100");
+            run.Phone.Execute("call " + form + "m_dropDown/Dropdown.set_value 3");
+            Assert.Contains("/selectIssueText \"" + LocalizationManager.Instance.GetText("SettingsDropdownText3") + "\"", run.Phone.Dump(form));
+            run.Phone.Execute("call ContactSupportView.OnSubmitButtonAction");
+            Assert.Equal(LocalizationManager.Instance.GetText("MandatoryFields"), UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+            Assert.False(run.Requested("POST", "/support/ticket"));
+            run.Phone.Execute("call AlertView.RightButtonAction");
+
+            run.Phone.Execute("type " + form + "description_InputField The pack I bought did not open.");
+            run.Phone.Execute("call ContactSupportView.OnSubmitButtonAction");
+            run.Phone.Wait(1f);
+            var ticket = run.Server.Requests.Single(r => r.Path == "/support/ticket").Body;
+            Assert.Contains("\"topicId\":\"10\"", ticket);   // ContactusType.ReportAProblem
+            Assert.Contains("\"email\":\"rookie@example.com\"", ticket);
+            Assert.EndsWith("<br/>The pack I bought did not open.\"}", ticket);
+            Assert.Equal(LocalizationManager.Instance.GetText("MessageSuccess").ToUpper(), UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+            Assert.Equal(0, UIManager.Instance.GetSubViewCount());
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void TheTutorialsPageShowsItsTabsAndTheHelpPagesScoringSystemAndRewards()
+        {
+            using var run = Open(13, "SettingsScene");
+            run.Phone.Execute("call SettingsTableView.OnTapAction 0");
+            const string help = Settings + "TutorialScrollPanel(Clone)/mainScrollViewContent";
+            string dump = run.Phone.Dump(help);
+            Assert.Contains("/titleText \"" + LocalizationManager.Instance.GetText("Tutorials") + "\"", run.Phone.Dump("Canvas/topPanel"));
+            Assert.True(Object.FindObjectOfType<TutorialPanelView>().tabs[0].isOn);
+            var headers = Object.FindObjectsOfType<TipsHeaderCell>().Select(h => h.middletTitleText.text);
+            Assert.Equal(new[] { "BLITZ SCORING SYSTEM", "CONTEST REWARDS", "SEASON REWARDS" }, headers.OrderBy(h => h));
+            Assert.Contains(help + "/PASSING/content/helpCellCacheObject(Clone)/keyText \"Every 25 yards\"", dump);
+            Assert.Contains(help + "/WEEKLY CONTEST/content/helpCellCacheObject(Clone)/valueText \"5000\"", dump);
+            Assert.Contains(help + "/SEASON/title \"SEASON\"", dump);
+            Assert.Empty(run.Phone.Exceptions);
+        }
     }
 }
