@@ -93,7 +93,7 @@ public class BigCardCell : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
     }
 
     /// <summary>
-    /// Only owned cards flip. The back details are requested when the FlipFront animation is
+    /// Only owned cards flip. The back details are requested when the FlipBack animation is
     /// played.
     /// </summary>
     public void FlipAction()
@@ -103,7 +103,6 @@ public class BigCardCell : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
             if (isFlipped)
             {
                 animatorComponent.Play("AlbumCard_FlipFront_anim");
-                ShowCardBack();
                 isFlipped = false;
             }
             else
@@ -111,6 +110,7 @@ public class BigCardCell : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
                 // Re-enables the animator before playing the back-flip animation.
                 animatorComponent.enabled = true;
                 animatorComponent.Play("AlbumCard_FlipBack_anim");
+                ShowCardBack();
                 isFlipped = true;
             }
         }

@@ -350,6 +350,7 @@ public class BookmarkView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                         {
                             items.AddRange(userCardsList);
                         }
+                        totalItems.AddRange(userCardsList);
 
                         if (userCardsList != null && userCardsList.Count > 0)
                         {

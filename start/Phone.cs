@@ -78,6 +78,22 @@ namespace Start
             button.OnPointerClick(data);
         }
 
+        /// <summary>A swipe from the middle of the screen by dx, dy pixels over the object at the path: the object
+        /// there or above it that takes drags gets the begin, a move and the end, as the EventSystem sends them.</summary>
+        public void Drag(string path, float dx, float dy)
+        {
+            Transform t = Find(path).transform;
+            while (t != null && !t.GetComponents<Component>().OfType<UnityEngine.EventSystems.IDragHandler>().Any()) t = t.parent;
+            if (t == null) throw new ArgumentException("nothing takes a drag at " + path);
+            var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = start };
+            foreach (var h in t.GetComponents<Component>().OfType<UnityEngine.EventSystems.IBeginDragHandler>().ToList()) h.OnBeginDrag(data);
+            data.position = start + new Vector2(dx, dy);
+            data.delta = new Vector2(dx, dy);
+            foreach (var h in t.GetComponents<Component>().OfType<UnityEngine.EventSystems.IDragHandler>().ToList()) h.OnDrag(data);
+            foreach (var h in t.GetComponents<Component>().OfType<UnityEngine.EventSystems.IEndDragHandler>().ToList()) h.OnEndDrag(data);
+        }
+
         /// <summary>Types into an InputField and ends the edit, as the keyboard would.</summary>
         public void Type(string path, string text)
         {
@@ -136,6 +152,13 @@ namespace Start
                 case "frames": Frames(int.Parse(rest)); return "";
                 case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); return "";
                 case "click": Click(rest); Frames(1); return "";
+                case "drag":
+                    {
+                        string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Drag(a[0], float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture));
+                        Frames(1);
+                        return "";
+                    }
                 case "type":
                     {
                         string[] a = rest.Split(' ', 2);

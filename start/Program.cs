@@ -1,7 +1,7 @@
 // The start: `dotnet run --project start [-- --data DIR] [--server URL | --serve DATA] [--quiet]`. It boots the
 // game from scene 0 as a phone would, then reads commands from standard input, one a line:
-// frames N, wait SECONDS, click PATH, call [PATH/]Class.Method [args], type PATH TEXT, dump [PATH], back, chat CHANNEL
-// [USER TEXT], quit.
+// frames N, wait SECONDS, click PATH, drag PATH DX DY, call [PATH/]Class.Method [args], type PATH TEXT, dump [PATH],
+// back, chat CHANNEL [USER TEXT], quit.
 using System;
 using System.IO;
 using UnityEngine;

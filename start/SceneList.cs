@@ -15,8 +15,8 @@ namespace Start
         static readonly string[][] Scenes =
         {
             // The managers come first, so that their Awake runs before Videolaunch's uses them. GameManager's
-            // API handler and VIP manager are its children (its serialized fields).
-            new[] { "Video", "UIManager: UIManager", "GameManager: GameManager", "InAppPurchase: InAppPurchase",
+            // API handler and VIP manager are its children (its serialized fields); the screenshot share sits on it.
+            new[] { "Video", "UIManager: UIManager", "GameManager: GameManager NativeShare", "InAppPurchase: InAppPurchase",
                 "NotificationManager: NotificationManager", "SocialNetworkingManager: SocialNetworkingManager", "UpshotCallback: UpshotCallback", "AndroidBack: AndroidBack DontDestroy", "Videolaunch: Videolaunch AudioSource" },
             // LoadingView's loading bar and scene handler (with its canvases and top panel) are its children.
             new[] { "Launch", "LoadingView: LoadingView", "TopCanvas: Canvas" },

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using frame8.ScrollRectItemsAdapter.MultiplePrefabsExample;
 using frame8.ScrollRectItemsAdapter.Util.GridView;
+using UnityEngine.UI;
 
 namespace frame8.ScrollRectItemsAdapter.GridExample
 {
@@ -22,6 +23,19 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
             get { return bookmarkView; }
         }
 
+        /// <summary>
+        /// When the player scrolls to the end of the cards, the view asks the server for the next page.
+        /// </summary>
+        protected override void Start()
+        {
+            base.Start();
+            GetComponent<ScrollRect>().onValueChanged.AddListener(position =>
+            {
+                if (position.y <= 0f)
+                    bookmarkView.APIcall();
+            });
+        }
+
         protected override List<Card> Items
         {
             get { return isSearch ? bookmarkView.searchedItems : bookmarkView.items; }
@@ -29,13 +43,17 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
 
         /// <summary>
         /// The cell loads its card on the side the view shows now (a swipe flips every card), with no
-        /// table view and no controller: a tap opens the card itself. The grid loads the card's
-        /// thumbnail into the cell's front picture.
+        /// table view and no controller. A tap on the cell hands its card to GameManager's
+        /// CardTapAction, which the enabled view sets: the big cards open on it. The grid loads the
+        /// card's thumbnail into the cell's front picture.
         /// </summary>
         protected override void FillCell(CellViewsHolder viewsHolder, Card model)
         {
             SmallCardCell cell = viewsHolder.views.GetComponent<SmallCardCell>();
             cell.LoadNew(model, viewsHolder.ItemIndex, bookmarkView.isFront, false, null);
+            Button button = viewsHolder.views.GetComponent<Button>();
+            button.onClick.RemoveAllListeners();
+            button.onClick.AddListener(() => GameManager.getInstance().CardTapAction?.Invoke(model));
             cell.imageUrl = model.thmb_img;
             RemoteImageBehaviour frontImage = cell.playerFrontIcon.GetComponent<RemoteImageBehaviour>();
             if (frontImage != null && !string.IsNullOrEmpty(model.thmb_img))
