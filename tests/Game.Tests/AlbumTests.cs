@@ -167,7 +167,7 @@ namespace Game.Tests
             const string card = "Canvas/topCanvas/AlbumCardPanel(Clone)";
             Assert.Equal("22/500", Texts(run, card, "centerCardCountText")[0]);
             run.Phone.Execute("call BigCardView.FlipAction");
-            Assert.True(run.Phone.WaitUntil(() => Texts(run, card, "gameInfo0").FirstOrDefault() == "PASS ATT 34"));
+            Assert.True(run.Phone.WaitUntil(() => Texts(run, card, "gameInfo4").FirstOrDefault() == "RUSH YDS 84"));
 
             Prime31.EtceteraAndroid.Calls.Clear();
             run.Phone.Execute("call BigCardView.ShareButtonAction");
