@@ -78,10 +78,6 @@ public class CardHunterController : MonoBehaviour
         {
             if (uiManager == null)
             {
-                uiManager = GetComponent<CardHunterUiManager>();
-            }
-            if (uiManager == null)
-            {
                 uiManager = FindObjectOfType<CardHunterUiManager>();
             }
             return uiManager;
@@ -94,8 +90,8 @@ public class CardHunterController : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits for the Card Hunter view, lets its own Start run, then opens the map, loads the cover
-    /// counts, shows the tutorial on the first visit and ends the scene transition.
+    /// Waits for the Card Hunter view, lets its own Start run and ends the scene transition, then
+    /// opens the map, loads the cover counts and shows the tutorial on the first visit.
     /// </summary>
     IEnumerator Start()
     {
@@ -104,7 +100,14 @@ public class CardHunterController : MonoBehaviour
             yield return null;
         }
         yield return null;
+        UIManager.Instance.CurrentView.SceneHandler.OnSceneLoaded();
 
+        // The map is an object of the scene's own: it opens once the transition has ended and this
+        // scene is the active one.
+        while (GameManager.getInstance().sceneController.Data != null)
+        {
+            yield return null;
+        }
         uimanger.Setstate(CardHunterState.Map);
         UpdateCovers();
 
@@ -117,8 +120,6 @@ public class CardHunterController : MonoBehaviour
                 canBlockTouches = true;
             }
         }
-
-        UIManager.Instance.CurrentView.SceneHandler.OnSceneLoaded();
     }
 
     /// <summary>
@@ -164,12 +165,15 @@ public class CardHunterController : MonoBehaviour
     }
 
     /// <summary>
-    /// A capture can start only at a venue that still has a card for the player. A refused venue
-    /// ends its loading, so the next tap is taken.
+    /// A capture can start only at a venue that still has a card for the player, and only within its
+    /// radius (at least 100 m) of the player's position on the map. A refused venue ends its loading,
+    /// so the next tap is taken.
     /// </summary>
     public bool CanProcedToAR()
     {
-        bool canProceed = currentSelctedPoint != null && currentSelctedPoint.issued_cards_count < currentSelctedPoint.limit_per_user;
+        bool canProceed = currentSelctedPoint != null && currentSelctedPoint.issued_cards_count < currentSelctedPoint.limit_per_user
+            && map != null && Utils.getDistanceFromLatLonInMetres(map.currentlat, map.currentlan, currentSelctedPoint.geometry.location().x,
+                currentSelctedPoint.geometry.location().y) <= Mathf.Max(100, currentSelctedPoint.radius);
         if (!canProceed)
         {
             venueLoading = false;

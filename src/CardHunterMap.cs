@@ -1,5 +1,6 @@
 // The game's Card Hunter map: the venue points around the player, their markers, and the lock of a
 // venue's card before its capture.
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -7,7 +8,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Sits on the map canvas that CardHunterUiManager shows in its Map state, beside the "Player"
-/// marker that the orbit camera follows. It loads the venue points around the player's position,
+/// marker that the orbit camera follows. It loads the venue points around the player's position (the
+/// phone's location service),
 /// puts a marker for each one on the map, opens the venue view when a marker is tapped and locks
 /// the venue's card before the capture view opens.
 /// </summary>
@@ -57,9 +59,25 @@ public class CardHunterMap : MonoBehaviour
         }
     }
 
-    void Start()
+    /// <summary>
+    /// Starts the phone's location service and, once it runs, loads the venues around its position.
+    /// With location off there is no position to ask about: the map counts as loaded with no venues.
+    /// </summary>
+    IEnumerator Start()
     {
         CachePlayerPos();
+        Input.location.Start();
+        while (Input.location.status == LocationServiceStatus.Initializing)
+        {
+            yield return null;
+        }
+        if (Input.location.status != LocationServiceStatus.Running)
+        {
+            maploaded = true;
+            yield break;
+        }
+        currentlat = Input.location.lastData.latitude;
+        currentlan = Input.location.lastData.longitude;
         LoadVenuePoints();
     }
 

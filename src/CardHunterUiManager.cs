@@ -573,7 +573,7 @@ public class CardHunterUiManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Stamps the current time under "infotoast" and shows the info toast.
+    /// Shows the info toast at most once in 3 days, and stamps the time it was shown under "infotoast".
     /// </summary>
     public void MoveToastMessage()
     {
@@ -591,6 +591,10 @@ public class CardHunterUiManager : MonoBehaviour
             {
                 showmessage = false;
             }
+        }
+        if (!showmessage)
+        {
+            return;
         }
         PlayerPrefs.SetString(key, System.DateTime.Now.ToString());
         ShowToastMessage(LocalizationManager.Instance.GetText("ToastMessage"));

@@ -1,4 +1,4 @@
-// The start: `dotnet run --project start [-- --data DIR] [--server URL | --serve DATA] [--quiet]`. It boots the
+// The start: `dotnet run --project start [-- --data DIR] [--server URL | --serve DATA] [--quiet] [--location LAT,LON]`. It boots the
 // game from scene 0 as a phone would, then reads commands from standard input, one a line:
 // frames N, wait SECONDS, click PATH, drag PATH DX DY, call [PATH/]Class.Method [args], type PATH TEXT, dump [PATH],
 // back, chat CHANNEL [USER TEXT], quit.
@@ -30,6 +30,7 @@ namespace Start
                         server = standIn.BaseUrl;
                         break;
                     case "--quiet": Debug.WriteLogs = false; break;
+                    case "--location": Environment.SetEnvironmentVariable("GAME_LOCATION", args[++i]); break;
                     default: Console.Error.WriteLine("unknown argument " + args[i]); return 2;
                 }
             }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's input and device types (Input, Touch, TouchScreenKeyboard, ScreenCapture,
-// WebCamTexture, AndroidJavaClass/Object): plain stand-ins that answer with this machine's values
-// where there are any (and with the push token the phone was given, StandIn.Firebase), or do nothing. There is no input unless the host queues a key press.
+// WebCamTexture, the location service, AndroidJavaClass/Object): plain stand-ins that answer with this machine's values
+// where there are any (and with the push token the phone was given, StandIn.Firebase; the position that the run's
+// GAME_LOCATION setting gives as "latitude,longitude"), or do nothing. There is no input unless the host queues a key press.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -56,6 +57,39 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => false;
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static LocationService location { get; } = new LocationService();
+    }
+
+    public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
+
+    public struct LocationInfo
+    {
+        public float latitude { get; internal set; }
+        public float longitude { get; internal set; }
+    }
+
+    /// <summary>The phone's position: the run's GAME_LOCATION setting ("latitude,longitude"), read when the
+    /// service starts. With no setting, location is off on this device and the service fails to start.</summary>
+    public class LocationService
+    {
+        public bool isEnabledByUser => Position() != null;
+        public LocationServiceStatus status { get; private set; }
+        public LocationInfo lastData { get; private set; }
+
+        public void Start()
+        {
+            var p = Position();
+            if (p == null) { status = LocationServiceStatus.Failed; return; }
+            lastData = new LocationInfo { latitude = p.Value.x, longitude = p.Value.y };
+            status = LocationServiceStatus.Running;
+        }
+
+        static Vector2? Position()
+        {
+            string[] parts = (Environment.GetEnvironmentVariable("GAME_LOCATION") ?? "").Split(',');
+            return parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float lat)
+                && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float lon) ? new Vector2(lat, lon) : (Vector2?)null;
+        }
     }
 
     public class TouchScreenKeyboard

@@ -125,7 +125,9 @@ namespace UnityEngine
 
         static object BlankObject(Type type, string name, Transform owner)
         {
-            if (SameObject != null && SameObject.TryGetValue(name, out var other) && owner.FindExisting(other) is Transform same)
+            // "a = b/c/Prefab" (a path, not a field) refers to another prefab, an asset of its own.
+            if (SameObject != null && SameObject.TryGetValue(name, out var other)
+                && (other.Contains('/') ? Resources.Load<GameObject>(other).transform : owner.FindExisting(other)) is Transform same)
                 return type == typeof(GameObject) ? same.gameObject : typeof(Transform).IsAssignableFrom(type) ? same : same.gameObject.GetComponent(type);
             // A prefab file may leave the field empty, or have put its object deeper under its owner.
             if (owner.gameObject.isAsset && NoneByPrefabs.Contains((owner, name))) return null;

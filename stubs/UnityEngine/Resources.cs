@@ -1,6 +1,6 @@
 // Stand-in for Unity's Resources and its asset types. Resources reads src/Assets/Resources, copied
 // beside the build: a prefab is a text file naming its root's component classes, one a line (and
-// "a = b" lines for two fields that hold one object, "path: classes" lines for an object under the
+// "a = b" lines for two fields that hold one object, "a = b/c/Prefab" for a field that holds another prefab, "path: classes" lines for an object under the
 // root that the code reaches by its place, "inactive" among them for one held hidden, or "path: None"
 // for a field that the code sets; a line's last class may be followed by the JSON of the values that
 // the prefab held in its plain fields); a
@@ -141,6 +141,7 @@ namespace UnityEngine
         static GameObject LoadPrefab(string path, string file)
         {
             bool wasLoading = loadingAsset;
+            var outerSame = Placeholders.SameObject;
             loadingAsset = true;
             try
             {
@@ -183,7 +184,7 @@ namespace UnityEngine
                 }
                 return go;
             }
-            finally { loadingAsset = wasLoading; Placeholders.SameObject = null; }
+            finally { loadingAsset = wasLoading; Placeholders.SameObject = outerSame; }
         }
 
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
