@@ -144,7 +144,7 @@ public class CardHunterController : MonoBehaviour
     }
 
     /// <summary>
-    /// Spends one cover of the type on a failed capture: the count goes down at once, so the
+    /// Spends one cover of the type on a capture, caught or missed: the count goes down at once, so the
     /// capture view's counter can roll to it, and the server is told.
     /// </summary>
     public void ReduceCover(CoverType type)

@@ -388,12 +388,26 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Opens the store (for a chase card's collection or the Card Hunter covers); onClose runs once
-	/// the player leaves it.
+	/// Opens the store (for a chase card's collection); the Card Hunter covers open as a pop-up over
+	/// the screen ("StorePopUPPanel", shut by its close button or Back), the cover of the given type
+	/// first and highlighted. onClose runs once the player leaves it.
 	/// </summary>
 	public void ShowPopUp (string collectionId = "", bool isChaseCard = false, EPackType packType = EPackType.Regular, Hashtable viewData = null,
 		Action onClose = null, CoverType coverType = CoverType.none)
 	{
+		if (packType == EPackType.CardHunterPacks) {
+			apiHandler.GetStoreForCovers (true, "0", string.Empty, "100", "false", (bool isSuccess, int timeStamp, int freeTime, List<PackDetail> covers) => {
+				PackDetail asked = covers.Find (cover => coverType != CoverType.none && cover.GetCoverType (cover.nm) == coverType);
+				if (asked != null) {
+					asked.isHighlight = true;
+					covers.Remove (asked);
+					covers.Insert (0, asked);
+				}
+				GameObject panel = Instantiate (Resources.Load<GameObject> ("Prefabs/Store/StorePopUPPanel"), sceneHandler.topCanvas.transform, false);
+				panel.GetComponent<StorePackScrollView> ().SetData (covers, storeDriven, sceneHandler, null, packType, onClose == null ? null : new UnityEngine.Events.UnityAction (onClose));
+			});
+			return;
+		}
 		sceneController.SwitchScene (SceneType.StoreScene, viewData);
 		if (onClose != null) {
 			Action<SceneType> closed = null;

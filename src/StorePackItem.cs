@@ -829,7 +829,15 @@ public class StorePackItem : TableViewCell
 								},true);
 						}
 						else if (packType == EPackType.CardHunterPacks) {
-							
+							InAppPurchase.Instance.PurchaseProduct (_packData.app_bndl_id, _packData._id, (isSuccess, response) =>
+							{
+								// The server counts the covers bought with money; the counts are read again.
+								if (isSuccess)
+									CardHunterController.Instance.UpdateCovers ();
+								else
+									PackPurchaseAnalytics ("Fail");
+								gameManager.stopLoadingSpinner ();
+							}, true);
 						}
 
 					} else {
