@@ -101,6 +101,7 @@ namespace Game.Tests
             run.Phone.Wait(1f);
             Assert.Equal(new[] { "Marcus Hale", "Andre Castillo", "Marcus Doyle" }, Texts(run, Cards + "allCardsTableViewPanel", "playerNameText").Where(t => t != "").ToArray());
             Assert.Equal(new[] { "DANTE REYES", "REGGIE MOSS" }, Texts(run, Cards + "needCardTableViewPanel", "playerText"));
+            Assert.Equal(new[] { "Marcus Hale", "Andre Castillo", "Marcus Doyle" }, Texts(run, Cards + "haveCardsTableViewPanel", "playerNameText"));
             Assert.Equal("2", Texts(run, Cards + "haveCardsTableViewPanel", "countText")[0]);
             Assert.Contains("\"teams\":[\"1\"]", LastBody(run, "/inventory/v5/user/cards"));
 
@@ -194,7 +195,7 @@ namespace Game.Tests
             }
             Pick(0, "teamSelectionPanel/Content/teamCellItem", 0);
             Pick(1, "collectionSelectionPanel/Collections/collectionCellItem", 0);
-            Pick(2, "subCollectionSelectionPanel/Content/subCollectionCellItem", 1);
+            Pick(2, "subCollectionSelectionPanel/Content/subCollectionCellItem", 0);
             Pick(3, "positionSelectionPanel/Content/positionCellItem", 1);
             Pick(5, "lockCardSelectionPanel/Content/lockCellItem", 3);
             Pick(4, "sortSelectionPanel/Content/sortCellItem", 2, "CommonFilterSortItem");
@@ -202,10 +203,10 @@ namespace Game.Tests
             run.Phone.Execute("call CommonFilterAndSort.ApplyFilter");
             run.Phone.Wait(0.5f);
             string body = LastBody(run, "/inventory/v5/user/cards");
-            foreach (var part in new[] { "\"collections\":\"co_1\"", "\"groups\":[\"gr_2\"]", "\"teams\":[\"1\"]", "\"positions\":[\"FW\"]",
+            foreach (var part in new[] { "\"collections\":\"co_1\"", "\"groups\":[\"gr_1\"]", "\"teams\":[\"1\"]", "\"positions\":[\"FW\"]",
                 "\"lock_type\":[\"bid\",\"trade\"]", "\"level\":7", "\"sortBy\":3", "\"sortOrder\":1" })
                 Assert.Contains(part, body);
-            Assert.Equal(10, Texts(run, CardList, "playerNameText").Length);
+            Assert.Equal(new[] { "Marcus Hale", "Andre Castillo", "Marcus Doyle" }, Texts(run, CardList, "playerNameText"));
 
             run.Phone.Execute("call CommonFilterAndSort.MoveFilter");
             run.Phone.Execute("call CommonFilterAndSort.ResetFilter");
@@ -213,6 +214,7 @@ namespace Game.Tests
             body = LastBody(run, "/inventory/v5/user/cards");
             foreach (var part in new[] { "\"collections\":\"\"", "\"groups\":[]", "\"teams\":[]", "\"positions\":[]", "\"lock_type\":[]" })
                 Assert.Contains(part, body);
+            Assert.Equal(10, Texts(run, CardList, "playerNameText").Length);
             Assert.Equal(3, run.Server.Requests.Count(r => r.Path == "/inventory/v5/user/cards"));
             Assert.Empty(run.Phone.Exceptions);
         }
