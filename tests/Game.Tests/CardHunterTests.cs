@@ -134,9 +134,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CapturingAVenuesCardSpendsACoverThenShowsItsDetailsAndTheMapWithoutTheVenue()
+        public void CapturingAVenuesCardSpendsACoverThenShowsItsDetailsTheMapWithoutTheVenueAndTheCardInTheAlbum()
         {
-            using var run = AtTheMap();
+            // The server's list of the player's hunted cards, once the card is captured.
+            using var run = AtTheMap(GameRun.SampleDataWith(("POST/inventory/v5/user/cards@card_hunter.json",
+                "{\"status\":200,\"message\":\"Success\",\"data\":[{\"_id\":\"uc_9702\",\"cmId\":\"cm_1201\",\"nm\":\"Dante Reyes\",\"player_first_name\":\"Dante\"," +
+                "\"player_last_name\":\"Reyes\",\"plyrPos\":\"WR\",\"tmId\":1,\"grpNm\":\"Base\",\"sNo\":1,\"lmt\":\"500\",\"mulplr\":1,\"powRank\":20,\"typ\":0}]}")));
             ToTheVenue(run);
             string ar = run.Phone.Dump("ARView(Clone)");
             Assert.Contains("ARView(Clone)/PlayerNameText \"DANTE REYES\"", ar);
@@ -160,6 +163,30 @@ namespace Game.Tests
             string map = run.Phone.Dump("MapCanvas(Clone)");
             Assert.DoesNotContain("vn_101", map);
             Assert.Contains("vn_102", map);
+
+            run.Phone.Execute("call CardHunterUiManager.CardCollection");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump("Canvas/topCanvas").Contains("/playerNameText \"Dante Reyes\""), 5f), "not in the album");
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void HuntersAlbumShowsTheHuntedCardsInTheirCoversAndBackReturnsToTheMap()
+        {
+            using var run = AtTheMap();
+            run.Phone.Execute("call CardHunterUiManager.CardCollection");
+            const string cell = "Canvas/topCanvas/CardsViewPanel(Clone)/bookmarkPanel/AllCardTableView/Panel/tableView/Content/CellPrefab(Clone)[0]/Views";
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(cell).Contains("/playerNameText \"Owen Hart\""), 5f), "no hunted card");
+            Assert.Contains("\"src_typ\":\"card_hunter\"", run.Server.Requests.Last(r => r.Path == "/inventory/v5/user/cards").Body);
+            Assert.Contains("/coverImage image insertCoverSprite", run.Phone.Dump(cell));
+            Assert.DoesNotContain("MapCanvas(Clone)", run.Phone.Dump());
+
+            run.Phone.Execute("click " + cell);
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump("Canvas/topCanvas").Contains("BigCardCell(Clone)/playerIcon image cm_1202.png"), 5f), "no big card");
+
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            Assert.DoesNotContain("CardsViewPanel", run.Phone.Dump("Canvas/topCanvas"));
+            Assert.Contains("MapCanvas(Clone)/venueParent/vn_101", run.Phone.Dump());
+            Assert.Contains("/titleText \"MAP\"", run.Phone.Dump("Canvas/topPanel"));
             Assert.Empty(run.Phone.Exceptions);
         }
 
