@@ -37,6 +37,10 @@ public class TradeViewController : PaniniBase
 	{
 		base.Start ();
 
+        // As the prefab wires them: the tabs are one group, and each tab's toggle reports itself.
+        ToggleGroup tabGroup = gameObject.AddComponent<ToggleGroup>();
+        foreach (Toggle tab in tabs) { tab.group = tabGroup; tab.onValueChanged.AddListener(isOn => MoveSelection(tab)); }
+
         // Scene data may carry "loadTab", "Data", "preferredCards" and "proposedCards". The (int)
         // cast unboxes, so "loadTab" must hold a boxed int or it throws.
         var data = GameManager.getInstance().sceneController.Data;
