@@ -231,7 +231,6 @@ public class TradesList : BaseView, ISelectCell, IDragHandler, IBeginDragHandler
                             // cursor must be written through this.timestamp.
                             this.timestamp = resp[resp.Count - 1].updated_at;
                         }
-                        tableView.DisableLoadMore();
                     }
                 });
             });
@@ -297,7 +296,6 @@ public class TradesList : BaseView, ISelectCell, IDragHandler, IBeginDragHandler
                                 this.timestamp = resp[resp.Count - 1].expires_at;
                             }
                         }
-                        tableView.DisableLoadMore();
                     }
                 });
             });
@@ -424,7 +422,6 @@ public class TradesList : BaseView, ISelectCell, IDragHandler, IBeginDragHandler
                                 this.timestamp = resp[resp.Count - 1].expires_at;
                             }
                         }
-                        tableView.DisableLoadMore();
                     }
                 });
             });
@@ -478,7 +475,6 @@ public class TradesList : BaseView, ISelectCell, IDragHandler, IBeginDragHandler
                                 this.timestamp = resp[resp.Count - 1].expires_at;
                             }
                         }
-                        tableView.DisableLoadMore();
                     }
                 });
             });
@@ -516,7 +512,6 @@ public class TradesList : BaseView, ISelectCell, IDragHandler, IBeginDragHandler
         .AppendCallback(() =>
         {
             this.tableView.GetComponent<CanvasGroup>().alpha = 0f;
-            trades.Clear();
             switch (selectedSubTabType)
             {
                 case TradeCell.ETradeSubTabType.All:

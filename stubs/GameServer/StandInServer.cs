@@ -1,6 +1,6 @@
 // The plain stand-in for the game's HTTP servers: answers METHOD /a/b/c with <data>/METHOD/a/b/c.json (or, for a
 // query that holds k=v, <data>/METHOD/a/b/c@k=v.json; for a body that holds the JSON string "WORD",
-// <data>/METHOD/a/b/c@WORD.json) and records each request.
+// <data>/METHOD/a/b/c@WORD.json, or the field "k":v, c@k=v.json) and records each request.
 // It also answers the chat's translation calls (TranslationStandIn).
 using System;
 using System.Collections.Generic;
@@ -195,7 +195,9 @@ namespace GameServer
             foreach (string f in Directory.GetFiles(System.IO.Path.GetDirectoryName(file), prefix + "*.json"))
             {
                 string word = System.IO.Path.GetFileNameWithoutExtension(f).Substring(prefix.Length);
-                if (!word.Contains('=') && body.Contains("\"" + word + "\"", StringComparison.Ordinal)) return f.Substring(0, f.Length - 5);
+                // A word k=v stands for the JSON field "k":v (a number or a flag that the body holds).
+                string text = word.Contains('=') ? "\"" + word.Replace("=", "\":") : "\"" + word + "\"";
+                if (body.Contains(text, StringComparison.Ordinal)) return f.Substring(0, f.Length - 5);
             }
             return file;
         }
