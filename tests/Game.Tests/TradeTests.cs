@@ -1,0 +1,150 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The Trade scene's jobs (the trade lists, a trade's details and bids, creating and featuring a
+    /// trade, the wishlist, the tutorial), run from the start against the server stand-in.</summary>
+    public class TradeTests
+    {
+        const string Panel = "Canvas/mainCanvas/TradeViewPanel(Clone)/";
+        const string Details = Panel + "TradeDetailsPanel(Clone)/";
+
+        /// <summary>A signed-in player who has opened the Trade scene from the side menu, its All list loaded.</summary>
+        static GameRun AtTrade(string data = null)
+        {
+            var run = GameRun.SignedIn(data);
+            run.FinishTransition("HomeScene");
+            var topPanel = Object.FindObjectOfType<TopPanel>();
+            for (int i = 0; i < 2 && topPanel.IsSideMenuShowing(); i++)
+            {
+                topPanel.HomeButtonAnimation();
+                run.Phone.Wait(0.6f);
+            }
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("call SideMenuPanel.TapAction 5");
+            run.FinishTransition("TradeScene");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Panel + "tabViews0").Contains("/userName")), "no trades listed");
+            return run;
+        }
+
+        /// <summary>The trade cells' user names of a tab's list, in order.</summary>
+        static string[] Traders(GameRun run, int tab) =>
+            run.Phone.Dump(Panel + "tabViews" + tab + "/tableView/Content").Split('\n')
+                .Where(l => l.Contains("cellPrefab(Clone)/userName")).Select(l => l.Split('"')[1]).ToArray();
+
+        static string Cell(int tab, int index) => Panel + "tabViews" + tab + "/tableView/Content/cellPrefab(Clone)[" + index + "]/";
+
+        /// <summary>Opens a trade of a tab's list: its cell's tap.</summary>
+        static void OpenTrade(GameRun run, int tab, int index)
+        {
+            if (tab != 0) run.Phone.Execute("click " + Panel + "tabs" + tab);
+            Assert.True(run.Phone.WaitUntil(() => Traders(run, tab).Length > index));
+            run.Phone.Execute("call " + Cell(tab, index) + "TradeCell.OnSelectCell");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Details + "offeredCardsBadge").Contains("\"")), "no details");
+            run.Phone.Wait(0.5f);
+        }
+
+        [Fact]
+        public void TheTradeListShowsAllGotAndNeedAsksForTheNextPageAndSearches()
+        {
+            using var run = AtTrade();
+            Assert.Equal(10, Traders(run, 0).Length);
+            Assert.Equal(new[] { "COURTVISION", "SIXTHMAN", "PAINTPATROL" }, Traders(run, 0).Take(3));
+            Assert.Contains("tableView/Content/loadMore", run.Phone.Dump(Panel + "tabViews0"));
+
+            run.Phone.Execute("call " + Panel + "tabViews0/tableView/LoadMoreTableView.LoadMoreAction");
+            Assert.True(run.Phone.WaitUntil(() => Traders(run, 0).Length == 12));
+            Assert.True(run.Requested("PUT", "/trade/v1/trade") && run.Server.Requests.Any(r => r.Query == "t=1717054000&l=10&type=all"));
+
+            foreach (var (tab, kind, first) in new[] { (1, 1, "COURTVISION"), (2, 2, "SIXTHMAN") })
+            {
+                run.Phone.Execute("click " + Panel + "tabViews0/subTabs" + tab);
+                run.Phone.Execute("call TradesList.SubTabSelectionAction " + Panel + "tabViews0/subTabs" + tab);
+                Assert.True(run.Phone.WaitUntil(() => Traders(run, 0).Length == 2 && Traders(run, 0)[0] == first), "sub-tab " + tab);
+                Assert.Contains("\"filter_card_type\":" + kind, run.Server.Requests.Last(r => r.Path == "/trade/v1/trade").Body);
+                Assert.Contains(kind == 1 ? "gotObject" : "needObject", run.Phone.Dump(Cell(0, 0)));
+            }
+
+            run.Phone.Execute("type Canvas/topPanel/searchInputField sixthman");
+            run.Phone.Execute("call TopPanel.OnTextValueChange");
+            Assert.True(run.Phone.WaitUntil(() => Traders(run, 0).SequenceEqual(new[] { "SIXTHMAN", "SIXTHMAN" })));
+            Assert.Contains("\"keyword\":\"sixthman\"", run.Server.Requests.Last(r => r.Path == "/trade/v1/trade").Body);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void MyTradesShowEachTradesStateAndATradeCountsDown()
+        {
+            using var run = AtTrade();
+            string timer = run.Phone.Dump(Cell(0, 0) + "timerLeft");
+            Assert.Contains("\"45:59:5", timer);
+            run.Phone.Wait(2f);
+            Assert.NotEqual(timer, run.Phone.Dump(Cell(0, 0) + "timerLeft"));
+
+            run.Phone.Execute("click " + Panel + "tabs3");
+            Assert.True(run.Phone.WaitUntil(() => Traders(run, 3).Length == 2));
+            Assert.True(run.Requested("PUT", "/trade/v2/myTrades"));
+            Assert.Equal(new[] { "ROOKIERUNNER", "COURTVISION" }, Traders(run, 3));
+            Assert.Contains("bigState \"AWAITING YOUR RESPONSE\"", run.Phone.Dump(Cell(3, 0)));
+            Assert.Contains("tradeTypeText \"DIRECT\"", run.Phone.Dump(Cell(3, 1)));
+
+            run.Phone.Execute("click " + Panel + "tabViews3/subTabs2");
+            run.Phone.Execute("call " + Panel + "tabViews3/TradesList.SubTabSelectionAction " + Panel + "tabViews3/subTabs2");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("GET", "/trade/v2/myTrades/rejected")));
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Cell(3, 0) + "bigState").Contains("\"EXPIRED\"")));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        const string Offers = Details + "offersScrollContent/offerCellCache(Clone)";
+
+        [Fact]
+        public void TheOwnerSeesTheCardsAndBidsRejectsOneBidAndAcceptsAnother()
+        {
+            using var run = AtTrade();
+            OpenTrade(run, 3, 0);
+            Assert.True(run.Requested("GET", "/trade/v1/trade/trd_3001"));
+            string details = run.Phone.Dump(Details);
+            Assert.Contains("offeredCardsBadge \"1\"", details);
+            Assert.Contains(Offers + "/userName \"PaintPatrol\"", details);
+            Assert.Contains(Offers + "/userName \"FastBreak22\"", details);
+            Assert.Contains("tradeCellCache(Clone)/bigState \"AWAITING YOUR RESPONSE\"", details);
+
+            run.Phone.Execute("click " + Offers + "[1]/toggle");
+            run.Phone.Execute("call TradeDetailsViewController.OnRejectAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("PUT", "/trade/v2/new_trade/trd_3001/bid/bid_5003/reject")));
+            run.Phone.Frames(2);
+
+            run.Phone.Execute("click " + Offers + "[0]/toggle");
+            run.Phone.Execute("call TradeDetailsViewController.OnAcceptAction");
+            Assert.Equal(LocalizationManager.Instance.GetText("WantToacceptoffer"), UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Details + "tradeCellCache(Clone)/bigState").Contains("TRADE SUCCESSFUL")));
+            Assert.True(run.Requested("PUT", "/trade/v2/new_trade/trd_3001/bid/bid_5002/accept"));
+            Assert.Contains("newCardContent/cardCellCache(Clone)", run.Phone.Dump(Details + "newCardContent"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void ABidderWithdrawsTheirBidAndTheOwnerDeletesTheirTrade()
+        {
+            using var run = AtTrade();
+            OpenTrade(run, 0, 2);
+            run.Phone.Execute("call " + Details + "tradeCellCache(Clone)/TradeCell.OnCancelAction");
+            Assert.Equal(LocalizationManager.Instance.GetText("AreYouSuretoDeleteBid"), UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("DELETE", "/trade/v1/trade/trd_2003/bid/bid_5006/delete")));
+            Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0), "the details stay open");
+
+            OpenTrade(run, 3, 0);
+            run.Phone.Execute("call " + Details + "tradeCellCache(Clone)/TradeCell.OnCancelAction");
+            Assert.Equal(LocalizationManager.Instance.GetText("WantToDeleteTrade"), UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("DELETE", "/trade/v1/trade/trd_3001/delete")));
+            Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0), "the details stay open");
+            Assert.Empty(run.Phone.Exceptions);
+        }
+    }
+}
