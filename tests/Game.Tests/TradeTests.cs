@@ -36,6 +36,15 @@ namespace Game.Tests
 
         static string Cell(int tab, int index) => Panel + "tabViews" + tab + "/tableView/Content/cellPrefab(Clone)[" + index + "]/";
 
+        /// <summary>A sub-tab's tap (Got 1, Need 2) on a tab's list, then its slide (0.4 s).</summary>
+        static void SubTab(GameRun run, int tab, int subTab)
+        {
+            string toggle = Panel + "tabViews" + tab + "/subTabs" + subTab;
+            run.Phone.Execute("click " + toggle);
+            run.Phone.Execute("call " + Panel + "tabViews" + tab + "/TradesList.SubTabSelectionAction " + toggle);
+            run.Phone.Wait(0.5f);
+        }
+
         /// <summary>Opens a trade of a tab's list: its cell's tap.</summary>
         static void OpenTrade(GameRun run, int tab, int index)
         {
@@ -60,8 +69,7 @@ namespace Game.Tests
 
             foreach (var (tab, kind, first) in new[] { (1, 1, "COURTVISION"), (2, 2, "SIXTHMAN") })
             {
-                run.Phone.Execute("click " + Panel + "tabViews0/subTabs" + tab);
-                run.Phone.Execute("call TradesList.SubTabSelectionAction " + Panel + "tabViews0/subTabs" + tab);
+                SubTab(run, 0, tab);
                 Assert.True(run.Phone.WaitUntil(() => Traders(run, 0).Length == 2 && Traders(run, 0)[0] == first), "sub-tab " + tab);
                 Assert.Contains("\"filter_card_type\":" + kind, run.Server.Requests.Last(r => r.Path == "/trade/v1/trade").Body);
                 Assert.Contains(kind == 1 ? "gotObject" : "needObject", run.Phone.Dump(Cell(0, 0)));
@@ -90,8 +98,7 @@ namespace Game.Tests
             Assert.Contains("bigState \"AWAITING YOUR RESPONSE\"", run.Phone.Dump(Cell(3, 0)));
             Assert.Contains("tradeTypeText \"DIRECT\"", run.Phone.Dump(Cell(3, 1)));
 
-            run.Phone.Execute("click " + Panel + "tabViews3/subTabs2");
-            run.Phone.Execute("call " + Panel + "tabViews3/TradesList.SubTabSelectionAction " + Panel + "tabViews3/subTabs2");
+            SubTab(run, 3, 2);
             Assert.True(run.Phone.WaitUntil(() => run.Requested("GET", "/trade/v2/myTrades/rejected")));
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Cell(3, 0) + "bigState").Contains("\"EXPIRED\"")));
             Assert.Empty(run.Phone.Exceptions);
