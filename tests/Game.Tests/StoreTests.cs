@@ -200,6 +200,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FreeCoinsOpenTheOfferwallStandInWhichGivesNothing()
+        {
+            using var run = AtStore();
+            OpenTab(run, 2);
+            int opened = TapjoyUnity.TapjoyOfferwall.Calls.Count;
+            run.Phone.Execute("call StoreView.FreeCoinButtonAction");
+            Assert.Equal("offerwall()", TapjoyUnity.TapjoyOfferwall.Calls.Skip(opened).Single());
+            Assert.Equal(1, UIManager.Instance.GetSubViewCount());
+
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            Assert.Equal(0, UIManager.Instance.GetSubViewCount());
+            Assert.Contains(Store + "totalCoinsText \"1550\"", run.Phone.Dump());
+            Assert.False(run.Requested("GET", "/tapjoy/claim"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void PackTooDearForTheCoinsIsRefusedWithoutAPurchase()
         {
             using var run = AtStore(GameRun.SampleDataWith(("GET/users/v2/user.json",
