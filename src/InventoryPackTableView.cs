@@ -46,10 +46,10 @@ public class InventoryPackTableView : MonoBehaviour {
     #region ListViewDelegates
     /// <summary>
     /// Requests up to 100 packs after the cursor. They are appended, or become the list if it was
-    /// empty. The cursor then moves to the last pack's c_dt. Returns true at once, before any
-    /// response.
+    /// empty, and the grid takes the new count. The cursor then moves to the last pack's c_dt.
+    /// Returns true at once, before any response.
     /// </summary>
-    private bool OnAPICall(TableView sender)
+    public bool OnAPICall(TableView sender)
     {
         GameManager.getInstance().apiHandler.GetUserPacks(true, timestamp, "100", (isSuccess, packs, count) =>
         {
@@ -86,6 +86,9 @@ public class InventoryPackTableView : MonoBehaviour {
                         if (packs.Count > 0)
                         {
                             timestamp = packs[packs.Count - 1].c_dt;
+                            tableView.Data.Clear();
+                            tableView.Data.Add(items.Count);
+                            tableView.Refresh();
                         }
                     }
                 }

@@ -3,18 +3,38 @@ using System.Collections.Generic;
 using System.IO;
 using frame8.ScrollRectItemsAdapter.Util.GridView;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace frame8.ScrollRectItemsAdapter.GridExample
 {
     /// <summary>
     /// The grid of an InventoryPackTableView: one InventoryPackItem per pack of the table view's list.
-    /// The table view puts the count in Data when a pack is removed; it has no search.
+    /// The table view puts the count in Data when a pack is removed or a page is added; it has no search.
     /// </summary>
     public class GridInventoryPack : CountedViewListGrid<InventoryPackTableView, PackDetail>
     {
+        bool atBottom;
+
         protected override List<PackDetail> Items
         {
             get { return View.items; }
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+            GetComponent<ScrollRect>().onValueChanged.AddListener(OnScroll);
+        }
+
+        /// <summary>
+        /// The table view asks for the next page each time the list reaches its bottom edge.
+        /// </summary>
+        void OnScroll(Vector2 position)
+        {
+            bool bottom = position.y <= 0f;
+            if (bottom && !atBottom && View != null)
+                View.OnAPICall(null);
+            atBottom = bottom;
         }
 
         /// <summary>
