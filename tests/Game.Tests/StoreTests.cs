@@ -217,6 +217,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PowerUpComboBoughtFromACardsComboStoreOpensItsBox()
+        {
+            using var run = AtStore();
+            BuyRookiePacks(run, 1);
+            run.Phone.Execute("call PurchaseSuccessPopUp.SendToCollectionsButtonAction");
+            run.Phone.Execute("call ConsolidatedCardCell.TapAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<BigCardView>() != null, 5f), "no big card");
+            run.Phone.Execute("call BigCardView.MovetoStore");
+            const string combos = "Canvas/topCanvas/ComboPopUPPanel(Clone)/";
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains(combos + "Content/CellPrefab(Clone)/packName \"Starter Combo\""), 5f), "no combos");
+            Assert.True(run.Requested("GET", "/arena/combos"));
+
+            int powerUps = run.Server.Requests.Count(r => r.Path == "/arena/powerups");
+            run.Phone.Execute("call " + combos + "StorePackItem[0].BuyAreanaButtonAction");
+            Assert.Equal("You are about to buy 1 \"Energy Bar\" for \n200 Coins.", Alert.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<Box>() != null, 5f), "no power-up box");
+            Assert.Contains("\"type\":\"combo\"", run.Server.Requests.Last(r => r.Path == "/inventory/v3/buy/with/coin").Body);
+            Assert.Contains(Store + "totalCoinsText \"1100\"", run.Phone.Dump());
+            // The bar and the pack in the combo fill the box's two slots; the card's power-ups are fetched again.
+            Assert.Contains("Box_PowerUp_Anim(Clone)/PowerUp_2", run.Phone.Dump("Canvas/topCanvas"));
+            Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Count(r => r.Path == "/arena/powerups") > powerUps, 5f));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void PackTooDearForTheCoinsIsRefusedWithoutAPurchase()
         {
             using var run = AtStore(GameRun.SampleDataWith(("GET/users/v2/user.json",
