@@ -242,6 +242,71 @@ namespace Game.Tests
             Assert.Empty(run.Phone.Exceptions);
         }
 
+        const string Inventory = "Canvas/mainCanvas/InventoryPanel(Clone)/";
+
+        /// <summary>A signed-in player in the inventory (the side menu's row 9 on Home).</summary>
+        static GameRun AtInventory()
+        {
+            var run = GameRun.SignedIn();
+            run.FinishTransition("HomeScene");
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("call SideMenuPanel.TapAction 9");
+            run.FinishTransition("InventoryScene");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains("/indexCountText \"3\""), 5f), "no packs");
+            return run;
+        }
+
+        [Fact]
+        public void InventoryListsPacksCoversAndPowerUpsAndPagesOnAtTheListsEnd()
+        {
+            using var run = AtInventory();
+            string dump = run.Phone.Dump(Inventory.TrimEnd('/'));
+            Assert.Contains("/packName \"All-Star Pack\"", dump);
+            Assert.Contains(Inventory + "powerUpText \"3\"", dump);
+            Assert.Contains(Inventory + "inCount \"2\"", dump);
+            Assert.Contains(Inventory + "coversText \"4\"", dump);
+            Assert.Contains("inventoryCoverPanel/baseCoverCount \"3\"", dump);
+
+            run.Phone.Execute("drag " + Inventory + "inventoryPackPanel/tableView 0 400");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains("/indexCountText \"5\""), 5f), "no second page");
+            Assert.Contains(run.Server.Requests, r => r.Path == "/inventory/v2/user/packs" && r.Query.StartsWith("t=1716999400"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void PackOpenedFromTheInventoryShowsItsCardsAndLeavesTheList()
+        {
+            using var run = AtInventory();
+            run.Phone.Execute("call " + Inventory + "inventoryPackPanel/InventoryPackItem[0].TapAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<PurchaseSuccessPopUp>() != null, 5f), "no pop-up");
+            Assert.Contains("\"up_1\"", run.Server.Requests.Single(r => r.Method == "PUT" && r.Path == "/inventory/v3/user/packs").Body);
+
+            run.Phone.Execute("call PurchaseSuccessPopUp.OpenNowButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains("/cardBack/playerName \"Cole Whitaker\""), 5f), "no cards");
+            string list = run.Phone.Dump(Inventory + "inventoryPackPanel/tableView/Content");
+            Assert.DoesNotContain("/indexCountText \"3\"", list);
+            Assert.Contains("/indexCountText \"2\"", list);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void InventorysBuyButtonsOpenTheStoreOnItsPacksAndPowerUpsTabs()
+        {
+            using var run = AtInventory();
+            run.Phone.Execute("call InventoryView.OnBuyNowAction");
+            run.FinishTransition("StoreScene");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains(Store + "packsTableView/Content/CellPrefab(Clone)\n"), 5f));
+            Assert.Equal("PACKS", UIManager.Instance.UINatigationController.topPanel.titleText.text);
+
+            run.Phone.Execute("call TopPanel.RightButtonAction");
+            run.FinishTransition("InventoryScene");
+            run.Phone.Execute("call InventoryView.OnBuyCoversAction");
+            run.FinishTransition("StoreScene");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<StoreView>().allTabs[4].isOn, 5f));
+            Assert.Equal("POWER UPS", UIManager.Instance.UINatigationController.topPanel.titleText.text);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
         [Fact]
         public void PackTooDearForTheCoinsIsRefusedWithoutAPurchase()
         {
