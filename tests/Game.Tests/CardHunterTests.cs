@@ -99,6 +99,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InventoryCountsTheCoversAndUsingThemOpensTheMap()
+        {
+            Environment.SetEnvironmentVariable("GAME_LOCATION", "39.2847,-76.6205");
+            using var run = GameRun.SignedIn();
+            run.FinishTransition("HomeScene");
+            run.Phone.Execute("call SideMenuPanel.TapAction 9");
+            run.FinishTransition("InventoryScene");
+            const string covers = "Canvas/mainCanvas/InventoryPanel(Clone)/inventoryCoverPanel";
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(covers).Contains("/baseCoverCount \"3\""), 5f), "no covers");
+            Assert.Contains("/insertCoverCount \"1\"", run.Phone.Dump(covers));
+            Assert.True(run.Requested("GET", "/cardhunter/covers"));
+
+            run.Phone.Execute("call InventoryCoverItem.UseButtonAction");
+            run.FinishTransition("CardHunterUnity");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("GET", "/cardhunter/points/39.2847/-76.6205"), 5f), "no map");
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void CoversStoreSellsCoversForCoinsAndHandsMoneyPurchasesToBilling()
         {
             using var run = AtTheMap();
