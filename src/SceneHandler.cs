@@ -70,6 +70,9 @@ public class SceneHandler : MonoBehaviour
 		case SceneType.CardHunterUnity:
 			GameManager.getInstance ().CreateView (ScreenId.CardHunterUnity, "cardHunterView", null, mainCanvas.transform, topPanel);
 			break;
+		case SceneType.ContestScene:
+			GameManager.getInstance ().CreateView (ScreenId.Contest, EldalixConstants.CONTEST_VIEW, null, mainCanvas.transform, topPanel);
+			break;
 		}
 	}
 

@@ -40,6 +40,7 @@ namespace Start
             new[] { "InboxScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "SettingsScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "CardHunterUnity", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "CardHunterController: CardHunterController" },
+            new[] { "ContestScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
         };
 
         /// <summary>The screens: the classes of the view prefabs (Resources/Prefabs/Views) that the game's

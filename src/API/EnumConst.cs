@@ -474,7 +474,8 @@ public enum ScreenId
     CardHunterUnity,
     Settings,
     CardHunterIOS,
-    None=15
+    None=15,
+    Contest
 }
 public enum SceneType
 {
@@ -495,7 +496,8 @@ public enum SceneType
     InventoryScene,
     InboxScene,
     CardHunterUnity = 16,
-    SettingsScene = 15
+    SettingsScene = 15,
+    ContestScene = 17
 }
 
 public enum SocialFriendType
