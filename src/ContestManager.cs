@@ -97,6 +97,7 @@ public class ContestManager : EldalixBase
 
 		topPanel.SearchTextEnter += SearchForPlayer;
 		teamController = MyTeam_GameObject.GetComponent<MyTeamController>();
+		getAllSchedules();
 	}
 	void OnEnable()
 	{
@@ -236,6 +237,11 @@ public class ContestManager : EldalixBase
 							
 						ScheduleWeekManagerObject.GetComponent<ContestWeeks>().SetData(allWeeks);
 						ScheduleYearManagerObject.GetComponent<ScheduleYearManager>().SetData(data.all_season_years);
+						// The teams whose games are on are locked; the running week's kickoffs lock theirs as they come.
+						addTeamIdswhilePlayingPlaying();
+						addTeamIdsCompleted();
+						if (hasContest)
+							checkForRunningMatch(currentRunningWeek);
 
 						toMove = currentTab;
 						

@@ -87,7 +87,7 @@ public class DeepLinkManager  {
 			break;
 		case "contest_Start":
 		if (GameManager.getInstance ().IsRegisteredUser ()) {
-			sceneType = SceneType.ProfileScene;
+			sceneType = SceneType.ContestScene;
 			CreateScreen (notificationOthers.contestId,0);
 		}
 			break;
@@ -96,7 +96,7 @@ public class DeepLinkManager  {
 		case "game_Completed":
 
 		if (GameManager.getInstance ().IsRegisteredUser ()) {
-			sceneType = SceneType.ProfileScene;
+			sceneType = SceneType.ContestScene;
 			CreateScreen (notificationOthers.contestId,2);
 		}
 			break;

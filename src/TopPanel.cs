@@ -362,6 +362,9 @@ public class TopPanel : PaniniBase
 
                 }
                 break;
+            case ScreenId.Contest:
+                if (UIManager.Instance.GetSubViewCount() == 0) { gm.sceneController.SwitchScene(SceneType.HomeScene); } else { UIManager.Instance.BackToPreviousScreen(); }
+                break;
             case ScreenId.CardHunterUnity:
                 // Card hunter handles back on its own.
                 CardHunterController.Instance.uimanger.BackEvent();

@@ -115,7 +115,8 @@ namespace Start
             Type type = Resources.FindType(className) ?? throw new ArgumentException("no class " + className);
             var target = (path == null ? UnityEngine.Object.FindObjectOfType(type) : index < 0 ? Find(path).GetComponent(type)
                 : Find(path).GetComponentsInChildren<Component>().Where(type.IsInstanceOfType).ElementAtOrDefault(index)) ?? throw new ArgumentException("no active " + className);
-            var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            // A message that the engine sends from content it doesn't have here (a physics trigger) is found private too, as Unity finds it.
+            var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public).Concat(type.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(x => x.Name.StartsWith("OnTrigger")))
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
                 ?? throw new ArgumentException("no public " + className + "." + method + " with " + args.Length + " arguments");
             var values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();

@@ -95,6 +95,7 @@ namespace UnityEngine
             foreach (var part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
+                if (part == "..") { t = t.parentField; if (t == null) return null; continue; }
                 t = t.children.FirstOrDefault(c => !IsNull(c) && c.name == part);
                 if (t == null) return null;
             }
