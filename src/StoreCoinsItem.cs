@@ -59,7 +59,7 @@ public class StoreCoinsItem : TableViewCell
         _coinData = coinsData;
         packName.text = _coinData.nm.ToUpper();
 
-        offerTag.text = coinsData.on_offer.ToString() + "% " + LocalizationManager.Instance.GetText("Off").ToUpper();
+        offerTag.text = coinsData.disc_pct.ToString() + "% " + LocalizationManager.Instance.GetText("Off").ToUpper();
         coinsValue.text = _coinData.no_of_coins.ToString();
         // When on_boarding is 0 the bundle is a free claim, so no price or VIP bonus is shown and
         // the button reads "Claim Coins".

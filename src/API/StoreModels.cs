@@ -93,6 +93,7 @@ public class CoinsBundle
     public string app_bndle_id;
     public float price;
     public int no_of_coins;
+    public int disc_pct;
     public int on_offer;
     public int one_time_per_user;
     public long duration;

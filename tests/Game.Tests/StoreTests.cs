@@ -328,6 +328,8 @@ namespace Game.Tests
             using var run = AtStore();
             OpenTab(run, 2);
             Assert.Contains(Store + "coinsTableView/Content/CellPrefab(Clone)/Views/packName \"BAG OF COINS\"", run.Phone.Dump());
+            // The chest on offer shows its discount.
+            Assert.Contains(Store + "coinsTableView/Content/CellPrefab(Clone)/Views/offerTag \"20% OFF\"", run.Phone.Dump());
 
             Cell<StoreCoinsItem>(c => c._coinData._id == "cb_2").BuyButtonAction();
             run.Phone.Frames(1);
