@@ -480,9 +480,9 @@ public class SmallCardCell : TableViewCell
                 });
 			}
 		}
-        else if (playerFrontOldTableViewIcon != null)
+        else if (playerFrontOldTableViewIcon != null && playerFrontIcon.texture != null)
         {
-            // Requires playerFrontIcon to already hold a Texture2D. A null texture or another
+            // Copies the Texture2D that playerFrontIcon holds once its picture has come; another
             // texture type throws here.
             var texture = (Texture2D)playerFrontIcon.texture;
             playerFrontOldTableViewIcon.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));

@@ -45,6 +45,8 @@ public class TradeFeatureView : EldalixBase
             featureButton.interactable = true;
         }
 		featureTradeCost.text = cost;
+		// As the prefab wires it: the feature button creates the trade featured.
+		featureButton.onClick.AddListener(() => TradeCreateAction(true));
 	}
 		
 	protected override void OnDestroy()

@@ -153,5 +153,102 @@ namespace Game.Tests
             Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0), "the details stay open");
             Assert.Empty(run.Phone.Exceptions);
         }
+
+        const string Create = Panel + "tabViews2/";
+        const string Duration = Panel + "TradeDurationPanel(Clone)/";
+
+        /// <summary>On a trade creation screen at the path: picks the left card, moves to the right side, picks
+        /// the right card, confirms and sends; then the duration of the given cell, with a message.</summary>
+        static void ComposeTrade(GameRun run, string screen, int left, int right, string duration, int hours)
+        {
+            const string Cells = "/tableView/Content/cellPrefab(Clone)[";
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(screen + "bottomCardsTableViewLeft").Contains("playerNameText")), "no cards");
+            run.Phone.Execute("call " + screen + "bottomCardsTableViewLeft" + Cells + left + "]/SmallCardCell.OnTradeButtonAction");
+            run.Phone.Execute("call TradeCreateViewController.OnCentralButtonAction");
+            Assert.Contains("centralAnimationHandler/rightArrowIcon", run.Phone.Dump(screen + "centralAnimationHandler"));
+            run.Phone.Execute("call TradeCreateViewController.OnCentralButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(screen + "bottomCardsTableViewRight").Contains("playerNameText")), "no wanted cards");
+            run.Phone.Execute("call " + screen + "bottomCardsTableViewRight" + Cells + right + "]/SmallCardCell.OnTradeButtonAction");
+            run.Phone.Execute("call TradeCreateViewController.OnCentralButtonAction");
+            Assert.Contains("leftCardsBadge \"1\"", run.Phone.Dump(screen));
+            Assert.Contains("centralAnimationHandler/checkMarkIcon", run.Phone.Dump(screen + "centralAnimationHandler"));
+            run.Phone.Execute("call TradeCreateViewController.OnCentralButtonAction");
+            run.Phone.Frames(2);
+            run.Phone.Execute("click " + duration + "cellsCentent/durationCellCache(Clone)[" + hours + "]/toggle");
+            run.Phone.Execute("type " + duration + "tradeMessage Reggie Moss wanted");
+            run.Phone.Execute("call TradeDurationTableView.OnSend " + duration.TrimEnd('/'));
+            run.Phone.Frames(2);
+        }
+
+        static string Created(GameRun run) => run.Server.Requests.Last(r => r.Method == "POST" && r.Path == "/trade/v1/trade").Body;
+
+        [Fact]
+        public void AnOpenTradeOfThePickedCardsGoesOnForItsDurationAndMessageToBeFeaturedForCoins()
+        {
+            using var run = AtTrade();
+            run.Phone.Execute("click " + Panel + "tabs2");
+            ComposeTrade(run, Create, 1, 1, Duration, 3);
+            Assert.False(run.Requested("POST", "/trade/v1/trade"));
+            string popup = run.Phone.Dump(Panel + "TradeFeaturePopup(Clone)");
+            Assert.Contains("featureTradeCost \"50 COINS\"", popup);
+
+            run.Phone.Execute("click " + Panel + "TradeFeaturePopup(Clone)/featureButton");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/trade/v1/trade")));
+            Assert.Equal("{\"attributes\":{\"user_level\":1,\"offered_cards\":[\"uc_9002\"],\"preferred_cards\":[\"cm_1113\"],\"expiry_time\":24,\"is_featured\":true,\"trade_message\":\"Reggie Moss wanted\"}}", Created(run));
+            Assert.Equal(1500, GameManager.getInstance().dataHandler.GetLatestUserDetails().score.coins);
+            Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0 && run.Phone.Dump(Panel + "tabs0").Contains(" on")), "not back on the trades");
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void FeaturingIsRefusedWithTooFewCoinsAndTheTradeGoesOnUnfeatured()
+        {
+            string user = System.IO.File.ReadAllText(System.IO.Path.Combine(GameRun.SampleData, "GET/users/v2/user.json"));
+            using var run = AtTrade(GameRun.SampleDataWith(("GET/users/v2/user.json", user.Replace("\"coins\": 1550", "\"coins\": 20"))));
+            run.Phone.Execute("click " + Panel + "tabs2");
+            ComposeTrade(run, Create, 1, 0, Duration, 0);
+            string popup = run.Phone.Dump(Panel + "TradeFeaturePopup(Clone)");
+            Assert.Contains("featureTradeCost \"<color=red>50 COINS</color>\"", popup);
+            Assert.Contains("featureButton disabled", popup);
+
+            run.Phone.Execute("click " + Panel + "TradeFeaturePopup(Clone)/featureButton");
+            run.Phone.Wait(1f);
+            Assert.False(run.Requested("POST", "/trade/v1/trade"));
+            Assert.Equal(20, GameManager.getInstance().dataHandler.GetLatestUserDetails().score.coins);
+
+            run.Phone.Execute("call TradeFeatureView.TradeCreateAction False");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/trade/v1/trade")));
+            Assert.Contains("\"expiry_time\":4,\"is_featured\":false", Created(run));
+            Assert.Equal(20, GameManager.getInstance().dataHandler.GetLatestUserDetails().score.coins);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void ADirectTradeFromAnotherPlayersProfileAsksForTheirCards()
+        {
+            using var run = GameRun.SignedIn();
+            run.FinishTransition("HomeScene");
+            var topPanel = Object.FindObjectOfType<TopPanel>();
+            for (int i = 0; i < 2 && topPanel.IsSideMenuShowing(); i++)
+            {
+                topPanel.HomeButtonAnimation();
+                run.Phone.Wait(0.6f);
+            }
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("call SideMenuPanel.TapAction 3");
+            run.FinishTransition("SocialScene");
+            const string Social = "Canvas/mainCanvas/SocialPanel(Clone)/";
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Social).Contains("/u_2/")), "no players listed");
+            run.Phone.Execute("click " + Social + "tabViews0/SocialUserTableView/newTableView/Content/u_2");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<OtherUserProfileView>() != null));
+            run.Phone.Wait(1f);
+            run.Phone.Execute("call OtherUserProfileView.OnTradeButtonAction");
+
+            ComposeTrade(run, Social + "OpenTradePanel(Clone)/", 1, 0, Social + "TradeDurationPanel(Clone)/", 1);
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/trade/v1/trade")));
+            Assert.Equal("{\"attributes\":{\"friend_id\":\"u_2\",\"user_level\":1,\"offered_cards\":[\"uc_9002\"],\"preferred_cards\":[\"cm_1102\"],\"expiry_time\":8,\"is_featured\":false,\"trade_message\":\"Reggie Moss wanted\"}}", Created(run));
+            Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0));
+            Assert.Empty(run.Phone.Exceptions);
+        }
     }
 }
