@@ -209,9 +209,9 @@ public class Arena_Manger : MonoBehaviour
             return;
         loadingreagion = true;
 
-        if (mapParent.transform.Find(id.ToString()))
+        if (mapParent.transform.Find(regionName.ToLower()))
         {
-            mapParent.transform.Find(id.ToString()).Find("Map").GetComponent<Animator>().SetTrigger("play");
+            mapParent.transform.Find(regionName.ToLower()).Find("Map").GetComponent<Animator>().SetTrigger("play");
         }
         GameManager.getInstance().soundManager.PlaySound(ESoundEffect.button_tap);
         selectedZone = regionName;

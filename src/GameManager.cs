@@ -209,6 +209,8 @@ public class GameManager : MonoBehaviour
 		deepLinkManager = new DeepLinkManager ();
 		requestHandler = new HTTPRequestHandler ();
 		AnalyticsManager.StartAnalyticsManager ();
+		// The arena's map prefetch, once the launch goes on with the player's token.
+		new Arena_Content_Downloaded ();
 		InvokeRepeating ("CheckConnectivity", ConnectivityCheckSeconds, ConnectivityCheckSeconds);
 
 		dataHandler.timestamps = TimeStamps.Read ();

@@ -1,10 +1,12 @@
 // Stand-in for the content of Unity's scenes and prefabs, which are not on these machines:
 // every null serialized field of an engine type gets a blank object named after the field, as
-// the scene or prefab would have held one. Serialized strings, arrays and lists start empty, as
-// Unity's serializer leaves them.
+// the scene or prefab would have held one; a scene's object that refers to a class of the scene's
+// root objects gets that object. Serialized strings, arrays and lists start empty, as Unity's
+// serializer leaves them, but for an array of the game's own entries that wire objects (a tutorial's steps).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -75,8 +77,10 @@ namespace UnityEngine
             {
                 Type e = type.GetElementType();
                 bool objects = typeof(Object).IsAssignableFrom(e);
-                var arr = Array.CreateInstance(e, objects ? ListCount : 0);
-                for (int i = 0; i < arr.Length; i++) arr.SetValue(BlankObject(e, name + i, owner), i);
+                // A scene's array of the game's own entries that wire its objects (a tutorial's steps) holds a few, filled in turn.
+                bool entries = !objects && current == null && WiresObjects(e);
+                var arr = Array.CreateInstance(e, objects || entries ? ListCount : 0);
+                for (int i = 0; i < arr.Length; i++) arr.SetValue(objects ? BlankObject(e, name + i, owner) : BlankEntry(e, owner), i);
                 return arr;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -103,6 +107,20 @@ namespace UnityEngine
                 return made;
             }
             return current;
+        }
+
+        static bool WiresObjects(Type e) =>
+            e.Assembly == filling && e.IsSerializable && !e.IsPrimitive && !e.IsEnum && Serialization.SerializedFields(e).Any(f =>
+                typeof(Object).IsAssignableFrom(f.FieldType) || (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType())));
+
+        static object BlankEntry(Type e, Transform owner)
+        {
+            object made = Activator.CreateInstance(e, true);
+            if (depth >= MaxDepth) return made;
+            depth++;
+            try { foreach (var f in Serialization.SerializedFields(e)) f.SetValue(made, Blank(f.FieldType, f.Name, owner, f.GetValue(made))); }
+            finally { depth--; }
+            return made;
         }
 
         /// <summary>The objects that prefab files' "path: classes" lines placed, and those on their paths.</summary>
@@ -145,6 +163,8 @@ namespace UnityEngine
                     if (above != null) return above;
                     // A prefab can't hold a reference to a scene's object: the code sets it.
                     if (owner.gameObject.isAsset && SceneManagement.SceneManager.IsRootClass(type)) return null;
+                    // A scene's object refers to the scene's own (a cell's scene handler), not to a copy.
+                    if (SceneManagement.SceneManager.IsRootClass(type) && Object.FindObjectOfType(type, true) is Component scenes) return scenes;
                     // Objects that the code makes at run time (the host names them) are in no scene or
                     // prefab: a field that holds one is set by the code.
                     if (MadeAtRunTime != null && MadeAtRunTime(type)) return null;

@@ -115,7 +115,16 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         Texture textureField;
-        public Texture texture { get => textureField; set => textureField = value; }
+        /// <summary>A scene's raw image shows its art; a blank texture stands in for it.</summary>
+        public Texture texture
+        {
+            get
+            {
+                if (Object.IsNull(textureField) && gameObject.isPlaceholder) textureField = new Texture2D(2, 2) { name = name };
+                return textureField;
+            }
+            set => textureField = value;
+        }
     }
 
     // ---- selectables -------------------------------------------------------------------------
