@@ -171,7 +171,7 @@ namespace Game.Tests
             OpenTab(run, 1);
             string boxes = OpenBrand(run, "boxesTableView", "BoxesScrollPanel(Clone)");
             run.Phone.Execute("call " + boxes + "StoreBoxItem[1].BuyButtonAction");
-            Assert.Equal("You are about to buy \"Collector Box\" for\n$ 9.99.", Alert.descriptionText.text);
+            Assert.Equal("You are about to buy \"Collector Box\" for\n$9.99.", Alert.descriptionText.text);
             run.Phone.Execute("call AlertView.RightButtonAction");
             run.Phone.Wait(1f);
             Assert.Contains("purchaseProduct(com.example.cards.box.collector)", GoogleIAB.Calls);
@@ -328,12 +328,13 @@ namespace Game.Tests
             using var run = AtStore();
             OpenTab(run, 2);
             Assert.Contains(Store + "coinsTableView/Content/CellPrefab(Clone)/Views/packName \"BAG OF COINS\"", run.Phone.Dump());
+            Assert.Contains(Store + "coinsTableView/Content/CellPrefab(Clone)/Views/priceText \"$4.99\"", run.Phone.Dump());
             // The chest on offer shows its discount.
             Assert.Contains(Store + "coinsTableView/Content/CellPrefab(Clone)/Views/offerTag \"20% OFF\"", run.Phone.Dump());
 
             Cell<StoreCoinsItem>(c => c._coinData._id == "cb_2").BuyButtonAction();
             run.Phone.Frames(1);
-            Assert.Equal("You are about to buy 6000 Coins for\n$ 4.99.", Alert.descriptionText.text);
+            Assert.Equal("You are about to buy 6000 Coins for\n$4.99.", Alert.descriptionText.text);
             run.Phone.Execute("call AlertView.RightButtonAction");
             run.Phone.Wait(1f);
 
