@@ -131,6 +131,11 @@ namespace Game.Tests
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Details + "tradeCellCache(Clone)/bigState").Contains("TRADE SUCCESSFUL")));
             Assert.True(run.Requested("PUT", "/trade/v2/new_trade/trd_3001/bid/bid_5002/accept"));
             Assert.Contains("newCardContent/cardCellCache(Clone)", run.Phone.Dump(Details + "newCardContent"));
+
+            // The finished trade's cell shares a screenshot of it.
+            run.Phone.Execute("call " + Details + "tradeCellCache(Clone)/TradeCell.OnSelectCell");
+            Assert.True(run.Phone.WaitUntil(() => Prime31.EtceteraAndroid.Calls.Any(c => c.StartsWith("shareImageWithNativeShareIntent(")
+                && c.Contains(LocalizationManager.Instance.GetText("CompletedTradeSuccesfulPopup")))), "no share");
             Assert.Empty(run.Phone.Exceptions);
         }
 
@@ -248,6 +253,56 @@ namespace Game.Tests
             Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/trade/v1/trade")));
             Assert.Equal("{\"attributes\":{\"friend_id\":\"u_2\",\"user_level\":1,\"offered_cards\":[\"uc_9002\"],\"preferred_cards\":[\"cm_1102\"],\"expiry_time\":8,\"is_featured\":false,\"trade_message\":\"Reggie Moss wanted\"}}", Created(run));
             Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void TheWishlistTabShowsTheWishedCards()
+        {
+            using var run = AtTrade();
+            run.Phone.Execute("click " + Panel + "tabs4");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Panel + "tabViews4").Contains("playerText \"DANTE REYES\"")));
+            Assert.True(run.Requested("GET", "/inventory/user/wishList"));
+            Assert.DoesNotContain("tabViews0/", run.Phone.Dump(Panel));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void TheTradeTutorialShowsItsStepsOnceAndRemembersThemInPlayerPrefs()
+        {
+            const string Overlay = Panel + "tradeTutorial/tutorial/tutorialPrefab";
+            using var run = AtTrade();
+            Assert.Contains("(no active object", run.Phone.Dump(Overlay));
+            run.Phone.Execute("click " + Panel + "tabs2");
+            Assert.True(run.Phone.WaitUntil(() => !run.Phone.Dump(Overlay).Contains("(no active object")), "no card select step");
+
+            run.Phone.Execute("call " + Create + "bottomCardsTableViewLeft/tableView/Content/cellPrefab(Clone)[1]/SmallCardCell.OnTradeButtonAction");
+            Assert.True(PlayerPrefs.HasKey("CardSelect"));
+            Assert.False(run.Phone.Dump(Overlay).Contains("(no active object"), "no card confirm step");
+            run.Phone.Execute("call TradeCreateViewController.OnCentralButtonAction");
+            Assert.True(PlayerPrefs.HasKey("CardConfirm"));
+            Assert.Contains("(no active object", run.Phone.Dump(Overlay));
+
+            // Shown once: the create tab, opened again, starts with no step.
+            run.Phone.Execute("click " + Panel + "tabs0");
+            run.Phone.Execute("click " + Panel + "tabs2");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Create + "bottomCardsTableViewLeft").Contains("playerNameText")));
+            run.Phone.Wait(1f);
+            Assert.Contains("(no active object", run.Phone.Dump(Overlay));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void TheAlbumsFilterAsksForTheTradesOfTheTeamPicked()
+        {
+            using var run = AtTrade();
+            run.Phone.Execute("call CommonFilterAndSort.MoveFilter");
+            run.Phone.Wait(1f);
+            run.Phone.Execute("call CommonFilterAndSort.SelectFilter 0");
+            run.Phone.Execute("call " + Panel + "CommonFiltersPanel(Clone)/teamSelectionPanel/Content/teamCellItem(Clone)[3]/CommonFilterItem.TapAction");
+            run.Phone.Execute("call CommonFilterAndSort.ApplyFilter");
+            Assert.True(run.Phone.WaitUntil(() => Traders(run, 0).SequenceEqual(new[] { "SIXTHMAN", "COURTVISION", "PAINTPATROL" })));
+            Assert.Contains("\"teams\":[\"4\"]", run.Server.Requests.Last(r => r.Path == "/trade/v1/trade").Body);
             Assert.Empty(run.Phone.Exceptions);
         }
     }
