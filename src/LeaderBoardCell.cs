@@ -82,15 +82,14 @@ public class LeaderBoardCell : TableViewCell
             LeaderRank.gameObject.GetComponent<Text>().color = Color.white;
             LeaderPoints.gameObject.GetComponent<Text>().color = Color.white;
         }
-        // Labels are crossed: rank goes to LeaderPoints and points to LeaderRank. Negative values
-        // leave earlier text in place.
+        // Negative values leave earlier text in place.
         if (leaderData.rank >= 0)
         {
-            LeaderPoints.text = leaderData.rank.ToString();
+            LeaderRank.text = leaderData.rank.ToString();
         }
         if (leaderData.points >= 0)
         {
-            LeaderRank.text = leaderData.points.ToString();
+            LeaderPoints.text = leaderData.points.ToString();
         }
         if (leaderData.user_nick_name != null)
         {
@@ -108,11 +107,11 @@ public class LeaderBoardCell : TableViewCell
         // Here rank must be above 0, so a rank of 0 is not shown.
         if (leaderData.rank > 0)
         {
-            LeaderPoints.text = leaderData.rank.ToString();
+            LeaderRank.text = leaderData.rank.ToString();
         }
         if (leaderData.points >= 0)
         {
-            LeaderRank.text = leaderData.points.ToString();
+            LeaderPoints.text = leaderData.points.ToString();
         }
         if (leaderData.user_nick_name != null && leaderData.user_nick_name.Length > 0)
         {

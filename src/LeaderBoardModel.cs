@@ -100,6 +100,7 @@ public class LeaderBoardControll : PaniniBase
                 iscalling = false;
             }
         }
+        previousContestID = contestId;
        
         // Paging example with maxRank 120: first request 0–50, then 51–100, then 101–150. The next
         // call sees 150 > 120 and stops.

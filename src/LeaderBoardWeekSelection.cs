@@ -22,5 +22,14 @@ namespace ContestTab
 			gameObject.name = schedule.Scheduleweek.ToString();
 			weekText.text = schedule.contest_name;
 		}
+
+		/// <summary>
+		/// The tab that comes to the header's centre (its collider enters the header's trigger) is the
+		/// leaderboard's current week, as a schedule week cell is the picker's.
+		/// </summary>
+		void OnTriggerEnter2D(Collider2D coll)
+		{
+			GameManager.getInstance().leaderBoardCurrentWeek = gameObject;
+		}
 	}
 }

@@ -6,7 +6,7 @@ using frame8.ScrollRectItemsAdapter.Basic;
 
 /// <summary>
 /// Leaderboard tab strip for contest weeks. Picking a week stores its contest id in PlayerPrefs and
-/// asks LeaderBoardWeekly to refetch.
+/// asks the board (LeaderBoardControll) to refetch.
 /// </summary>
 public class WeekWiseLeaderBoard : MonoBehaviour
 {
@@ -107,7 +107,7 @@ public class WeekWiseLeaderBoard : MonoBehaviour
 		currentTab = childPos;
 
 		PlayerPrefs.SetString("contest_id_leaderBoard", _cManager.allContests[childPos].contest_id);
-		_leaderBoardControl.GetComponent<LeaderBoardWeekly>().StartPreFetching();
+		_leaderBoardControl.GetComponent<LeaderBoardControll>().getLeaderBoard();
 	}
 	
 }

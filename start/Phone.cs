@@ -110,6 +110,12 @@ namespace Start
         /// "Class[N]" takes the N-th (from 0) such component at or under PATH, in the dump's order (one of cells of one name).</summary>
         public object CallAt(string path, string className, string method, params string[] args)
         {
+            // A button that the scene wires to GameObject.SetActive: the object is found under its shown parent.
+            if (className == "GameObject" && method == "SetActive" && path != null)
+            {
+                Find(path.Substring(0, path.LastIndexOf('/'))).transform.Find(path.Substring(path.LastIndexOf('/') + 1)).gameObject.SetActive(bool.Parse(args[0]));
+                return null;
+            }
             int index = className.EndsWith("]") ? int.Parse(className.Substring(className.IndexOf('[') + 1).TrimEnd(']')) : -1;
             if (index >= 0) className = className.Substring(0, className.IndexOf('['));
             Type type = Resources.FindType(className) ?? throw new ArgumentException("no class " + className);

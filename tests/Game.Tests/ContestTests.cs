@@ -53,5 +53,45 @@ namespace Game.Tests
             run.FinishTransition("HomeScene");
             Assert.Empty(run.Phone.Exceptions);
         }
+        [Fact]
+        public void LeadersShowTheRunningWeeksBoardAnotherWeeksTabAndAPlayersWeeklyAndSeasonPointsPerCard()
+        {
+            using var run = AtContests();
+            run.Phone.Execute("click " + Contest + "tabs2");
+            run.Phone.Execute("call " + Contest + "TabBarAnimationHandler.SelectTab 2");
+            const string leaders = Contest + "LeaderBoard_GameObject/";
+            const string board = leaders + "board/view/_leaderBoardControl/tableView/Content/";
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(leaders.TrimEnd('/')).Contains(board + "u_2/"), 5f), "no board");
+            Assert.True(run.Requested("GET", "/contests/leaderboard/contest/c_2024_w2"));
+            string dump = run.Phone.Dump(leaders.TrimEnd('/'));
+            Assert.Contains(leaders + "LeaderBoardHeader/Content/3/weekText \"Week 3\"", dump);
+            Assert.Contains(board + "u_2/LeaderRank \"1\"", dump);
+            Assert.Contains(board + "u_2/LeaderName \"CourtVision\"", dump);
+
+            // Week 1's tab, once centred, shows its board.
+            string week1 = leaders + "LeaderBoardHeader/Content/1";
+            run.Phone.Execute("call " + week1 + "/LeaderBoardWeekSelection.OnTriggerEnter2D " + week1);
+            run.Phone.Execute("call WeekWiseLeaderBoard.moveWeekToCenter " + week1);
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("GET", "/contests/leaderboard/contest/c_2024_w1"), 5f));
+            run.Phone.Wait(1f);
+            dump = run.Phone.Dump(leaders.TrimEnd('/'));
+            Assert.Contains(board + "u_2/LeaderPoints \"142.5\"", dump);
+            Assert.Contains(week1 + "/UnderLine", dump);
+
+            // A player's row opens their points per card, for the week and then for the season.
+            run.Phone.Execute("call " + leaders + "weeklyData/GameObject.SetActive True");
+            run.Phone.Execute("call userWeeklyData.getUserDataWithUserID " + board + "u_2");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(leaders + "weeklyData").Contains("PlayerName \"Marcus Hale\""), 5f), "no weekly points");
+            dump = run.Phone.Dump(leaders + "weeklyData");
+            Assert.Contains("cellPrefab(Clone)/PlayerRank \"", dump);
+            Assert.Contains(leaders + "weeklyData/u_2/LeaderRank", dump);
+            Assert.Contains(run.Server.Requests, r => r.Path == "/contests/leaderboard/contest/c_2024_w1/cards" && r.Query.Contains("user_id=u_2"));
+            run.Phone.Execute("call " + leaders + "weeklyData/GameObject.SetActive False");
+            run.Phone.Execute("call " + leaders + "seasonalData/GameObject.SetActive True");
+            run.Phone.Execute("call userSeasonalData.getUserDataWithUserID " + board + "u_2");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(leaders + "seasonalData").Contains("PlayerName \""), 5f), "no season points");
+            Assert.True(run.Requested("GET", "/contests/leaderboard/season/season_2024/cards"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
     }
 }
