@@ -35,8 +35,10 @@ namespace Start
             // screen's pop-ups find it there).
             new[] { "CaseBreakerScene", "Canvas: Canvas SceneHandler", "Canvas/mainCanvas/Background: Image", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "PackwarScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
-            // The arena's card selection (a trade screen's table of the player's cards) is the scene's own, which Arena_Manger holds.
-            new[] { "ArenaScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "ArenaCardSelection: TradeCreateViewController", "Arena_Manger: ArenaUimanger Arena_Manger" },
+            // The arena's card selection (a trade screen's table of the player's cards) is the scene's own, which Arena_Manger
+            // holds; its power-up screen is the view of that state (ArenaUiState.PowerUpScreen).
+            new[] { "ArenaScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "ArenaCardSelection: TradeCreateViewController", "Arena_Manger: ArenaUimanger Arena_Manger",
+                "Arena_Manger/views8: ArenaComboPowerUpView" },
             new[] { "InventoryScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "InboxScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "SettingsScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },

@@ -184,6 +184,46 @@ namespace Game.Tests
             Assert.Contains("/RankText \"4\"", run.Phone.Dump(M + "leaderBoardContent"));
         }
 
+        const string Powers = M + "views8/";
+        const string TiredCard = Powers + "Content/CellPrefab(Clone)/Views/";
+
+        [Fact]
+        public void ThePowerUpScreenShowsThePlayersCombosAndTheCardsWhoseEnergyWentDown()
+        {
+            using var run = AtArena();
+            run.Phone.Execute("call Arena_Views.OnClickCombos");
+            Assert.True(run.Phone.WaitUntil(() => GameObject.Find(TiredCard + "playerText") != null, 5f), "no tired cards");
+            string screen = run.Phone.Dump(Powers);
+            Assert.Contains(Powers + "powers0/PowerFrame/Tag/Child0 \"2\"", screen);
+            Assert.Contains(Powers + "powers1/PowerFrame/Tag/Child0 \"1\"", screen);
+            Assert.Contains(Powers + "powers2 disabled\n", screen);
+            Assert.Contains(Powers + "powers2/BuyButton\n", screen);
+            Assert.Equal("MARCUS DOYLE", Text(TiredCard + "playerText"));
+            Assert.StartsWith("03:59:", Text(TiredCard + "timerText"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void ABarAppliedFromTheBigCardTakesItsHoursOffTheCardsRest()
+        {
+            using var run = AtArena();
+            run.Phone.Execute("call Arena_Views.OnClickCombos");
+            Assert.True(run.Phone.WaitUntil(() => GameObject.Find(TiredCard + "timerText") != null, 5f), "no tired cards");
+            run.Phone.Execute("call " + Powers + "SmallCardCell[0].ShowBigcard");
+            const string Combos = "TopCanvas/AlbumCardPanel(Clone)/combosPanel/";
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Combos).Contains("energyElements0/PowerFrame/Tag/Child0 \"2\""), 5f));
+            run.Phone.Execute("call BigCardView.SelectedEnergyBarSelected " + Combos + "energyElements0");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/arena/cards/energy"), 5f));
+            run.Phone.Frames(2);
+
+            var apply = run.Server.Requests.First(r => r.Method == "POST" && r.Path == "/arena/cards/energy");
+            Assert.Equal("{\"attributes\":[{\"c_id\":\"uc_9012\",\"bars\":1,\"jucs\":0,\"boost\":0}]}", apply.Body);
+            Assert.StartsWith("01:59:", Text(TiredCard + "timerText"));
+            Assert.Equal("76%", Text(TiredCard + "percentText"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
         [Fact]
         public void TheTutorialRunsOnFirstEntryThroughASampleBattleAndThenEnds()
         {

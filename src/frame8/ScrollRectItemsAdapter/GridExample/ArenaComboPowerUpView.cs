@@ -1,5 +1,8 @@
 // The game's arena power-up screen: the player's power-ups (bars, juice, boosts) with their counts,
-// the one chosen to apply, and the cards tapped to receive it.
+// the one chosen to apply, the cards tapped to receive it, and the grid of the player's cards whose
+// energy went down in battle.
+using System.Collections.Generic;
+using frame8.ScrollRectItemsAdapter.Util.GridView;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,18 +14,23 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
     /// with an EnergyManager; tapping it chooses that power. getAllcombosUserHave fetches the counts
     /// (also after a purchase, through GameManager.powerUpPerchased); with updateAction the chosen
     /// power's action runs again (EnergyManager.UpdateActions) with the new counts. Reset drops the
-    /// choice and the tapped cards.
+    /// choice and the tapped cards. The grid shows one SmallCardCell per tired card, loaded for the
+    /// arena with this screen as its combo view (the cell's energy button opens the big card, where a
+    /// power is applied).
     /// </summary>
-    public class ArenaComboPowerUpView : MonoBehaviour
+    public class ArenaComboPowerUpView : GridAdapter<GridParams, CellViewsHolder>
     {
         public static ArenaComboPowerUpView instance;
         /// <summary>One icon per power, by EnergyManager.index.</summary>
         public Sprite[] powerupicons;
-        /// <summary>The power buttons.</summary>
+        /// <summary>The power buttons, in the big card's order: bars, juice, boosts.</summary>
         public EnergyManager[] powers;
 
-        void Awake()
+        List<Card> cards = new List<Card>();
+
+        protected override void Awake()
         {
+            base.Awake();
             if (powers == null)
             {
                 powers = new EnergyManager[0];
@@ -30,6 +38,11 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
             for (int i = 0; i < powers.Length; i++)
             {
                 EnergyManager power = powers[i];
+                if (power != null && i <= (int)PowerType.boost)
+                {
+                    power.powerType = (PowerType)i;
+                    power.index = i;
+                }
                 Button button = power != null ? power.GetComponent<Button>() : null;
                 if (button != null)
                 {
@@ -43,6 +56,7 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
             instance = this;
             GameManager.getInstance().powerUpPerchased += getAllcombosUserHave;
             getAllcombosUserHave(false);
+            LoadCards();
         }
 
         void OnDisable()
@@ -56,6 +70,33 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
             {
                 gameManager.powerUpPerchased -= getAllcombosUserHave;
                 Reset();
+            }
+        }
+
+        /// <summary>The player's cards whose energy went down in battle, one cell each.</summary>
+        void LoadCards()
+        {
+            GameManager.getInstance().apiHandler.Getslistofcardswhoseenergygotreduced(true, "0", "500", "false", (bool isSuccess, plRes response) =>
+            {
+                if (!isSuccess || this == null)
+                {
+                    return;
+                }
+                cards = response.data;
+                ResetItems(cards.Count);
+            });
+        }
+
+        protected override void UpdateCellViewsHolder(CellViewsHolder viewsHolder)
+        {
+            SmallCardCell cell = viewsHolder.views.GetComponent<SmallCardCell>();
+            if (cell == null)
+            {
+                cell = viewsHolder.root.GetComponentInChildren<SmallCardCell>();
+            }
+            if (cell != null)
+            {
+                cell.LoadNew(cards[viewsHolder.ItemIndex], viewsHolder.ItemIndex, true, false, null, null, true, this);
             }
         }
 
@@ -158,13 +199,9 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
             if (tag != null)
             {
                 tag.gameObject.SetActive(count > 0);
-                if (count > 0 && tag.childCount > 0)
+                if (count > 0)
                 {
-                    Text countText = tag.GetChild(0).GetComponent<Text>();
-                    if (countText != null)
-                    {
-                        countText.text = count.ToString();
-                    }
+                    tag.GetChild(0).GetComponent<Text>().text = count.ToString();
                 }
             }
             if (button != null)
