@@ -1,6 +1,7 @@
 // Stand-in for the content of Unity's scenes and prefabs, which are not on these machines:
 // every null serialized field of an engine type gets a blank object named after the field, as
-// the scene or prefab would have held one; a scene's object that refers to a class of the scene's
+// the scene or prefab would have held one (a text asset field reads Resources/TextAssets/<Class>/<field>
+// where that file ships); a scene's object that refers to a class of the scene's
 // root objects gets that object. Serialized strings, arrays and lists start empty, as Unity's
 // serializer leaves them, but for an array of the game's own entries that wire objects (a tutorial's steps).
 using System;
@@ -58,7 +59,10 @@ namespace UnityEngine
                 {
                     if (c.GetType().Assembly == typeof(Object).Assembly) break;
                     object current = f.GetValue(c);
-                    object value = Blank(f.FieldType, f.Name, c.transform, current);
+                    // A text asset that the prefab referred to is the file Resources/TextAssets/<Class>/<field>, where one ships.
+                    object value = f.FieldType == typeof(TextAsset) && (current == null || Object.IsNull((Object)current))
+                        ? Resources.Load<TextAsset>("TextAssets/" + c.GetType().Name + "/" + f.Name) ?? Blank(f.FieldType, f.Name, c.transform, current)
+                        : Blank(f.FieldType, f.Name, c.transform, current);
                     if (!ReferenceEquals(value, current)) f.SetValue(c, value);
                 }
             }

@@ -74,6 +74,21 @@ namespace UnityEngine
             {
                 string f = Path.Combine(Root, path + ext);
                 if (File.Exists(f)) return f;
+                // Unity's Resources paths ignore case ("prefabs/views/X" finds Prefabs/Views/X).
+                f = IgnoringCase(Root, (path + ext).Split('/'), 0);
+                if (f != null) return f;
+            }
+            return null;
+        }
+
+        static string IgnoringCase(string dir, string[] parts, int i)
+        {
+            if (!Directory.Exists(dir)) return null;
+            foreach (var entry in Directory.EnumerateFileSystemEntries(dir))
+            {
+                if (!string.Equals(Path.GetFileName(entry), parts[i], StringComparison.OrdinalIgnoreCase)) continue;
+                if (i == parts.Length - 1) { if (File.Exists(entry)) return entry; }
+                else if (IgnoringCase(entry, parts, i + 1) is string found) return found;
             }
             return null;
         }
