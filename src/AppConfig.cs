@@ -17,6 +17,9 @@ public class AppConfig : ScriptableObject
 			if (instance == null) {
 				instance = Resources.Load<AppConfig> ("AppConfig");
 				instance.Rebase (instance);
+				string match = Environment.GetEnvironmentVariable ("GAME_MATCH_ADDRESS");
+				if (!string.IsNullOrEmpty (match))
+					instance.packWarsMatchAddress = match;
 			}
 			return instance;
 		}
@@ -63,6 +66,8 @@ public class AppConfig : ScriptableObject
 	public string freeBattlePack;
 	public string userbattlesHistory;
 	public string battleSummary;
+	/// <summary>Where a Pack Wars match is opened and joined (host:port, ConnectionSetup); the run's GAME_MATCH_ADDRESS setting takes its place.</summary>
+	public string packWarsMatchAddress;
 	public string GetUserDetails;
 	public string GetUserCovers;
 	public string GetFeaturePoints;

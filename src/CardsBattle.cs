@@ -1427,6 +1427,10 @@ public class CardsBattle : MonoBehaviour
             botruntime.DestroyTime();
         }
         BattleSummary(warDetails);
+        if (ConnectionSetup.Getinstance().isServer)
+        {
+            UpdateBattle(battleID, "ended");
+        }
 
         ConnectionSetup.Getinstance().DestroyPreviousMatch();
         tabs[1].SetActive(false);

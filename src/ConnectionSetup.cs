@@ -1,19 +1,24 @@
 // The game's connection for a Pack Wars battle between two phones: matchmaking by pack and the
-// messages of the match. The multiplayer relay that matched two players and carried their messages
-// is a network service that can't be had here, so this build runs the connection in-process, where
-// no other phone can join: Connect opens the player's match as its host and nobody joins it. The
-// battle then does what it does on a phone when nobody answers in time: after its wait
-// (CardsBattle.CheckForBot) it leaves the match and plays its own bot opponent, and tells the server
-// that the battle is against a bot.
+// messages of the match, over TCP at the address of the packWarsMatchAddress setting (AppConfig;
+// this machine's loopback). The first game to look for a match with a pack opens it there as its
+// host; a game that looks for a match while one is open joins it when its pack is of the same
+// kind. A match nobody joins stays open until the battle stops waiting (CardsBattle.CheckForBot),
+// leaves it and plays its own bot, as it does on a phone when nobody answers in time.
 using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using UnityEngine;
 
 /// <summary>
-/// One per app (Getinstance). Connect opens a match for a pack with this player as its host
-/// (isServer). On a network an opponent joining would raise OnPlayerConnected with the opponent's
-/// connection id, each of its messages onMessageReceived (connection id, "channel/payload", channel
-/// id), and its connection dropping ConnectionClosed; in-process no opponent joins, so none of them
-/// is raised. DestroyPreviousMatch leaves the match on purpose and keeps isServer, since the bot
-/// battle that follows is settled by this side.
+/// One per app (Getinstance). Connect looks for a match for a pack: it joins the open one, or opens
+/// one with this player as its host (isServer). When the opponent is there, both games get
+/// OnPlayerConnected with the opponent's connection id, then each message the opponent sends
+/// (onMessageReceived: connection id, "channel/payload", channel id), on the main thread. An
+/// opponent that leaves the match or drops is reported by ConnectionClosed after the transport's
+/// disconnect timeout, unless this game has left the match by then (as both do when a battle ends).
 /// </summary>
 public class ConnectionSetup
 {
@@ -26,8 +31,22 @@ public class ConnectionSetup
     /// <summary>True for the match's host, who creates the battle on the server and settles each round.</summary>
     public bool isServer;
 
-    /// <summary>The pack (pack meta id) whose match is open, or null when none is.</summary>
-    string openMatch;
+    /// <summary>Game seconds after which an opponent that left or dropped is reported, as a network's disconnect timeout.</summary>
+    public const float DisconnectTimeout = 10f;
+
+    /// <summary>The opponent's connection: its id, and the writer of the line-framed messages ("channel message").</summary>
+    class Peer
+    {
+        public int id;
+        public TcpClient client;
+        public StreamWriter writer;
+    }
+
+    readonly object sync = new object();
+    TcpListener listener;
+    Peer peer;
+    int nextConnectionId;
+    UnityMainThreadDispatcher dispatcher;
 
     public static ConnectionSetup Getinstance()
     {
@@ -39,34 +58,227 @@ public class ConnectionSetup
     }
 
     /// <summary>
-    /// Looks for an opponent with a pack of the same kind: any previous match is left, then a match
-    /// for this pack is opened with this player as its host.
+    /// Looks for an opponent with a pack of the same kind: any previous match is left, then the
+    /// open match is joined if there is one for this pack; otherwise this game opens one as its host.
     /// </summary>
     public void Connect(string packMetaId)
     {
         DestroyPreviousMatch();
-        openMatch = packMetaId;
+        dispatcher = UnityMainThreadDispatcher.Instance();
+        IPEndPoint address = MatchAddress();
+        if (Join(address, packMetaId))
+        {
+            isServer = false;
+            return;
+        }
         isServer = true;
+        TcpListener opened = new TcpListener(address);
+        try
+        {
+            opened.Start();
+        }
+        catch (SocketException)
+        {
+            // Another game's match, for another pack, holds the address: nobody can join this one.
+            return;
+        }
+        lock (sync)
+        {
+            listener = opened;
+        }
+        new Thread(() => Accept(opened, packMetaId)) { IsBackground = true }.Start();
+    }
+
+    static IPEndPoint MatchAddress()
+    {
+        string[] parts = AppConfig.Instance.packWarsMatchAddress.Split(':');
+        return new IPEndPoint(IPAddress.Parse(parts[0]), int.Parse(parts[1]));
+    }
+
+    /// <summary>Joins the match open at the address if it is for this pack; false when there is none or it is not.</summary>
+    bool Join(IPEndPoint address, string packMetaId)
+    {
+        TcpClient client = new TcpClient();
+        try
+        {
+            client.Connect(address);
+            NetworkStream stream = client.GetStream();
+            stream.ReadTimeout = 5000;
+            StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+            StreamWriter writer = Writer(stream);
+            writer.WriteLine("join " + packMetaId);
+            if (reader.ReadLine() != "welcome")
+            {
+                client.Close();
+                return false;
+            }
+            stream.ReadTimeout = Timeout.Infinite;
+            Open(client, reader, writer);
+            return true;
+        }
+        catch (Exception e) when (e is SocketException || e is IOException)
+        {
+            client.Close();
+            return false;
+        }
+    }
+
+    /// <summary>The host's side: takes the first game that asks to join with the same pack; the match is then full.</summary>
+    void Accept(TcpListener opened, string packMetaId)
+    {
+        while (true)
+        {
+            TcpClient client;
+            try
+            {
+                client = opened.AcceptTcpClient();
+            }
+            catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException)
+            {
+                return;
+            }
+            try
+            {
+                NetworkStream stream = client.GetStream();
+                stream.ReadTimeout = 5000;
+                StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+                StreamWriter writer = Writer(stream);
+                bool samePack = reader.ReadLine() == "join " + packMetaId;
+                lock (sync)
+                {
+                    if (samePack && listener == opened && peer == null)
+                    {
+                        writer.WriteLine("welcome");
+                        stream.ReadTimeout = Timeout.Infinite;
+                        Open(client, reader, writer);
+                        return;
+                    }
+                }
+                writer.WriteLine("busy");
+                client.Close();
+            }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+            {
+                client.Close();
+            }
+        }
+    }
+
+    static StreamWriter Writer(Stream stream)
+    {
+        return new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
+    }
+
+    /// <summary>Takes the opponent's connection: no one else can join; the opponent is announced and read on the main thread.</summary>
+    void Open(TcpClient client, StreamReader reader, StreamWriter writer)
+    {
+        Peer opened;
+        lock (sync)
+        {
+            opened = new Peer { id = ++nextConnectionId, client = client, writer = writer };
+            peer = opened;
+            listener?.Stop();
+            listener = null;
+        }
+        dispatcher.Enqueue(() =>
+        {
+            if (peer == opened)
+            {
+                OnPlayerConnected?.Invoke(opened.id);
+            }
+        });
+        new Thread(() => Read(opened, reader)) { IsBackground = true }.Start();
+    }
+
+    void Read(Peer from, StreamReader reader)
+    {
+        try
+        {
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                int space = line.IndexOf(' ');
+                int channelId = int.Parse(line.Substring(0, space));
+                string message = line.Substring(space + 1);
+                dispatcher.Enqueue(() =>
+                {
+                    if (peer == from)
+                    {
+                        onMessageReceived?.Invoke(from.id, message, channelId);
+                    }
+                });
+            }
+        }
+        catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException)
+        {
+        }
+        dispatcher.Enqueue(() => Dropped(from, -1f));
+    }
+
+    /// <summary>The opponent left or dropped: after the disconnect timeout, unless this game left first, it is reported.</summary>
+    void Dropped(Peer from, float since)
+    {
+        if (peer != from)
+        {
+            return;
+        }
+        if (since < 0f)
+        {
+            since = Time.time;
+        }
+        if (Time.time - since < DisconnectTimeout)
+        {
+            dispatcher.Enqueue(() => Dropped(from, since));
+            return;
+        }
+        DestroyPreviousMatch();
+        ConnectionClosed?.Invoke();
     }
 
     /// <summary>
-    /// Sends a message to the connection of that id. No opponent is ever connected in-process, so
-    /// the message has nobody to reach and is dropped, as the network drops one for a closed
-    /// connection.
+    /// Sends a message to the connection of that id, as a line "channel message". A message for a
+    /// connection that is not (or no longer) the opponent's is dropped, as the network drops one.
     /// </summary>
     public void SendMessageOverNetwork(string message, int channelId, int connectionId)
     {
+        Peer to = peer;
+        if (to == null || to.id != connectionId)
+        {
+            return;
+        }
+        try
+        {
+            lock (to)
+            {
+                to.writer.WriteLine(channelId + " " + message);
+            }
+        }
+        catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException)
+        {
+            // The connection dropped; its reader reports it.
+        }
     }
 
-    /// <summary>Leaves the open match, if any. isServer stays.</summary>
+    /// <summary>Leaves the open match, if any: it takes no one else, and the opponent's connection is closed. isServer stays.</summary>
     public void DestroyPreviousMatch()
     {
-        openMatch = null;
+        Peer left;
+        lock (sync)
+        {
+            listener?.Stop();
+            listener = null;
+            left = peer;
+            peer = null;
+        }
+        left?.client.Close();
     }
 
-    /// <summary>Closes the connection when the battle screen goes away.</summary>
+    /// <summary>The battle screen goes away: the match is left and the screen's handlers are let go.</summary>
     public void Disconnect()
     {
         DestroyPreviousMatch();
+        OnPlayerConnected = null;
+        ConnectionClosed = null;
+        onMessageReceived = null;
     }
 }

@@ -300,7 +300,7 @@ public class StorePackItemPW : TableViewCell
         {
             SetStatus(false);
         }
-        else if (GameManager.getInstance().dataHandler.GetLatestUserDetails().score.coins < _packData.price)
+        else
         {
             SetStatus(true);
         }

@@ -1,6 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using GameServer;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -9,9 +18,11 @@ namespace Game.Tests
     {
         const string View = "Canvas/mainCanvas/PackWarViewPanel(Clone)";
 
-        /// <summary>A signed-in player on the Pack Wars screen (the side menu's row 7), its record loaded.</summary>
-        static GameRun AtPackWars(string data = null)
+        /// <summary>A signed-in player on the Pack Wars screen (the side menu's row 7), its record loaded. Matches are
+        /// opened at a free port of this machine (the run's GAME_MATCH_ADDRESS setting).</summary>
+        static GameRun AtPackWars(string data = null, string matchAddress = null)
         {
+            Environment.SetEnvironmentVariable("GAME_MATCH_ADDRESS", matchAddress ?? FreeAddress());
             var run = GameRun.SignedIn(data);
             run.FinishTransition("HomeScene");
             run.Phone.Execute("call TopPanel.LeftButtonAction");
@@ -21,32 +32,255 @@ namespace Game.Tests
             return run;
         }
 
-        static T Cell<T>(System.Func<T, bool> which) where T : Object => Object.FindObjectsOfType<T>().First(which);
+        static string FreeAddress()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return "127.0.0.1:" + port;
+        }
 
         static PackwarUserbattleView Battle => Object.FindObjectOfType<PackwarUserbattleView>();
 
+        static T Cell<T>(Func<T, bool> which) where T : Object => Object.FindObjectsOfType<T>().First(which);
+
         static AlertView Alert => UIManager.Instance.alertViewController.CurrentAlertView;
 
-        [Fact]
-        public void BotBattle()
+        /// <summary>Start, then the store's free pack claimed (Proceed): the battle looks for an opponent.</summary>
+        static void ClaimFreePack(GameRun run)
         {
-            using var run = AtPackWars();
             run.Phone.Execute("call PackwarUserbattleView.OnStartTapAction");
-            run.Phone.Wait(3f);
-            System.Console.WriteLine(string.Join("\n", run.Server.Requests)); System.Console.WriteLine(string.Join("\n", run.Phone.Exceptions));
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectsOfType<StorePackItemPW>().Any(c => c.packName.text == "Free Battle Pack"), 5f));
             Cell<StorePackItemPW>(c => c.packName.text == "Free Battle Pack").BuyButtonAction();
             run.Phone.Frames(1);
             run.Phone.Execute("call AlertView.RightButtonAction");
-            run.Phone.Wait(20f);
-            run.Phone.Execute("click " + View + "/PlayersConent/bc_1104");
+        }
+
+        static CardsBattle Cards => CardsBattle.instance;
+
+        static string RunningPanel => View + "/tabs1";
+
+        /// <summary>Waits for the player's turn, then places the card (and picks the two attributes when the card leads the round).</summary>
+        static void PlayCard(GameRun run, string cardId, string attribute1 = null, string attribute2 = null)
+        {
+            Assert.True(run.Phone.WaitUntil(() => Cards.myTurn && Cards.battleTime != null && Cards.battleTime.currenttime > 2f, 30f), "never the player's turn");
+            run.Phone.Frames(1);
+            run.Phone.Execute("click " + View + "/PlayersConent/" + cardId);
             run.Phone.Wait(1.5f);
-            run.Phone.Execute("call CardsBattle.ParameterSelected " + View + "/Card/pow");
-            run.Phone.Execute("call CardsBattle.ParameterSelected " + View + "/Card/strn");
+            if (attribute1 != null)
+            {
+                run.Phone.Execute("call CardsBattle.ParameterSelected " + View + "/Card/" + attribute1);
+                run.Phone.Execute("call CardsBattle.ParameterSelected " + View + "/Card/" + attribute2);
+            }
+            Assert.True(Cards.CardConfimed.transform.Find("OkButton").GetComponent<UnityEngine.UI.Button>().interactable);
             run.Phone.Execute("call CardsBattle.CardConfirmed");
-            run.Phone.Wait(20f);
-            foreach (var r in CardsBattle.instance.warDetails.rounds) System.Console.WriteLine("ROUND " + r.playerCard.c_id + " " + r.opponentCard.c_id + " " + r.parameter_1 + " " + r.parameter_2 + " " + r.player_value1 + "+" + r.player_value2 + " vs " + r.opponent_value1 + "+" + r.opponent_value2 + " " + r.gameStatus);
-            foreach (var q in run.Server.Requests.Where(q => q.Path.Contains("packwars"))) System.Console.WriteLine("REQ " + q + " " + q.Body);
+        }
+
+        static int Exchanges(GameRun run) => run.Server.Requests.Count(r => r.Path == "/packwars/battle/exchange/bt_5001");
+
+        [Fact]
+        public void LoneGameMeetsTheBotAfterItsWaitAndPlaysTheRoundsToTheSummary()
+        {
+            using var run = AtPackWars();
+            ClaimFreePack(run);
+            Assert.True(run.Phone.WaitUntil(() => Cards.matchMakingInfo.text == "SEARCHING FOR AN OPPONENT", 5f));
+            float searching = Time.time;
+            Assert.True(run.Requested("POST", "/packwars/free-pack"));
+
+            // Nobody joins: after 6 to 15 s the bot is the opponent, and the battle is created and its cards fetched.
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/packwars/battle/create"), 16f));
+            Assert.InRange(Time.time - searching, 6f, 15.1f);
+            Assert.Contains("\"bot\":1", run.Server.Requests.First(r => r.Path == "/packwars/battle/create").Body);
+            Assert.True(run.Phone.WaitUntil(() => Cards.infotex.text == "PLACE A CARD", 5f));
+            string dump = run.Phone.Dump(View);
+            Assert.Contains(RunningPanel + "/userName \"ROOKIERUNNER\"", dump);
+            Assert.Contains(RunningPanel + "/playerTotalCards \"5\"", dump);
+            Assert.Contains(View + "/PlayersConent/bc_1104", dump);
+
+            // Round 1: the player leads with a card and two attributes; the bot answers with its best sum of them.
+            PlayCard(run, "bc_1104", "pow", "strn");
+            Assert.Contains(RunningPanel + "/userCard/SelectedSkill_1/PowerValue \"86\"", run.Phone.Dump(View));
+            Assert.True(run.Phone.WaitUntil(() => Exchanges(run) == 1, 15f));
+            Assert.Contains("\"uocid\":\"bc_1104\",\"utcid\":\"bc_1107\",\"uoid\":\"u_1\",\"utid\":\"u_2\",\"aone\":\"pow\",\"atwo\":\"strn\",\"wid\":\"u_2\"",
+                run.Server.Requests.Last(r => r.Path == "/packwars/battle/exchange/bt_5001").Body);
+            run.Phone.Wait(3f);
+            dump = run.Phone.Dump(View);
+            Assert.Contains(View + "/rightCard_TotalText \"TOTAL 180\"", dump);
+            Assert.Contains(View + "/wonMessage/Text \"" + Cards.opponentNickName + " won this round\"", dump);
+
+            // Round 2: the bot leads; the player answers with a card, on the bot's attributes.
+            PlayCard(run, "bc_1101");
+            Assert.True(run.Phone.WaitUntil(() => Exchanges(run) == 2, 5f));
+            Assert.Contains("\"uocid\":\"bc_1101\",\"utcid\":\"bc_1109\",\"uoid\":\"u_1\",\"utid\":\"u_2\",\"aone\":\"speed\",\"atwo\":\"hnds\",\"wid\":\"u_2\"",
+                run.Server.Requests.Last(r => r.Path == "/packwars/battle/exchange/bt_5001").Body);
+
+            // Rounds 3 to 5: the turn timer runs out and the game places the player's best card.
+            Assert.True(run.Phone.WaitUntil(() => !Cards.isBattleStarted, 300f));
+            Assert.Equal(5, Exchanges(run));
+            Assert.Contains("\"status\":\"ended\"", run.Server.Requests.Single(r => r.Path == "/packwars/battle/update").Body);
+            const string Summary = "TopCanvas/battleLostPrefab(Clone)/BackGround/";
+            dump = run.Phone.Dump("TopCanvas");
+            Assert.Contains(Summary + "TitleText \"YOU LOST\"", dump);
+            Assert.Contains(Summary + "userscards/PackwarsItem/Text \"2 ROUNDS\"", dump);
+            Assert.Contains(Summary + "opponentcards/PackwarsItem/Text \"3 ROUNDS\"", dump);
+            Assert.Contains(Summary + "opponentcards/Viewport/Content/summaryPrefab(Clone)/bg1/cardback1/totalText/totalvalue \"171\"", dump);
+            Assert.Contains(Summary + "opponentcards/Viewport/Content/summaryPrefab(Clone)/bg2/cardback2/totalText/totalvalue \"180\"", dump);
             Assert.Empty(run.Phone.Exceptions);
+        }
+
+        /// <summary>The battle against the bot, up to the player's first turn.</summary>
+        static GameRun InBotBattle(string data = null)
+        {
+            var run = AtPackWars(data);
+            ClaimFreePack(run);
+            Assert.True(run.Phone.WaitUntil(() => Cards.infotex.text == "PLACE A CARD", 25f));
+            return run;
+        }
+
+        [Fact]
+        public void RoundWithEqualSumsIsADrawAndIsSentAsOne()
+        {
+            // The bot's best card on defense and strength sums to 171, as the player's bc_1104 does.
+            string cards = File.ReadAllText(Path.Combine(GameRun.SampleData, "GET/packwars/battle/cards/bt_5001.json"))
+                .Replace("\"pow\": 89,\n          \"hnds\": 68,\n          \"strn\": 91", "\"pow\": 85,\n          \"hnds\": 68,\n          \"strn\": 86");
+            using var run = InBotBattle(GameRun.SampleDataWith(("GET/packwars/battle/cards/bt_5001.json", cards)));
+            PlayCard(run, "bc_1104", "pow", "strn");
+            Assert.True(run.Phone.WaitUntil(() => Exchanges(run) == 1, 15f));
+            Assert.Contains("\"utcid\":\"bc_1107\",\"uoid\":\"u_1\",\"utid\":\"u_2\",\"aone\":\"pow\",\"atwo\":\"strn\",\"wid\":\"DRAW\"",
+                run.Server.Requests.Single(r => r.Path == "/packwars/battle/exchange/bt_5001").Body);
+            run.Phone.Wait(2.5f);
+            string dump = run.Phone.Dump(View);
+            Assert.Contains(View + "/wonMessage/Text \"It's a draw!\"", dump);
+            Assert.Contains(View + "/leftCard_TotalText \"TOTAL 171\"", dump);
+            Assert.Contains(View + "/rightCard_TotalText \"TOTAL 171\"", dump);
+            Assert.Equal(BattleStatus.Draw, Cards.warDetails.rounds.Single().gameStatus);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void QuittingABattleAsksFirstAndYesGoesBackToTheBattleScreen()
+        {
+            using var run = InBotBattle();
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            Assert.Equal("The game will continue on your behalf.", Alert.descriptionText.text);
+            run.Phone.Execute("call AlertView.LeftButtonAction");
+            Assert.True(Cards.isBattleStarted);
+            Assert.Contains(View + "/PlayersConent/bc_1101", run.Phone.Dump(View));
+
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.False(Cards.isBattleStarted);
+            Assert.True(run.Phone.WaitUntil(() => Battle != null && Battle.BattleStatus.text == "START PACK BATTLE", 10f));
+            string dump = run.Phone.Dump(View);
+            Assert.Contains(View + "/TabBar_Buttons_Panel", dump);
+            Assert.Contains(View + "/tabs0/battleWon \"6\"", dump);
+            Assert.DoesNotContain(RunningPanel + "/userName", dump);
+            Assert.Equal(2, run.Server.Requests.Count(r => r.Path == "/packwars/battle/history"));
+            Assert.False(run.Requested("PUT", "/packwars/battle/exchange/bt_5001"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void PlayerOnThisMachineJoinsTheMatchAndTheTwoGamesPlayTheBattleThroughTheirMessages()
+        {
+            string address = FreeAddress();
+            using var run = AtPackWars(matchAddress: address);
+            ClaimFreePack(run);
+            run.Phone.Frames(2);
+            using var second = new SecondGame(address);
+            second.Execute("call PackwarUserbattleView.OnStartTapAction");
+            second.Execute("wait 3");
+            second.Execute("call StorePackItemPW.BuyButtonAction");
+            second.Execute("call AlertView.RightButtonAction");
+
+            for (int i = 0; i < 2000 && !SummaryShown(); i++)
+            {
+                run.Phone.Frames(5);
+                second.Execute("frames 5");
+            }
+            Console.WriteLine(second.Execute("dump TopCanvas"));
+            Console.WriteLine(run.Phone.Dump("TopCanvas"));
+            Console.WriteLine(string.Join("\n", run.Server.Requests));
+            Console.WriteLine(second.Errors);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        static bool SummaryShown() => CardsBattle.instance != null && !CardsBattle.instance.isBattleStarted && CardsBattle.instance.warDetails.rounds.Count > 0;
+
+        /// <summary>
+        /// A second game on this machine: the start run as its own process, signed in as the opponent (the sample
+        /// data with the opponent's user, on its own server stand-in), driven by its commands. Each command's
+        /// output is read up to a marker dump, so the two games take turns.
+        /// </summary>
+        sealed class SecondGame : IDisposable
+        {
+            static readonly string OpponentUser = Path.Combine(GameRun.SampleData, "../opponent/GET/users/v2/user.json");
+
+            readonly StandInServer server;
+            readonly Process process;
+            readonly string dataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            readonly StringBuilder errors = new StringBuilder();
+            int marker;
+
+            public SecondGame(string matchAddress)
+            {
+                server = new StandInServer(GameRun.SampleDataWith(("GET/users/v2/user.json", File.ReadAllText(OpponentUser))));
+                server.Start();
+                var start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "Start"), new[] { "--data", dataFolder, "--server", server.BaseUrl, "--quiet" })
+                {
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                    UseShellExecute = false,
+                };
+                start.Environment["GAME_MATCH_ADDRESS"] = matchAddress;
+                process = Process.Start(start);
+                process.ErrorDataReceived += (_, e) => { if (e.Data != null) lock (errors) errors.AppendLine(e.Data); };
+                process.BeginErrorReadLine();
+                foreach (var command in new[]
+                {
+                    "wait 5", "call TransitionAnimation.OnStartLoopAnimation", "wait 2", "call TransitionAnimation.OnAnimationCompletion",
+                    "call LaunchScreen.ExistingUserButtonAction",
+                    "type LaunchScreen/LoginScreen(Clone)/emailInputField court.vision@example.com",
+                    "type LaunchScreen/LoginScreen(Clone)/passwordInputField secret123",
+                    "call LoginScreen.LoginButtonAction", "wait 3",
+                    "call TransitionAnimation.OnStartLoopAnimation", "wait 2", "call TransitionAnimation.OnAnimationCompletion", "wait 2",
+                    "call TopPanel.LeftButtonAction", "call SideMenuPanel.TapAction 7", "wait 1",
+                    "call TransitionAnimation.OnStartLoopAnimation", "wait 2", "call TransitionAnimation.OnAnimationCompletion", "wait 6",
+                })
+                    Execute(command);
+            }
+
+            public string Errors { get { lock (errors) return errors.ToString(); } }
+
+            /// <summary>Runs one command in the second game and returns what it printed.</summary>
+            public string Execute(string command)
+            {
+                string end = "(no active object at sync-" + (++marker) + ")";
+                process.StandardInput.WriteLine(command);
+                process.StandardInput.WriteLine("dump sync-" + marker);
+                var output = new StringBuilder();
+                string line;
+                while ((line = process.StandardOutput.ReadLine()) != null && line != end)
+                    output.AppendLine(line);
+                Assert.True(line != null, "the second game ended: " + Errors);
+                return output.ToString();
+            }
+
+            public void Dispose()
+            {
+                try
+                {
+                    process.StandardInput.WriteLine("quit");
+                    if (!process.WaitForExit(10000)) process.Kill();
+                }
+                catch (InvalidOperationException) { }
+                process.Dispose();
+                server.Dispose();
+                try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+                try { Directory.Delete(server.DataFolder, true); } catch (IOException) { }
+            }
         }
     }
 }
