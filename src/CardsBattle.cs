@@ -246,6 +246,10 @@ public class CardsBattle : MonoBehaviour
         if (!isConnected)
         {
             float assign_bot_time_n = UnityEngine.Random.Range(6f, 12f);
+            if (botruntime != null)
+            {
+                botruntime.DestroyTime();
+            }
             botruntime = Timer.Createtimer(assign_bot_time_n, checkBottrun);
 
         }

@@ -16,7 +16,8 @@ using UnityEngine;
 /// One per app (Getinstance). Connect looks for a match for a pack: it joins the open one, or opens
 /// one with this player as its host (isServer). When the opponent is there, both games get
 /// OnPlayerConnected with the opponent's connection id, then each message the opponent sends
-/// (onMessageReceived: connection id, "channel/payload", channel id), on the main thread. An
+/// (onMessageReceived: connection id, "channel/payload", channel id), read on the main thread at
+/// each frame, as a game's network update reads them. An
 /// opponent that leaves the match or drops is reported by ConnectionClosed after the transport's
 /// disconnect timeout, unless this game has left the match by then (as both do when a battle ends).
 /// </summary>
@@ -40,6 +41,8 @@ public class ConnectionSetup
         public int id;
         public TcpClient client;
         public StreamWriter writer;
+        public readonly Decoder decoder = Encoding.UTF8.GetDecoder();
+        public readonly StringBuilder received = new StringBuilder();
     }
 
     readonly object sync = new object();
@@ -104,16 +107,14 @@ public class ConnectionSetup
             client.Connect(address);
             NetworkStream stream = client.GetStream();
             stream.ReadTimeout = 5000;
-            StreamReader reader = new StreamReader(stream, Encoding.UTF8);
             StreamWriter writer = Writer(stream);
             writer.WriteLine("join " + packMetaId);
-            if (reader.ReadLine() != "welcome")
+            if (ReadLine(stream) != "welcome")
             {
                 client.Close();
                 return false;
             }
-            stream.ReadTimeout = Timeout.Infinite;
-            Open(client, reader, writer);
+            Open(client, writer);
             return true;
         }
         catch (Exception e) when (e is SocketException || e is IOException)
@@ -141,16 +142,14 @@ public class ConnectionSetup
             {
                 NetworkStream stream = client.GetStream();
                 stream.ReadTimeout = 5000;
-                StreamReader reader = new StreamReader(stream, Encoding.UTF8);
                 StreamWriter writer = Writer(stream);
-                bool samePack = reader.ReadLine() == "join " + packMetaId;
+                bool samePack = ReadLine(stream) == "join " + packMetaId;
                 lock (sync)
                 {
                     if (samePack && listener == opened && peer == null)
                     {
                         writer.WriteLine("welcome");
-                        stream.ReadTimeout = Timeout.Infinite;
-                        Open(client, reader, writer);
+                        Open(client, writer);
                         return;
                     }
                 }
@@ -169,9 +168,23 @@ public class ConnectionSetup
         return new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
     }
 
-    /// <summary>Takes the opponent's connection: no one else can join; the opponent is announced and read on the main thread.</summary>
-    void Open(TcpClient client, StreamReader reader, StreamWriter writer)
+    /// <summary>Reads one line of the handshake a byte at a time, so that nothing after it is taken from the connection.</summary>
+    static string ReadLine(Stream stream)
     {
+        var line = new MemoryStream();
+        int b;
+        while ((b = stream.ReadByte()) >= 0 && b != '\n')
+        {
+            line.WriteByte((byte)b);
+        }
+        return b < 0 ? null : Encoding.UTF8.GetString(line.ToArray());
+    }
+
+    /// <summary>Takes the opponent's connection: no one else can join; the opponent is announced and read on the main thread.</summary>
+    void Open(TcpClient client, StreamWriter writer)
+    {
+        // Each message goes out at once (no batching of small writes), as a game's messages must.
+        client.NoDelay = true;
         Peer opened;
         lock (sync)
         {
@@ -185,34 +198,55 @@ public class ConnectionSetup
             if (peer == opened)
             {
                 OnPlayerConnected?.Invoke(opened.id);
+                Receive(opened);
             }
         });
-        new Thread(() => Read(opened, reader)) { IsBackground = true }.Start();
     }
 
-    void Read(Peer from, StreamReader reader)
+    /// <summary>Once a frame: hands on each whole message line that has come, and notices the connection's end.</summary>
+    void Receive(Peer from)
     {
+        if (peer != from)
+        {
+            return;
+        }
+        Socket socket = from.client.Client;
+        bool ended;
         try
         {
-            string line;
-            while ((line = reader.ReadLine()) != null)
+            byte[] buffer = new byte[4096];
+            char[] chars = new char[buffer.Length];
+            while (socket.Available > 0)
             {
-                int space = line.IndexOf(' ');
-                int channelId = int.Parse(line.Substring(0, space));
-                string message = line.Substring(space + 1);
-                dispatcher.Enqueue(() =>
-                {
-                    if (peer == from)
-                    {
-                        onMessageReceived?.Invoke(from.id, message, channelId);
-                    }
-                });
+                int read = socket.Receive(buffer);
+                from.received.Append(chars, 0, from.decoder.GetChars(buffer, 0, read, chars, 0));
+            }
+            ended = socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0;
+        }
+        catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
+        {
+            ended = true;
+        }
+        string text = from.received.ToString();
+        int end;
+        while ((end = text.IndexOf('\n')) >= 0)
+        {
+            string line = text.Substring(0, end);
+            text = text.Substring(end + 1);
+            int space = line.IndexOf(' ');
+            onMessageReceived?.Invoke(from.id, line.Substring(space + 1), int.Parse(line.Substring(0, space)));
+            if (peer != from)
+            {
+                return;
             }
         }
-        catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException)
+        from.received.Clear().Append(text);
+        if (ended)
         {
+            Dropped(from, -1f);
+            return;
         }
-        dispatcher.Enqueue(() => Dropped(from, -1f));
+        dispatcher.Enqueue(() => Receive(from));
     }
 
     /// <summary>The opponent left or dropped: after the disconnect timeout, unless this game left first, it is reported.</summary>
@@ -255,7 +289,7 @@ public class ConnectionSetup
         }
         catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException)
         {
-            // The connection dropped; its reader reports it.
+            // The connection dropped; Receive reports it.
         }
     }
 

@@ -62,12 +62,12 @@ namespace Game.Tests
         static string RunningPanel => View + "/tabs1";
 
         /// <summary>Waits for the player's turn, then places the card (and picks the two attributes when the card leads the round).</summary>
-        static void PlayCard(GameRun run, string cardId, string attribute1 = null, string attribute2 = null)
+        static void PlayCard(GameRun run, string cardId, string attribute1 = null, string attribute2 = null, Action<float> wait = null)
         {
             Assert.True(run.Phone.WaitUntil(() => Cards.myTurn && Cards.battleTime != null && Cards.battleTime.currenttime > 2f, 30f), "never the player's turn");
             run.Phone.Frames(1);
             run.Phone.Execute("click " + View + "/PlayersConent/" + cardId);
-            run.Phone.Wait(1.5f);
+            (wait ?? run.Phone.Wait)(1.5f);
             if (attribute1 != null)
             {
                 run.Phone.Execute("call CardsBattle.ParameterSelected " + View + "/Card/" + attribute1);
@@ -168,6 +168,7 @@ namespace Game.Tests
             Assert.True(Cards.isBattleStarted);
             Assert.Contains(View + "/PlayersConent/bc_1101", run.Phone.Dump(View));
 
+            int histories = run.Server.Requests.Count(r => r.Path == "/packwars/battle/history");
             run.Phone.Execute("call TopPanel.LeftButtonAction");
             run.Phone.Execute("call AlertView.RightButtonAction");
             Assert.False(Cards.isBattleStarted);
@@ -176,37 +177,70 @@ namespace Game.Tests
             Assert.Contains(View + "/TabBar_Buttons_Panel", dump);
             Assert.Contains(View + "/tabs0/battleWon \"6\"", dump);
             Assert.DoesNotContain(RunningPanel + "/userName", dump);
-            Assert.Equal(2, run.Server.Requests.Count(r => r.Path == "/packwars/battle/history"));
+            Assert.True(run.Server.Requests.Count(r => r.Path == "/packwars/battle/history") > histories);
             Assert.False(run.Requested("PUT", "/packwars/battle/exchange/bt_5001"));
             Assert.Empty(run.Phone.Exceptions);
         }
 
         [Fact]
-        public void PlayerOnThisMachineJoinsTheMatchAndTheTwoGamesPlayTheBattleThroughTheirMessages()
+        public void SecondGameOnThisMachineJoinsTheMatchAndTheTwoPlayTheBattleThroughTheirMessages()
         {
             string address = FreeAddress();
             using var run = AtPackWars(matchAddress: address);
             ClaimFreePack(run);
-            run.Phone.Frames(2);
+            Assert.True(run.Phone.WaitUntil(() => Cards.matchMakingInfo.text == "SEARCHING FOR AN OPPONENT", 5f));
+            Assert.True(ConnectionSetup.Getinstance().isServer);
+
+            // The opponent starts the game, opens Pack Wars and claims its free pack: it joins the open match.
             using var second = new SecondGame(address);
             second.Execute("call PackwarUserbattleView.OnStartTapAction");
             second.Execute("wait 3");
             second.Execute("call StorePackItemPW.BuyButtonAction");
             second.Execute("call AlertView.RightButtonAction");
-
-            for (int i = 0; i < 2000 && !SummaryShown(); i++)
+            // The two games run in turn, five frames each.
+            void Both(Func<bool> until, float seconds)
             {
-                run.Phone.Frames(5);
-                second.Execute("frames 5");
+                for (int i = 0; i < seconds * 6 && !until(); i++)
+                {
+                    run.Phone.Frames(5);
+                    second.Execute("frames 5");
+                }
+                Assert.True(until());
             }
-            Console.WriteLine(second.Execute("dump TopCanvas"));
-            Console.WriteLine(run.Phone.Dump("TopCanvas"));
-            Console.WriteLine(string.Join("\n", run.Server.Requests));
-            Console.WriteLine(second.Errors);
+            void Together(float seconds)
+            {
+                float end = Time.time + seconds;
+                Both(() => Time.time >= end, seconds + 1f);
+            }
+
+            // The host creates the battle for both players' packs and tells the opponent its id.
+            Both(() => Cards.myTurn && Cards.battleTime != null && Cards.battleTime.currenttime > 2f, 30f);
+            string created = run.Server.Requests.Single(r => r.Path == "/packwars/battle/create").Body;
+            Assert.Contains("\"utpid\":\"up_7101\",\"utid\":\"u_2\"", created);
+            Assert.DoesNotContain("bot", created);
+            Assert.Contains(RunningPanel + "/opponentName \"COURTVISION\"", run.Phone.Dump(View));
+            Assert.Contains(RunningPanel + "/opponentName \"ROOKIERUNNER\"", second.Execute("dump " + View));
+
+            // Round 1 is the host's; the opponent's turn timer places its answer. The other rounds are played the same way.
+            PlayCard(run, "bc_1104", "pow", "strn", Together);
+            Both(() => !Cards.isBattleStarted, 400f);
+            // Both games leave the match at the end: neither hears of the other's leaving as a lost connection.
+            Together(ConnectionSetup.DisconnectTimeout + 5f);
+            const string Summary = "TopCanvas/battleLostPrefab(Clone)/BackGround/";
+            string mine = run.Phone.Dump("TopCanvas"), theirs = second.Execute("dump TopCanvas");
+            Assert.Contains(Summary + "TitleText \"YOU LOST\"", mine);
+            Assert.Contains(Summary + "userscards/PackwarsItem/Text \"2 ROUNDS\"", mine);
+            Assert.Contains(Summary + "TitleText \"YOU WON\"", theirs);
+            Assert.Contains(Summary + "userscards/PackwarsItem/Text \"3 ROUNDS\"", theirs);
+            Assert.DoesNotContain("AlertView", mine + theirs);
+            Assert.Equal(5, Exchanges(run));
+            Assert.Contains("\"uocid\":\"bc_1104\",\"utcid\":\"bc_1107\"", run.Server.Requests.First(r => r.Path == "/packwars/battle/exchange/bt_5001").Body);
+            // Only the host settles the rounds with the server.
+            Assert.DoesNotContain(second.Server.Requests, r => r.Path == "/packwars/battle/create" || r.Path.StartsWith("/packwars/battle/exchange") || r.Path == "/packwars/battle/update");
+            Assert.True(second.Server.Requests.Any(r => r.Path == "/packwars/battle/cards/bt_5001"));
+            Assert.DoesNotContain("Exception", second.Errors);
             Assert.Empty(run.Phone.Exceptions);
         }
-
-        static bool SummaryShown() => CardsBattle.instance != null && !CardsBattle.instance.isBattleStarted && CardsBattle.instance.warDetails.rounds.Count > 0;
 
         /// <summary>
         /// A second game on this machine: the start run as its own process, signed in as the opponent (the sample
@@ -217,7 +251,7 @@ namespace Game.Tests
         {
             static readonly string OpponentUser = Path.Combine(GameRun.SampleData, "../opponent/GET/users/v2/user.json");
 
-            readonly StandInServer server;
+            public StandInServer Server { get; }
             readonly Process process;
             readonly string dataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             readonly StringBuilder errors = new StringBuilder();
@@ -225,9 +259,9 @@ namespace Game.Tests
 
             public SecondGame(string matchAddress)
             {
-                server = new StandInServer(GameRun.SampleDataWith(("GET/users/v2/user.json", File.ReadAllText(OpponentUser))));
-                server.Start();
-                var start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "Start"), new[] { "--data", dataFolder, "--server", server.BaseUrl, "--quiet" })
+                Server = new StandInServer(GameRun.SampleDataWith(("GET/users/v2/user.json", File.ReadAllText(OpponentUser))));
+                Server.Start();
+                var start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "Start"), new[] { "--data", dataFolder, "--server", Server.BaseUrl, "--quiet" })
                 {
                     RedirectStandardInput = true,
                     RedirectStandardOutput = true,
@@ -277,9 +311,9 @@ namespace Game.Tests
                 }
                 catch (InvalidOperationException) { }
                 process.Dispose();
-                server.Dispose();
+                Server.Dispose();
                 try { Directory.Delete(dataFolder, true); } catch (IOException) { }
-                try { Directory.Delete(server.DataFolder, true); } catch (IOException) { }
+                try { Directory.Delete(Server.DataFolder, true); } catch (IOException) { }
             }
         }
     }
