@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -91,6 +92,89 @@ namespace Game.Tests
             run.Phone.Execute("call userSeasonalData.getUserDataWithUserID " + board + "u_2");
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(leaders + "seasonalData").Contains("PlayerName \""), 5f), "no season points");
             Assert.True(run.Requested("GET", "/contests/leaderboard/season/season_2024/cards"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+        const string Team = Contest + "MyTeam_GameObject/";
+
+        /// <summary>My Team, opened by the running week's add-team button, once the saved team has loaded.</summary>
+        static void OpenMyTeam(GameRun run)
+        {
+            run.Phone.Execute("call ContestManager.goToTeamCreationView");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Team + "quarter_back").Contains("cardName \"Marcus Hale\""), 5f), "no saved team");
+        }
+
+        /// <summary>Drags the first eligible card onto the field (the field's positions lie at the canvas's centre).</summary>
+        static void DropFirstCard(GameRun run) => run.Phone.Execute("drag " + Team + "contesCardsObject/Content/CellPrefab(Clone)[0] -530 -950");
+
+        [Fact]
+        public void MyTeamLoadsTheSavedTeamFiltersAndSearchesTheEligibleCardsPlacesThemAndSavesTheTeam()
+        {
+            using var run = AtContests();
+            OpenMyTeam(run);
+            Assert.True(run.Requested("GET", "/contests/team"));
+            // The quarter back's team (Harbor City Gulls) is playing: the card is locked.
+            Assert.Contains(Team + "quarter_back/lockObject", run.Phone.Dump(Team + "quarter_back"));
+            Assert.DoesNotContain("lockObject", run.Phone.Dump(Team + "running_back1"));
+
+            // The filter's apply loads the eligible cards; a search asks again with the keyword.
+            run.Phone.Execute("call CommonFilterAndSort.ApplyFilter");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/contests/eligible-cards"), 5f));
+            run.Phone.Execute("type Canvas/topPanel/searchInputField Cole");
+            run.Phone.Execute("call TopPanel.OnTextValueChange");
+            run.Phone.Wait(2f);
+            Assert.Contains(run.Server.Requests, r => r.Path == "/contests/eligible-cards" && r.Body.Contains("\"keyword\":\"Cole\""));
+
+            // The second running back's position lists its cards; one is dropped on it.
+            run.Phone.Execute("click " + Team + "running_back2");
+            run.Phone.Execute("call MyTeamController.setTagName " + Team + "running_back2");
+            Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Any(r => r.Query.StartsWith("team_position=running_back2&contest_id=c_2024_w2")), 5f));
+            run.Phone.Wait(1f);
+            Assert.Contains("postionDrag \"Drag and drop player card for RB position\"", run.Phone.Dump(Team + "postionDrag"));
+            Assert.Contains("CellPrefab(Clone)/icon/cardName \"Cole Whitaker\"", run.Phone.Dump(Team + "contesCardsObject"));
+            DropFirstCard(run);
+            Assert.Contains(Team + "running_back2/cardName \"Cole Whitaker\"", run.Phone.Dump(Team + "running_back2"));
+            Assert.DoesNotContain("Cole Whitaker", run.Phone.Dump(Team + "contesCardsObject"));
+
+            // FLEX chooses its position (a running back) before its cards are listed.
+            run.Phone.Execute("click " + Team + "flex");
+            run.Phone.Execute("call MyTeamController.showFlexOptionsAlert " + Team + "flex");
+            run.Phone.Execute("click " + Team + "flexObject/cellsCentent/RB12");
+            run.Phone.Execute("call " + Team + "flexObject/cellsCentent/RB12/FlexSelectionCell.OnToggleAction");
+            run.Phone.Execute("call FlexPosSelectionTable.setTagName");
+            run.Phone.Wait(3f);
+            Assert.Contains("postionDrag \"Drag and drop player card for FLEX position\"", run.Phone.Dump(Team + "postionDrag"));
+
+            // The update saves the team (createTeam) and loads it back (getcreatedTeam).
+            int loads = run.Server.Requests.Count(r => r.Method == "GET" && r.Path == "/contests/team");
+            run.Phone.Execute("call MyTeamController.createandUpdateTeam");
+            Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Count(r => r.Method == "GET" && r.Path == "/contests/team") > loads, 5f));
+            var saved = run.Server.Requests.Last(r => r.Method == "POST" && r.Path == "/contests/team");
+            Assert.Contains("\"contest_id\":\"c_2024_w2\"", saved.Body);
+            Assert.Contains("\"running_back2\":{", saved.Body);
+            Assert.Contains("Cole", saved.Body);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void AKickoffWithinFifteenMinutesLocksItsTeamsCardsAndADropOnALockedPositionIsRefused()
+        {
+            // The week's next match (Harbor City Gulls at Lakeside Herons) kicks off 15 minutes and 3 seconds after the server's time.
+            string list = File.ReadAllText(Path.Combine(GameRun.SampleData, "GET/contests/contests/list.json")).Replace("1717129600000", "1717000903000");
+            using var run = AtContests(GameRun.SampleDataWith(("GET/contests/contests/list.json", list)));
+            OpenMyTeam(run);
+            Assert.DoesNotContain("lockObject", run.Phone.Dump(Team + "running_back1"));
+            run.Phone.Wait(5f);
+            // Tyrell Owens plays for the Herons: his position is locked now.
+            Assert.Contains(Team + "running_back1/lockObject", run.Phone.Dump(Team + "running_back1"));
+
+            run.Phone.Execute("call CommonFilterAndSort.ApplyFilter");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/contests/eligible-cards"), 5f));
+            run.Phone.Wait(1f);
+            // A tap on the locked position shows its card instead of listing cards for it.
+            run.Phone.Execute("click " + Team + "running_back1");
+            run.Phone.Execute("call MyTeamController.setTagName " + Team + "running_back1");
+            Assert.Contains("AlbumCardPanel(Clone)", run.Phone.Dump("Canvas/topCanvas"));
+            Assert.DoesNotContain(run.Server.Requests, r => r.Query.StartsWith("team_position=running_back1"));
             Assert.Empty(run.Phone.Exceptions);
         }
     }
