@@ -3,6 +3,7 @@
 // indices follow the SceneType enum, since SceneController casts build indices to it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -47,15 +48,21 @@ namespace Start
         };
 
         /// <summary>The screens: the classes of the view prefabs (Resources/Prefabs/Views) that the game's
-        /// navigation makes at run time. No scene holds one, so a field that refers to one is the code's to set.</summary>
+        /// navigation makes at run time (those placed under a root that holds none, where the prefab holds its
+        /// view deeper). No scene holds one, so a field that refers to one is the code's to set.</summary>
         public static HashSet<Type> Screens()
         {
             var screens = new HashSet<Type>();
             string views = System.IO.Path.Combine(Resources.Root, "Prefabs", "Views");
             if (!System.IO.Directory.Exists(views)) return screens;
             foreach (var file in System.IO.Directory.GetFiles(views, "*.prefab"))
-                foreach (var line in System.IO.File.ReadAllLines(file))
-                    if (line.Trim().Length > 0 && !line.StartsWith("#") && Resources.FindType(line) is Type t) screens.Add(t);
+            {
+                var lines = System.IO.File.ReadAllLines(file).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")).ToList();
+                if (!lines.Any(l => Resources.FindType(l) != null))
+                    lines = lines.Where(l => l.Contains(':')).SelectMany(l => l.Substring(l.IndexOf(':') + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToList();
+                foreach (var line in lines)
+                    if (Resources.FindType(line) is Type t) screens.Add(t);
+            }
             return screens;
         }
 

@@ -225,7 +225,7 @@ namespace Game.Tests
             run.Phone.Execute("call ConsolidatedCardCell.TapAction");
             Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<BigCardView>() != null, 5f), "no big card");
             run.Phone.Execute("call BigCardView.MovetoStore");
-            const string combos = "Canvas/topCanvas/ComboPopUPPanel(Clone)/";
+            const string combos = "Canvas/topCanvas/ComboPopUPPanel(Clone)/Panel/Combos/";
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains(combos + "Content/CellPrefab(Clone)/packName \"Starter Combo\""), 5f), "no combos");
             Assert.True(run.Requested("GET", "/arena/combos"));
 
@@ -239,6 +239,11 @@ namespace Game.Tests
             // The bar and the pack in the combo fill the box's two slots; the card's power-ups are fetched again.
             Assert.Contains("Box_PowerUp_Anim(Clone)/PowerUp_2", run.Phone.Dump("Canvas/topCanvas"));
             Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Count(r => r.Path == "/arena/powerups") > powerUps, 5f));
+            // Once the box has opened, the popup's close takes it away and leaves the store as it was.
+            Assert.True(run.Phone.WaitUntil(() => !Object.FindObjectOfType<StorePowerScrollView>()._isBoxLoading, 10f), "the box never finished");
+            run.Phone.Execute("call StorePowerScrollView.OnClosedButtonAction");
+            Assert.DoesNotContain("ComboPopUPPanel", run.Phone.Dump());
+            Assert.Contains(Store + "totalCoinsText \"1100\"", run.Phone.Dump());
             Assert.Empty(run.Phone.Exceptions);
         }
 
