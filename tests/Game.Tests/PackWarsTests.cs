@@ -129,6 +129,136 @@ namespace Game.Tests
             Assert.Empty(run.Phone.Exceptions);
         }
 
+        [Fact]
+        public void BattleScreenShowsTheRecordAndItsTabsTheLeaderboardByRankAndByWinPercentage()
+        {
+            using var run = AtPackWars();
+            string dump = run.Phone.Dump(View);
+            Assert.Contains(View + "/tabs0/rank \"12\"", dump);
+            Assert.Contains(View + "/tabs0/battleWon \"6\"", dump);
+            // 10 battles, 6 won and 1 drawn: 3 lost.
+            Assert.Contains(View + "/tabs0/battleLost \"3\"", dump);
+            Assert.Equal(2, GameManager.getInstance().battlePackCount);
+
+            // The leaderboard tab: its rows, the player's own first (the battle record's), then the server's.
+            run.Phone.Execute("click " + View + "/tabs2");
+            run.Phone.Execute("call PackwarsViewController.OnTabAction " + View + "/tabs2");
+            Assert.True(Cards.tabs[2].activeSelf);
+            Assert.Equal(10, Object.FindObjectOfType<PackwarsViewController>()._parent.Cast<Transform>().Count(r => r.name == "PackWar_UserCell(Clone)"));
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(View).Contains("/content/u_3/LeaderName"), 5f));
+            var rows = Object.FindObjectOfType<PackWarLeaderBoard>().content.Cast<Transform>().Select(r => r.GetComponent<LeaderBoardCell>()).ToList();
+            Assert.Equal(new[] { "u_1", "u_2", "u_4", "u_5", "u_1", "u_3" }, rows.Select(r => r.name));
+            Assert.Equal(new[] { "12", "1", "2", "3", "12", "13" }, rows.Select(r => r.LeaderPoints.text));
+            Assert.Equal("COURTVISION", rows[1].LeaderName.text);
+            Assert.NotEqual(Color.white, rows[4].LeaderName.color);
+            Assert.Equal(Color.white, rows[1].LeaderName.color);
+
+            run.Phone.Execute("call PackWarLeaderBoard.ShowWinPercentages");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("GET", "/packwars/leaderboard/winper"), 5f));
+            run.Phone.Frames(2);
+            rows = Object.FindObjectOfType<PackWarLeaderBoard>().content.Cast<Transform>().Select(r => r.GetComponent<LeaderBoardCell>()).ToList();
+            // The player's own row counts the battles without the draw: 6 of 9.
+            Assert.Equal(new[] { "66%", "78%", "70%", "64%", "60%", "41%" }, rows.Select(r => r.LeaderPoints.text));
+            Assert.Equal("p=0&l=50", run.Server.Requests.Single(r => r.Path == "/packwars/leaderboard").Query);
+
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void PendingBattleCountsDownToItsEndAndBlocksStartThenShowsTheServersRoundSummary()
+        {
+            string data = GameRun.SampleDataWith(("GET/packwars/battle/pending.json",
+                "{\"status\":200,\"message\":\"Success\",\"count\":1,\"timestamp\":1717000000,\"data\":{\"_id\":\"bt_5001\",\"status\":\"cards_distributed\",\"ended_at\":1717000090,\"cards_distributed\":[]}}"));
+            var run = GameRun.SignedIn(data);
+            using (run)
+            {
+                Environment.SetEnvironmentVariable("GAME_MATCH_ADDRESS", FreeAddress());
+                run.FinishTransition("HomeScene");
+                run.Phone.Execute("call TopPanel.LeftButtonAction");
+                run.Phone.Execute("call SideMenuPanel.TapAction 7");
+                run.FinishTransition("PackwarScene");
+                Assert.True(run.Phone.WaitUntil(() => Battle != null && Battle.BattleStatus.text == "01:29", 10f));
+                run.Phone.Execute("call PackwarUserbattleView.OnStartTapAction");
+                Assert.DoesNotContain("PackWarStoreViewPanel", run.Phone.Dump(View));
+
+                // The battle has ended when the countdown does: the server's rounds are shown.
+                File.Copy(Path.Combine(data, "GET/packwars/battle/summary/bt_5001.json"), Path.Combine(data, "GET/packwars/battle/pending.json"), true);
+                Assert.True(run.Phone.WaitUntil(() => Battle.BattleStatus.text == "START PACK BATTLE", 95f));
+                const string Summary = "TopCanvas/battleLostPrefab(Clone)/BackGround/";
+                string dump = run.Phone.Dump("TopCanvas");
+                Assert.Contains(Summary + "TitleText \"YOU WON\"", dump);
+                Assert.Contains(Summary + "userscards/PackwarsItem/Text \"2 ROUNDS\"", dump);
+                Assert.Contains(Summary + "opponentcards/PackwarsItem/Text \"1 Round\"", dump);
+                Assert.DoesNotContain("BattleAgain_Button", dump);
+                Assert.Empty(run.Phone.Exceptions);
+            }
+        }
+
+        /// <summary>The battle-pack store, opened with Start on the battle screen.</summary>
+        static GameRun AtStore(string data = null)
+        {
+            var run = AtPackWars(data);
+            run.Phone.Execute("call PackwarUserbattleView.OnStartTapAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectsOfType<StorePackItemPW>().Length == 4, 5f));
+            run.Phone.Frames(1);
+            return run;
+        }
+
+        static StorePackItemPW Tile(string name) => Cell<StorePackItemPW>(c => c.packName.text == name);
+
+        [Fact]
+        public void BattlePackBoughtWithCoinsOffersBattleWhichLooksForAnOpponent()
+        {
+            using var run = AtStore();
+            Assert.Equal("300", Tile("Battle Pack").coinPurchaseValueText.text);
+            Assert.Equal("FREE", Tile("Free Battle Pack").timeDisplayText.text);
+            Assert.Equal("$1.99", Tile("Legends Battle Pack").pricePurchaseValueText.text);
+            Assert.Contains("/PackWarStoreViewPanel(Clone)/badgeText \"2\"", run.Phone.Dump(View));
+
+            Tile("Battle Pack").BuyButtonAction();
+            run.Phone.Frames(1);
+            Assert.Equal("You are about to buy\"Battle Pack\"for\n300Coins.", Alert.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<PurchaseSuccessPopUp>() != null, 5f));
+            Assert.Contains("\"item_id\":\"pw_1\"", run.Server.Requests.Single(r => r.Path == "/inventory/v3/buy/with/coin").Body);
+            var popUp = Object.FindObjectOfType<PurchaseSuccessPopUp>();
+            Assert.Equal("AWESOME, ALL SET!", popUp.titleText.text);
+            Assert.Equal("BATTLE", popUp.openText.text);
+            Assert.Equal(1250, GameManager.getInstance().dataHandler.GetLatestUserDetails().score.coins);
+
+            run.Phone.Execute("call PurchaseSuccessPopUp.OpenNowButtonAction");
+            Assert.Equal("up_7102", GameManager.getInstance().packWarPacks[0].pId);
+            Assert.Equal("SEARCHING FOR AN OPPONENT", Cards.matchMakingInfo.text);
+            run.Phone.Frames(1);
+            Assert.DoesNotContain("PackWarStoreViewPanel", run.Phone.Dump(View));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void FreePackWaitsForItsTimerAndAPricedPackGoesToBillingWhichAnswersUnpaid()
+        {
+            // The next free pack comes an hour after the store's time.
+            string user = File.ReadAllText(Path.Combine(GameRun.SampleData, "GET/users/v2/user.json")).Replace("\"pft\": 1716996400", "\"pft\": 1717003600");
+            using var run = AtStore(GameRun.SampleDataWith(("GET/users/v2/user.json", user)));
+            Assert.Matches(@"^(01:00:00|59:59)$", Tile("Free Battle Pack").timeDisplayText.text);
+            Tile("Free Battle Pack").BuyButtonAction();
+            run.Phone.Frames(1);
+            Assert.Null(Alert);
+            Assert.False(run.Requested("POST", "/packwars/free-pack"));
+
+            Tile("Legends Battle Pack").BuyButtonAction();
+            run.Phone.Frames(1);
+            Assert.Equal("You are about to buy\"Legends Battle Pack\"for\n$1.99.", Alert.descriptionText.text);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            run.Phone.Wait(1f);
+            Assert.Contains("purchaseProduct(com.example.cards.battlepack.legends)", Prime31.GoogleIAB.Calls);
+            Assert.Equal(LocalizationManager.Instance.GetText("PurchaseCancelled"), Alert.descriptionText.text);
+            Assert.False(run.Requested("POST", "/iap/purchase"));
+            Assert.Null(Object.FindObjectOfType<PurchaseSuccessPopUp>());
+            Assert.Empty(GameManager.getInstance().packWarPacks);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
         /// <summary>The battle against the bot, up to the player's first turn.</summary>
         static GameRun InBotBattle(string data = null)
         {
