@@ -28,7 +28,7 @@ public class PackWarUserDetailsView : MonoBehaviour
             prevSize = prevUserCell.userCellTrans.sizeDelta;
             prevUserCell.userCellTrans.sizeDelta = new Vector2(prevSize.x, prevSize.y - prevUserCell.userInfoTrans.sizeDelta.y);
             prevUserCell.UserInfo.SetActive(false);
-            currentCell.arrow.GetComponent<RectTransform>().eulerAngles = new Vector3(0,0,0);
+            prevUserCell.arrow.GetComponent<RectTransform>().eulerAngles = new Vector3(0,0,0);
             prevUserCell = null;
         }
         else

@@ -145,6 +145,14 @@ namespace Game.Tests
             run.Phone.Execute("call PackwarsViewController.OnTabAction " + View + "/tabs2");
             Assert.True(Cards.tabs[2].activeSelf);
             Assert.Equal(10, Object.FindObjectOfType<PackwarsViewController>()._parent.Cast<Transform>().Count(r => r.name == "PackWar_UserCell(Clone)"));
+            // A user row opens on a tap; a tap while one is open closes that one, its arrow turned back.
+            var userRows = Object.FindObjectsOfType<PackWarUserItem>().Where(r => r.name == "PackWar_UserCell(Clone)").ToList();
+            run.Phone.Execute("call " + View + "/_parent/PackWarUserDetailsView.UserItemTapAction " + View + "/_parent/PackWar_UserCell(Clone)[0]");
+            Assert.True(userRows[0].UserInfo.activeSelf);
+            Assert.Equal(270f, userRows[0].arrow.GetComponent<RectTransform>().eulerAngles.z, 1);
+            run.Phone.Execute("call " + View + "/_parent/PackWarUserDetailsView.UserItemTapAction " + View + "/_parent/PackWar_UserCell(Clone)[1]");
+            Assert.False(userRows[0].UserInfo.activeSelf);
+            Assert.Equal(0f, userRows[0].arrow.GetComponent<RectTransform>().eulerAngles.z, 1);
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(View).Contains("/content/u_3/LeaderName"), 5f));
             var rows = Object.FindObjectOfType<PackWarLeaderBoard>().content.Cast<Transform>().Select(r => r.GetComponent<LeaderBoardCell>()).ToList();
             Assert.Equal(new[] { "u_1", "u_2", "u_4", "u_5", "u_1", "u_3" }, rows.Select(r => r.name));
@@ -211,6 +219,7 @@ namespace Game.Tests
         {
             using var run = AtStore();
             Assert.Equal("300", Tile("Battle Pack").coinPurchaseValueText.text);
+            Assert.False(Tile("Battle Pack").soldOutPanel.activeSelf);
             Assert.Equal("FREE", Tile("Free Battle Pack").timeDisplayText.text);
             Assert.Equal("$1.99", Tile("Legends Battle Pack").pricePurchaseValueText.text);
             Assert.Contains("/PackWarStoreViewPanel(Clone)/badgeText \"2\"", run.Phone.Dump(View));
