@@ -129,8 +129,18 @@ namespace Game.Tests
             Assert.Empty(run.Phone.Exceptions);
         }
 
+        /// <summary>The leaderboard tab picked on the tab bar (its toggle on, then the tab bar told).</summary>
+        static void OpenLeaderboardTab(GameRun run)
+        {
+            run.Phone.Execute("click " + View + "/tabs2");
+            run.Phone.Execute("call PackwarsViewController.OnTabAction " + View + "/tabs2");
+        }
+
+        static List<LeaderBoardCell> LeaderRows =>
+            Object.FindObjectOfType<PackWarLeaderBoard>().content.Cast<Transform>().Select(r => r.GetComponent<LeaderBoardCell>()).ToList();
+
         [Fact]
-        public void BattleScreenShowsTheRecordAndItsTabsTheLeaderboardByRankAndByWinPercentage()
+        public void BattleScreenShowsTheRecordAndItsTabsUserRowsOpenOneAtATime()
         {
             using var run = AtPackWars();
             string dump = run.Phone.Dump(View);
@@ -139,36 +149,41 @@ namespace Game.Tests
             // 10 battles, 6 won and 1 drawn: 3 lost.
             Assert.Contains(View + "/tabs0/battleLost \"3\"", dump);
             Assert.Equal(2, GameManager.getInstance().battlePackCount);
+            Assert.False(Cards.tabs[2].activeSelf);
 
-            // The leaderboard tab: its rows, the player's own first (the battle record's), then the server's.
-            run.Phone.Execute("click " + View + "/tabs2");
-            run.Phone.Execute("call PackwarsViewController.OnTabAction " + View + "/tabs2");
+            OpenLeaderboardTab(run);
             Assert.True(Cards.tabs[2].activeSelf);
-            Assert.Equal(10, Object.FindObjectOfType<PackwarsViewController>()._parent.Cast<Transform>().Count(r => r.name == "PackWar_UserCell(Clone)"));
-            // A user row opens on a tap; a tap while one is open closes that one, its arrow turned back.
             var userRows = Object.FindObjectsOfType<PackWarUserItem>().Where(r => r.name == "PackWar_UserCell(Clone)").ToList();
+            Assert.Equal(10, userRows.Count);
+            // A user row opens on a tap; a tap while one is open closes that one, its arrow turned back.
             run.Phone.Execute("call " + View + "/_parent/PackWarUserDetailsView.UserItemTapAction " + View + "/_parent/PackWar_UserCell(Clone)[0]");
             Assert.True(userRows[0].UserInfo.activeSelf);
             Assert.Equal(270f, userRows[0].arrow.GetComponent<RectTransform>().eulerAngles.z, 1);
             run.Phone.Execute("call " + View + "/_parent/PackWarUserDetailsView.UserItemTapAction " + View + "/_parent/PackWar_UserCell(Clone)[1]");
             Assert.False(userRows[0].UserInfo.activeSelf);
             Assert.Equal(0f, userRows[0].arrow.GetComponent<RectTransform>().eulerAngles.z, 1);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void LeaderboardListsThePlayersByRankAndByWinPercentageThePlayersOwnRowFirst()
+        {
+            using var run = AtPackWars();
+            OpenLeaderboardTab(run);
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(View).Contains("/content/u_3/LeaderName"), 5f));
-            var rows = Object.FindObjectOfType<PackWarLeaderBoard>().content.Cast<Transform>().Select(r => r.GetComponent<LeaderBoardCell>()).ToList();
+            var rows = LeaderRows;
             Assert.Equal(new[] { "u_1", "u_2", "u_4", "u_5", "u_1", "u_3" }, rows.Select(r => r.name));
             Assert.Equal(new[] { "12", "1", "2", "3", "12", "13" }, rows.Select(r => r.LeaderPoints.text));
             Assert.Equal("COURTVISION", rows[1].LeaderName.text);
             Assert.NotEqual(Color.white, rows[4].LeaderName.color);
             Assert.Equal(Color.white, rows[1].LeaderName.color);
+            Assert.Equal("p=0&l=50", run.Server.Requests.Single(r => r.Path == "/packwars/leaderboard").Query);
 
             run.Phone.Execute("call PackWarLeaderBoard.ShowWinPercentages");
             Assert.True(run.Phone.WaitUntil(() => run.Requested("GET", "/packwars/leaderboard/winper"), 5f));
             run.Phone.Frames(2);
-            rows = Object.FindObjectOfType<PackWarLeaderBoard>().content.Cast<Transform>().Select(r => r.GetComponent<LeaderBoardCell>()).ToList();
             // The player's own row counts the battles without the draw: 6 of 9.
-            Assert.Equal(new[] { "66%", "78%", "70%", "64%", "60%", "41%" }, rows.Select(r => r.LeaderPoints.text));
-            Assert.Equal("p=0&l=50", run.Server.Requests.Single(r => r.Path == "/packwars/leaderboard").Query);
-
+            Assert.Equal(new[] { "66%", "78%", "70%", "64%", "60%", "41%" }, LeaderRows.Select(r => r.LeaderPoints.text));
             Assert.Empty(run.Phone.Exceptions);
         }
 
