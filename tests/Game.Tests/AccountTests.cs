@@ -193,11 +193,7 @@ namespace Game.Tests
         /// <summary>A signed-in player on the settings screen.</summary>
         static GameRun AtSettings()
         {
-            var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call SideMenuPanel.TapAction 13");
-            run.FinishTransition("SettingsScene");
-            return run;
+            return GameRun.AtHome().OpenFromSideMenu(13, "SettingsScene");
         }
 
         [Fact]
@@ -238,8 +234,7 @@ namespace Game.Tests
         [Fact]
         public void RefreshedTokenIsSavedAndSentWithTheNextRequest()
         {
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
+            using var run = GameRun.AtHome();
             var api = GameManager.getInstance().apiHandler;
             Assert.Equal("tk-123", api.GetAuthToken());
             run.Phone.Execute("call APIHandler.GetToken");

@@ -17,11 +17,7 @@ namespace Game.Tests
         /// <summary>A signed-in player who opened the album from the side menu.</summary>
         static GameRun AtAlbum()
         {
-            var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 2");
-            run.FinishTransition("AlbumScene");
+            var run = GameRun.AtHome().OpenFromSideMenu(2, "AlbumScene");
             Assert.True(run.Phone.WaitUntil(() => Texts(run, Album + "collectionView", "collectionNameText").Length == 6));
             run.Phone.Wait(0.5f);
             return run;
@@ -222,11 +218,7 @@ namespace Game.Tests
         [Fact]
         public void MyStatusShowsTheCollectionsProgressAndThenTheirGroups()
         {
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 1");
-            run.FinishTransition("ProfileScene");
+            using var run = GameRun.AtHome().OpenFromSideMenu(1, "ProfileScene");
             const string profile = "Canvas/mainCanvas/ProfilePanel(Clone)/";
             Assert.True(run.Phone.WaitUntil(() => Texts(run, profile + "achievementsScroll", "collectionCellName").Length == 3));
             Assert.Equal(new[] { "14%", "0%", "8%" }, Texts(run, profile + "achievementsScroll", "collectionPercentage"));

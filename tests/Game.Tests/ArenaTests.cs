@@ -1,5 +1,4 @@
 using System.Linq;
-using API;
 using UnityEngine;
 using Xunit;
 
@@ -18,18 +17,7 @@ namespace Game.Tests
         static GameRun AtArena(string data = null, bool tutorial = false, bool signedUp = true)
         {
             Arena_Tuorial.m_ShowTutorial = tutorial;
-            var run = new GameRun(data ?? GameRun.SampleData, () => FileEncryptor.Write(AppConfig.Instance.TokenPath,
-                JsonUtility.ToJson(new TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = signedUp })));
-            run.FinishTransition("HomeScene");
-            var topPanel = Object.FindObjectOfType<TopPanel>();
-            for (int i = 0; i < 2 && topPanel.IsSideMenuShowing(); i++)
-            {
-                topPanel.HomeButtonAnimation();
-                run.Phone.Wait(0.6f);
-            }
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 8");
-            run.FinishTransition("ArenaScene");
+            var run = GameRun.AtHome(data, signedUp).HideSideMenu().OpenFromSideMenu(8, "ArenaScene");
             Assert.True(run.Phone.WaitUntil(() => Arena_Manger.instance.mapParent.childCount == 2, 10f), "no map");
             return run;
         }
@@ -269,8 +257,7 @@ namespace Game.Tests
         [Fact]
         public void TheLaunchPrefetchesTheArenaMapOfThePlayersCountry()
         {
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
+            using var run = GameRun.AtHome();
             Assert.True(run.Phone.WaitUntil(() => run.Requested("GET", "/images/arena/map_east.png"), 5f));
             Assert.True(run.Requested("GET", "/arena/countries"));
             Assert.True(run.Requested("GET", "/arena/map/1"));

@@ -17,10 +17,7 @@ namespace Game.Tests
         static GameRun AtTheMap(string data = null)
         {
             Environment.SetEnvironmentVariable("GAME_LOCATION", "39.2847,-76.6205");
-            var run = GameRun.SignedIn(data);
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call SideMenuPanel.TapAction 12");
-            run.FinishTransition("CardHunterUnity");
+            var run = GameRun.AtHome(data).OpenFromSideMenu(12, "CardHunterUnity");
             Assert.True(run.Phone.WaitUntil(() => CardHunterController.Instance.map != null && CardHunterController.Instance.map.maploaded, 5f), "no map");
             run.Phone.Frames(2);
             return run;
@@ -102,10 +99,7 @@ namespace Game.Tests
         public void InventoryCountsTheCoversAndUsingThemOpensTheMap()
         {
             Environment.SetEnvironmentVariable("GAME_LOCATION", "39.2847,-76.6205");
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call SideMenuPanel.TapAction 9");
-            run.FinishTransition("InventoryScene");
+            using var run = GameRun.AtHome().OpenFromSideMenu(9, "InventoryScene");
             const string covers = "Canvas/mainCanvas/InventoryPanel(Clone)/inventoryCoverPanel";
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(covers).Contains("/baseCoverCount \"3\""), 5f), "no covers");
             Assert.Contains("/insertCoverCount \"1\"", run.Phone.Dump(covers));

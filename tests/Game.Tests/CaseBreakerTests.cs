@@ -17,17 +17,10 @@ namespace Game.Tests
         /// <summary>A signed-in player on the given server data, taken from Home to Case Breaker by the side menu.</summary>
         static GameRun AtCaseBreaker(string serverData = null)
         {
-            var run = new GameRun(serverData ?? GameRun.SampleData, SaveToken);
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 6");
-            run.FinishTransition("CaseBreakerScene");
+            var run = GameRun.AtHome(serverData).OpenFromSideMenu(6, "CaseBreakerScene");
             run.Phone.Wait(1.5f);
             return run;
         }
-
-        static void SaveToken() => FileEncryptor.Write(AppConfig.Instance.TokenPath,
-            JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = true }));
 
         /// <summary>Opens the first brand's active breaks, then the first break's spot chooser.</summary>
         static void OpenSpotChooser(GameRun run)
@@ -79,10 +72,9 @@ namespace Game.Tests
         public void ADeepLinkedBrandComesFirstAndLoadMoreFetchesTheNextPage()
         {
             string brands = string.Join(",", Enumerable.Range(1, 10).Select(i => "{\"name\":\"Brand " + i + "\",\"image\":\"\"}"));
-            using var run = new GameRun(GameRun.SampleDataWith(
+            using var run = GameRun.AtHome(GameRun.SampleDataWith(
                 ("GET/casebreaker/brands/list.json", "{\"status\":200,\"message\":\"Success\",\"timestamp\":1717000000000,\"data\":[" + brands + "]}"),
-                ("GET/casebreaker/brands/list@page=1.json", "{\"status\":200,\"message\":\"Success\",\"timestamp\":1717000000000,\"data\":[{\"name\":\"Brand 11\",\"image\":\"\"}]}")), SaveToken);
-            run.FinishTransition("HomeScene");
+                ("GET/casebreaker/brands/list@page=1.json", "{\"status\":200,\"message\":\"Success\",\"timestamp\":1717000000000,\"data\":[{\"name\":\"Brand 11\",\"image\":\"\"}]}")));
             // A push notification's link to a brand's active breaks.
             run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"BK_DATA\":{\"t\":\"case_breaker_active\",\"bId\":\"Brand\\u00207\"}}");
             run.FinishTransition("CaseBreakerScene");

@@ -13,8 +13,7 @@ namespace Game.Tests
         /// <summary>A signed-in player who follows a contest push to the contest screen, once its schedule has loaded.</summary>
         static GameRun AtContests(string serverData = null, string link = "contest_Start")
         {
-            var run = GameRun.SignedIn(serverData);
-            run.FinishTransition("HomeScene");
+            var run = GameRun.AtHome(serverData);
             run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"t\":\"" + link + "\",\"contestId\":\"c_2024_w2\"}");
             run.FinishTransition("ContestScene");
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Contest + "Schedule_GameObject").Contains("/matchStatus"), 5f), "no schedule");

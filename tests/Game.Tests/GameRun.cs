@@ -53,9 +53,49 @@ namespace Game.Tests
             WaitForScene(target);
         }
 
-        /// <summary>A game run of a player with a saved token, on the server stand-in's sample data (or the given data).</summary>
-        public static GameRun SignedIn(string serverData = null) => new GameRun(serverData ?? SampleData, () =>
-            FileEncryptor.Write(AppConfig.Instance.TokenPath, JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = true })));
+        /// <summary>Saves a player's token, as a run's beforeBoot does (a guest's when not signed up).</summary>
+        public static void SaveToken(bool signedUp = true) =>
+            FileEncryptor.Write(AppConfig.Instance.TokenPath, JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = signedUp }));
+
+        /// <summary>A game run of a player with a saved token (a guest when not signed up), on the server stand-in's
+        /// sample data (or the given data).</summary>
+        public static GameRun SignedIn(string serverData = null, bool signedUp = true) => new GameRun(serverData ?? SampleData, () => SaveToken(signedUp));
+
+        /// <summary>A player with a saved token, on Home.</summary>
+        public static GameRun AtHome(string serverData = null, bool signedUp = true)
+        {
+            var run = SignedIn(serverData, signedUp);
+            run.FinishTransition("HomeScene");
+            return run;
+        }
+
+        /// <summary>The side menu, held hidden by the real scene, starts out shown as a placeholder: the top bar's
+        /// menu button is tapped until it hides, as a player would.</summary>
+        public GameRun HideSideMenu()
+        {
+            var topPanel = UnityEngine.Object.FindObjectOfType<TopPanel>();
+            for (int i = 0; i < 2 && topPanel.IsSideMenuShowing(); i++)
+            {
+                topPanel.HomeButtonAnimation();
+                Phone.Wait(0.6f);
+            }
+            return this;
+        }
+
+        /// <summary>The top bar's menu button, then the side menu's row.</summary>
+        public void TapSideMenu(int row)
+        {
+            Phone.Execute("call TopPanel.LeftButtonAction");
+            Phone.Execute("call SideMenuPanel.TapAction " + row);
+        }
+
+        /// <summary>Opens a side menu row's scene.</summary>
+        public GameRun OpenFromSideMenu(int row, string scene)
+        {
+            TapSideMenu(row);
+            FinishTransition(scene);
+            return this;
+        }
 
         /// <summary>Makes a call whose answer comes to a callback, and runs frames until it has come.</summary>
         public T Answer<T>(Action<Action<T>> call) where T : class

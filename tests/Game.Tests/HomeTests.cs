@@ -13,9 +13,7 @@ namespace Game.Tests
         /// <summary>A player with a saved token (a guest when not registered) on Home, once the banners are laid out.</summary>
         static GameRun AtHome(string serverData = null, bool registered = true)
         {
-            var run = new GameRun(serverData ?? GameRun.SampleData, () => FileEncryptor.Write(AppConfig.Instance.TokenPath,
-                JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = registered })));
-            run.FinishTransition("HomeScene");
+            var run = GameRun.AtHome(serverData, registered);
             // The banners come after Home's launch animations (0.4 s, then 4 s and 2 s).
             Assert.True(run.Phone.WaitUntil(() => Banners().Length == 5, 15f), "no banners");
             return run;
@@ -29,9 +27,7 @@ namespace Game.Tests
 
         static void BackHome(GameRun run)
         {
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 0");
-            run.FinishTransition("HomeScene");
+            run.OpenFromSideMenu(0, "HomeScene");
             Assert.True(run.Phone.WaitUntil(() => Banners().Length == 5, 15f), "no banners");
         }
 

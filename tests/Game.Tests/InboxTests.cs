@@ -16,17 +16,14 @@ namespace Game.Tests
         /// <summary>A signed-in player who opened the inbox from the side menu.</summary>
         static GameRun AtInbox()
         {
-            var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
+            var run = GameRun.AtHome();
             OpenInbox(run);
             return run;
         }
 
         static void OpenInbox(GameRun run)
         {
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 11");
-            run.FinishTransition("InboxScene");
+            run.OpenFromSideMenu(11, "InboxScene");
         }
 
         static NotificationCellView Alert(string text) =>
@@ -89,7 +86,7 @@ namespace Game.Tests
             using var run = new GameRun(GameRun.SampleData, () =>
             {
                 ChatService.Reset();
-                FileEncryptor.Write(AppConfig.Instance.TokenPath, JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = true }));
+                GameRun.SaveToken();
             });
             run.FinishTransition("HomeScene");
             Assert.True(run.Phone.WaitUntil(() => run.Requested("PUT", "/users/v2/user"), 5f));
@@ -115,8 +112,7 @@ namespace Game.Tests
         [Fact]
         public void EachLinkTypeOfAPushPayloadOpensItsSceneOnItsTab()
         {
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
+            using var run = GameRun.AtHome();
             var links = new (string t, string scene, int tab)[]
             {
                 ("trade_Request", "TradeScene", 3), ("follow", "SocialScene", 2), ("trade_Bid", "TradeScene", 3), ("friend", "SocialScene", 1),
@@ -148,8 +144,7 @@ namespace Game.Tests
         [Fact]
         public void DailyRewardReminderIsScheduledAtItsDelayAndSwitchingNotificationsOffCancelsIt()
         {
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
+            using var run = GameRun.AtHome();
             EtceteraAndroid.Calls.Clear();
             run.Phone.Execute("call RewardData.RewardsTapAction");
             Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/inventory/user/rewards"), 5f));
@@ -158,9 +153,7 @@ namespace Game.Tests
             long delay = System.Math.Max(10, wait.h * 3600 + wait.m * 60 + wait.s);
             Assert.StartsWith("scheduleNotification(" + delay + ", " + LocalizationManager.Instance.GetText("DailyBonus") + ", ", EtceteraAndroid.Calls.Last());
 
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 13");
-            run.FinishTransition("SettingsScene");
+            run.OpenFromSideMenu(13, "SettingsScene");
             const string toggles = "Canvas/mainCanvas/SettingsPanel(Clone)/notification_toggles";
             run.Phone.Execute("click " + toggles + "1");
             run.Phone.Execute("call SettingsTableView.OnNotificationToggleAction " + toggles + "1");
@@ -226,8 +219,7 @@ namespace Game.Tests
         public void AnalyticsStartAtLaunchAndRecordTheScreensAndThePlayer()
         {
             BrandKinesis.BrandKinesis.Calls.Clear();
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
+            using var run = GameRun.AtHome();
             Assert.Equal("StartBrandKinesisEngine()", BrandKinesis.BrandKinesis.Calls.First());
             Assert.Contains("createPageViewEvent(HOME, {})", BrandKinesis.BrandKinesis.Calls);
             Assert.True(run.Phone.WaitUntil(() => BrandKinesis.BrandKinesis.Calls.Any(c => c.StartsWith("SetUserInfo({\"appuID\":\"u_1\"")), 5f));

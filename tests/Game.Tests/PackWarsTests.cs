@@ -23,11 +23,7 @@ namespace Game.Tests
         static GameRun AtPackWars(string data = null, string matchAddress = null)
         {
             Environment.SetEnvironmentVariable("GAME_MATCH_ADDRESS", matchAddress ?? FreeAddress());
-            var run = GameRun.SignedIn(data);
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 7");
-            run.FinishTransition("PackwarScene");
+            var run = GameRun.AtHome(data).OpenFromSideMenu(7, "PackwarScene");
             Assert.True(run.Phone.WaitUntil(() => Battle != null && Battle.BattleStatus.text == "START PACK BATTLE", 10f));
             return run;
         }
@@ -197,9 +193,7 @@ namespace Game.Tests
             {
                 Environment.SetEnvironmentVariable("GAME_MATCH_ADDRESS", FreeAddress());
                 run.FinishTransition("HomeScene");
-                run.Phone.Execute("call TopPanel.LeftButtonAction");
-                run.Phone.Execute("call SideMenuPanel.TapAction 7");
-                run.FinishTransition("PackwarScene");
+                run.OpenFromSideMenu(7, "PackwarScene");
                 Assert.True(run.Phone.WaitUntil(() => Battle != null && Battle.BattleStatus.text == "01:29", 10f));
                 run.Phone.Execute("call PackwarUserbattleView.OnStartTapAction");
                 Assert.DoesNotContain("PackWarStoreViewPanel", run.Phone.Dump(View));

@@ -13,11 +13,7 @@ namespace Game.Tests
         /// <summary>A signed-in player who opened a side menu row (1 My status, 13 Settings) from Home.</summary>
         static GameRun Open(int row, string scene, string data = null)
         {
-            var run = GameRun.SignedIn(data);
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction " + row);
-            run.FinishTransition(scene);
+            var run = GameRun.AtHome(data).OpenFromSideMenu(row, scene);
             run.Phone.Wait(2f);
             return run;
         }
@@ -158,9 +154,7 @@ namespace Game.Tests
 
             foreach (int row in new[] { 0, 13 })
             {
-                run.Phone.Execute("call TopPanel.LeftButtonAction");
-                run.Phone.Execute("call SideMenuPanel.TapAction " + row);
-                run.FinishTransition(row == 0 ? "HomeScene" : "SettingsScene");
+                run.OpenFromSideMenu(row, row == 0 ? "HomeScene" : "SettingsScene");
             }
             Assert.True(NotificationManager.Instance.IsNotificationEnabled);
             Assert.Contains("/notification_toggles1 off image left_onSprite", run.Phone.Dump(Settings + "notification_toggles1"));

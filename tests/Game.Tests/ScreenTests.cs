@@ -7,19 +7,11 @@ namespace Game.Tests
     /// <summary>The screen framework and navigation, driven from the start as a phone would.</summary>
     public class ScreenTests
     {
-        /// <summary>A signed-in player on the home screen. The side menu, held hidden by the real scene, starts
-        /// out shown as a placeholder: the top bar's menu button is tapped until it hides, as a player would.</summary>
+        /// <summary>A signed-in player on the home screen, the side menu hidden.</summary>
         static GameRun AtHome()
         {
-            var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
-            var topPanel = Object.FindObjectOfType<TopPanel>();
-            for (int i = 0; i < 2 && topPanel.IsSideMenuShowing(); i++)
-            {
-                topPanel.HomeButtonAnimation();
-                run.Phone.Wait(0.6f);
-            }
-            Assert.False(topPanel.IsSideMenuShowing());
+            var run = GameRun.AtHome().HideSideMenu();
+            Assert.False(Object.FindObjectOfType<TopPanel>().IsSideMenuShowing());
             return run;
         }
 
@@ -37,9 +29,7 @@ namespace Game.Tests
             };
             foreach (var (row, scene, view) in destinations)
             {
-                run.Phone.Execute("call TopPanel.LeftButtonAction");
-                run.Phone.Execute("call SideMenuPanel.TapAction " + row);
-                run.FinishTransition(scene);
+                run.OpenFromSideMenu(row, scene);
                 Assert.Contains("Canvas/mainCanvas/" + view + "(Clone)\n", run.Phone.Dump("Canvas/mainCanvas"));
             }
             Assert.Empty(run.Phone.Exceptions);

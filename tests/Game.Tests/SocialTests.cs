@@ -19,19 +19,11 @@ namespace Game.Tests
         /// who has tapped the side menu's row.</summary>
         static GameRun AtHome(int row, string data = null, bool signedUp = true)
         {
-            var run = new GameRun(data ?? GameRun.SampleData, () => FileEncryptor.Write(AppConfig.Instance.TokenPath,
-                JsonUtility.ToJson(new API.TokenModel { token = "tk-123", isLoggedIn = true, isSignedUp = signedUp })));
+            var run = GameRun.SignedIn(data, signedUp);
             ChatService.Reset();
             ChatService.Load(Path.Combine(run.Server.DataFolder, "chat.json"));
             run.FinishTransition("HomeScene");
-            var topPanel = Object.FindObjectOfType<TopPanel>();
-            for (int i = 0; i < 2 && topPanel.IsSideMenuShowing(); i++)
-            {
-                topPanel.HomeButtonAnimation();
-                run.Phone.Wait(0.6f);
-            }
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction " + row);
+            run.HideSideMenu().TapSideMenu(row);
             return run;
         }
 

@@ -13,8 +13,7 @@ namespace Game.Tests
         /// <summary>A signed-in player in the store (the top bar's right button on Home), on the given data.</summary>
         static GameRun AtStore(string data = null)
         {
-            var run = GameRun.SignedIn(data);
-            run.FinishTransition("HomeScene");
+            var run = GameRun.AtHome(data);
             run.Phone.Execute("call TopPanel.RightButtonAction");
             run.FinishTransition("StoreScene");
             run.Phone.Wait(1f);
@@ -82,8 +81,7 @@ namespace Game.Tests
         [Fact]
         public void DeepLinkToABoxOpensTheBoxesTabWithTheBrandOpenAndTheBoxFirst()
         {
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
+            using var run = GameRun.AtHome();
             run.Phone.Execute("call NotificationManager.onRemoteNotificationReceived {\"t\":\"store_boxes\",\"bId\":\"br_1\",\"pId\":\"bx_2\"}");
             run.FinishTransition("StoreScene");
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains(Store + "BoxesScrollPanel(Clone)\n"), 5f));
@@ -252,11 +250,7 @@ namespace Game.Tests
         /// <summary>A signed-in player in the inventory (the side menu's row 9 on Home).</summary>
         static GameRun AtInventory()
         {
-            var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 9");
-            run.FinishTransition("InventoryScene");
+            var run = GameRun.AtHome().OpenFromSideMenu(9, "InventoryScene");
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains("/indexCountText \"3\""), 5f), "no packs");
             return run;
         }

@@ -14,17 +14,7 @@ namespace Game.Tests
         /// <summary>A signed-in player who has opened the Trade scene from the side menu, its All list loaded.</summary>
         static GameRun AtTrade(string data = null)
         {
-            var run = GameRun.SignedIn(data);
-            run.FinishTransition("HomeScene");
-            var topPanel = Object.FindObjectOfType<TopPanel>();
-            for (int i = 0; i < 2 && topPanel.IsSideMenuShowing(); i++)
-            {
-                topPanel.HomeButtonAnimation();
-                run.Phone.Wait(0.6f);
-            }
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 5");
-            run.FinishTransition("TradeScene");
+            var run = GameRun.AtHome(data).HideSideMenu().OpenFromSideMenu(5, "TradeScene");
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Panel + "tabViews0").Contains("/userName")), "no trades listed");
             return run;
         }
@@ -231,17 +221,7 @@ namespace Game.Tests
         [Fact]
         public void ADirectTradeFromAnotherPlayersProfileAsksForTheirCards()
         {
-            using var run = GameRun.SignedIn();
-            run.FinishTransition("HomeScene");
-            var topPanel = Object.FindObjectOfType<TopPanel>();
-            for (int i = 0; i < 2 && topPanel.IsSideMenuShowing(); i++)
-            {
-                topPanel.HomeButtonAnimation();
-                run.Phone.Wait(0.6f);
-            }
-            run.Phone.Execute("call TopPanel.LeftButtonAction");
-            run.Phone.Execute("call SideMenuPanel.TapAction 3");
-            run.FinishTransition("SocialScene");
+            using var run = GameRun.AtHome().HideSideMenu().OpenFromSideMenu(3, "SocialScene");
             const string Social = "Canvas/mainCanvas/SocialPanel(Clone)/";
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Social).Contains("/u_2/")), "no players listed");
             run.Phone.Execute("click " + Social + "tabViews0/SocialUserTableView/newTableView/Content/u_2");
