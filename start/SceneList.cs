@@ -12,7 +12,8 @@ namespace Start
     public static class SceneList
     {
         /// <summary>Scene name, then one "RootName: Class Class ..." entry per root object (or "RootName/a/b: ..." for
-        /// an object under a root that the code reaches by its place).</summary>
+        /// an object under a root that the code reaches by its place; "inactive" among the classes for one held hidden),
+        /// and "RootName/a.field = RootName/b" ("field[i]" for a list's element) for a field that holds another object.</summary>
         static readonly string[][] Scenes =
         {
             // The managers come first, so that their Awake runs before Videolaunch's uses them. GameManager's
@@ -38,8 +39,10 @@ namespace Start
             new[] { "PackwarScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             // The arena's card selection (a trade screen's table of the player's cards) is the scene's own, which Arena_Manger
             // holds; its power-up screen is the view of that state (ArenaUiState.PowerUpScreen).
+            // The country picker is the map's view (ArenaUiState.Map), hidden until shown; its scroll list is the map's regions.
             new[] { "ArenaScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "ArenaCardSelection: TradeCreateViewController", "Arena_Manger: ArenaUimanger Arena_Manger",
-                "Arena_Manger/views8: ArenaComboPowerUpView" },
+                "Arena_Manger/views8: ArenaComboPowerUpView", "Arena_Manger/mapScrollFitter: inactive",
+                "Arena_Manger.views[1] = Arena_Manger/mapScrollFitter", "Arena_Manger/mapScrollFitter/ScollRect.content = Arena_Manger/mapParent" },
             new[] { "InventoryScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "InboxScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "SettingsScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
@@ -76,14 +79,20 @@ namespace Start
                 for (int i = 1; i < scene.Length; i++)
                 {
                     string[] parts = scene[i].Split(':');
+                    if (parts.Length < 2)
+                    {
+                        def.Wires.Add((scene[i].Split('=')[0].Trim(), scene[i].Split('=')[1].Trim()));
+                        continue;
+                    }
                     var classes = new List<Type>();
                     foreach (var name in parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
                     {
+                        if (name == "inactive") continue;
                         Type t = Resources.FindType(name);
                         if (t == null) missing.Add(scene[0] + "/" + parts[0] + ": " + name);
                         else classes.Add(t);
                     }
-                    def.Roots.Add(new SceneRoot(parts[0].Trim(), classes.ToArray()));
+                    def.Roots.Add(new SceneRoot(parts[0].Trim(), classes.ToArray()) { Inactive = parts[1].Contains("inactive") });
                 }
                 list.Add(def);
             }

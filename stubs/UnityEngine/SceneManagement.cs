@@ -14,6 +14,8 @@ namespace UnityEngine.SceneManagement
     {
         public string Name;
         public Type[] Classes;
+        /// <summary>Held hidden until the code shows it.</summary>
+        public bool Inactive;
         public SceneRoot(string name, params Type[] classes) { Name = name; Classes = classes; }
     }
 
@@ -22,6 +24,8 @@ namespace UnityEngine.SceneManagement
     {
         public string Name;
         public List<SceneRoot> Roots = new List<SceneRoot>();
+        /// <summary>"Root/a.field = Root/b" ("field[i]" for an element of a list): the field of a component at Root/a holds the object at Root/b.</summary>
+        public List<(string Field, string Source)> Wires = new List<(string, string)>();
         public SceneDefinition(string name) { Name = name; }
     }
 
@@ -205,13 +209,33 @@ namespace UnityEngine.SceneManagement
             {
                 var keep = active;
                 active = scene;
+                // "Root/a/b" is an object under a root that the code reaches by its place (a canvas's child).
+                Transform At(string path)
+                {
+                    var parts = path.Split('/', 2);
+                    var root = scene.roots.First(g => g.name == parts[0]).transform;
+                    return parts.Length < 2 ? root : root.Find(parts[1]);
+                }
                 foreach (var r in def.Roots)
                 {
-                    // "Root/a/b" is an object under a root that the code reaches by its place (a canvas's child).
-                    int slash = r.Name.IndexOf('/');
-                    var go = slash < 0 ? new GameObject(r.Name, true, null, true)
-                        : scene.roots.First(g => g.name == r.Name.Substring(0, slash)).transform.Find(r.Name.Substring(slash + 1)).gameObject;
+                    var go = r.Name.IndexOf('/') < 0 ? new GameObject(r.Name, true, null, true) : At(r.Name).gameObject;
                     foreach (var t in r.Classes) go.AddComponent(t);
+                    if (r.Inactive) go.SetActive(false);
+                }
+                foreach (var (field, source) in def.Wires)
+                {
+                    int dot = field.LastIndexOf('.'), bracket = field.IndexOf('[', dot);
+                    string name = field.Substring(dot + 1, (bracket < 0 ? field.Length : bracket) - dot - 1);
+                    var owner = At(field.Substring(0, dot)).gameObject.GetComponents<Component>().First(c => c.GetType().GetMember(name).Length > 0);
+                    var f = owner.GetType().GetField(name);
+                    var prop = owner.GetType().GetProperty(name);
+                    Type type = f?.FieldType ?? prop.PropertyType;
+                    if (bracket >= 0) type = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                    var from = At(source);
+                    object value = type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.gameObject.GetComponent(type);
+                    if (bracket >= 0) ((System.Collections.IList)(f?.GetValue(owner) ?? prop.GetValue(owner)))[int.Parse(field.Substring(bracket + 1).TrimEnd(']'))] = value;
+                    else if (f != null) f.SetValue(owner, value);
+                    else prop.SetValue(owner, value);
                 }
                 active = keep;
             }

@@ -54,6 +54,16 @@ namespace Game.Tests
 
             run.Phone.Execute("call Arena_Views.OnclickArenas");
             Assert.Equal(ArenaUiState.Map, Arena_Manger.instance.Uimanger.currentState);
+            // The country picker's search (the top bar's) filters the regions, with noData for no match.
+            run.Phone.Execute("type Canvas/topPanel/searchInputField we");
+            run.Phone.Execute("call TopPanel.OnTextValueChange");
+            string regions = run.Phone.Dump(M + "mapParent");
+            Assert.Contains(M + "mapParent/west", regions);
+            Assert.DoesNotContain(M + "mapParent/east", regions);
+            run.Phone.Execute("type Canvas/topPanel/searchInputField zz");
+            run.Phone.Execute("call TopPanel.OnTextValueChange");
+            Assert.DoesNotContain(M + "mapParent/west", run.Phone.Dump(M + "mapParent"));
+            Assert.Contains(M + "mapScrollFitter/noData", run.Phone.Dump(M + "mapScrollFitter"));
             run.Phone.Execute("call TopPanel.LeftButtonAction");
             Assert.Equal(ArenaUiState.LandingPage, Arena_Manger.instance.Uimanger.currentState);
             run.Phone.Execute("call Arena_Views.OnClickCombos");
