@@ -24,16 +24,12 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
         }
 
         /// <summary>
-        /// When the player scrolls to the end of the cards, the view asks the server for the next page.
+        /// Each time the player scrolls to the end of the cards, the view asks the server for the next page.
         /// </summary>
         protected override void Start()
         {
             base.Start();
-            GetComponent<ScrollRect>().onValueChanged.AddListener(position =>
-            {
-                if (position.y <= 0f)
-                    bookmarkView.APIcall();
-            });
+            GridPaging.AtBottomEdge(GetComponent<ScrollRect>(), () => bookmarkView.APIcall());
         }
 
         protected override List<Card> Items

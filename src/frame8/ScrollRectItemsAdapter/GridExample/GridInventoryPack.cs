@@ -13,28 +13,22 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
     /// </summary>
     public class GridInventoryPack : CountedViewListGrid<InventoryPackTableView, PackDetail>
     {
-        bool atBottom;
-
         protected override List<PackDetail> Items
         {
             get { return View.items; }
         }
 
-        protected override void Start()
-        {
-            base.Start();
-            GetComponent<ScrollRect>().onValueChanged.AddListener(OnScroll);
-        }
-
         /// <summary>
         /// The table view asks for the next page each time the list reaches its bottom edge.
         /// </summary>
-        void OnScroll(Vector2 position)
+        protected override void Start()
         {
-            bool bottom = position.y <= 0f;
-            if (bottom && !atBottom && View != null)
-                View.OnAPICall(null);
-            atBottom = bottom;
+            base.Start();
+            GridPaging.AtBottomEdge(GetComponent<ScrollRect>(), () =>
+            {
+                if (View != null)
+                    View.OnAPICall(null);
+            });
         }
 
         /// <summary>

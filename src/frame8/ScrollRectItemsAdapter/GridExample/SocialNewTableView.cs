@@ -17,7 +17,6 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
         public List<int> Data = new List<int>();
 
         private SocialUserTableView owner;
-        private bool atBottom;
 
         /// <summary>
         /// The user list that this grid shows, found above it.
@@ -40,7 +39,13 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
             ScrollRect scrollRect = GetComponent<ScrollRect>();
             if (scrollRect != null)
             {
-                scrollRect.onValueChanged.AddListener(OnScroll);
+                GridPaging.AtBottomEdge(scrollRect, () =>
+                {
+                    if (Owner != null)
+                    {
+                        Owner.OnAPICall();
+                    }
+                });
             }
         }
 
@@ -106,19 +111,6 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
                     Owner.RemoveUser(user.user_id);
                 }
             });
-        }
-
-        /// <summary>
-        /// Asks once each time the list reaches its bottom edge.
-        /// </summary>
-        private void OnScroll(Vector2 position)
-        {
-            bool bottom = position.y <= 0f;
-            if (bottom && !atBottom && Owner != null)
-            {
-                Owner.OnAPICall();
-            }
-            atBottom = bottom;
         }
     }
 

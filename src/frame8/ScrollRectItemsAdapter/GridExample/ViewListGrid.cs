@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using frame8.ScrollRectItemsAdapter.Util.GridView;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace frame8.ScrollRectItemsAdapter.GridExample
 {
@@ -88,6 +89,25 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
         {
             int count = Data.Count > 0 ? Data[0] : 0;
             return items != null ? Math.Min(count, items.Count) : 0;
+        }
+    }
+
+    /// <summary>The paging of the game's grids that load their list a page at a time.</summary>
+    public static class GridPaging
+    {
+        /// <summary>
+        /// Asks for the next page once each time the scroll view's list reaches its bottom edge.
+        /// </summary>
+        public static void AtBottomEdge(ScrollRect scrollRect, Action nextPage)
+        {
+            bool atBottom = false;
+            scrollRect.onValueChanged.AddListener(position =>
+            {
+                bool bottom = position.y <= 0f;
+                if (bottom && !atBottom)
+                    nextPage();
+                atBottom = bottom;
+            });
         }
     }
 }
