@@ -102,13 +102,7 @@ namespace UnityEngine
                 object made = Activator.CreateInstance(type, true);
                 // A class of the component's own code is serialized with its fields, which the scene filled in turn (a
                 // sound manager's clips); a plugin's settings class is left as the plugin's stand-in expects it.
-                if (type.Assembly == filling && depth < MaxDepth)
-                {
-                    depth++;
-                    try { foreach (var f in Serialization.SerializedFields(type)) f.SetValue(made, Blank(f.FieldType, f.Name, owner, f.GetValue(made))); }
-                    finally { depth--; }
-                }
-                return made;
+                return type.Assembly == filling ? FillEntry(made, owner) : made;
             }
             return current;
         }
@@ -117,12 +111,14 @@ namespace UnityEngine
             e.Assembly == filling && e.IsSerializable && !e.IsPrimitive && !e.IsEnum && Serialization.SerializedFields(e).Any(f =>
                 typeof(Object).IsAssignableFrom(f.FieldType) || (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType())));
 
-        static object BlankEntry(Type e, Transform owner)
+        static object BlankEntry(Type e, Transform owner) => FillEntry(Activator.CreateInstance(e, true), owner);
+
+        /// <summary>Fills the serialized fields of an entry of the game's own classes, as the scene held them.</summary>
+        static object FillEntry(object made, Transform owner)
         {
-            object made = Activator.CreateInstance(e, true);
             if (depth >= MaxDepth) return made;
             depth++;
-            try { foreach (var f in Serialization.SerializedFields(e)) f.SetValue(made, Blank(f.FieldType, f.Name, owner, f.GetValue(made))); }
+            try { foreach (var f in Serialization.SerializedFields(made.GetType())) f.SetValue(made, Blank(f.FieldType, f.Name, owner, f.GetValue(made))); }
             finally { depth--; }
             return made;
         }
