@@ -339,9 +339,9 @@ public class DataHandler {
 	/// Gets the level info synchronously.
 	/// </summary>
 	private LevelsDetail GetLevelInfo(int level){
-		// level is 1-based and accepted only from 1 to Count-1. Example: with 10 entries, levels
-		// 1–9 return entries 0–8.
-		if (levelDetails != null && level< levelDetails.Count && level > 0) {
+		// level is 1-based and accepted from 1 to Count. Example: with 10 entries, levels 1–10
+		// return entries 0–9.
+		if (levelDetails != null && level<= levelDetails.Count && level > 0) {
 			return levelDetails [level-1];
 		}
 		return null;

@@ -85,6 +85,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTopLevelsXpBarShowsItsFillAndColour()
+        {
+            string user = System.IO.File.ReadAllText(GameRun.SampleData + "/GET/users/v2/user.json");
+            using var run = AtHome(GameRun.SampleDataWith(("GET/users/v2/user.json", user.Replace("\"level\": 7", "\"level\": 20").Replace("2150", "14000"))));
+            // Level 20, the last one, ends at 14500 XP, in gold.
+            var levelImage = Object.FindObjectOfType<HomeView>().levelImage;
+            Assert.Equal(14000f / 14500f, levelImage.fillAmount, 3);
+            Assert.Equal(new Color(1f, 215f / 255f, 0f), levelImage.color);
+        }
+
+        [Fact]
         public void AGuestGetsTheRegisteredOnlyAlertFromTheCaseBreakerBannerAndTheSocialItem()
         {
             using var run = AtHome(registered: false);
