@@ -52,11 +52,11 @@ public class DailyBonusData : MonoBehaviour {
 					seconds = 59;
 				}
 			}
-			// Stops the repeating call once every unit is used up.
+			// Stops the repeating call once every unit is used up, before drawing a negative time.
 			if (hours <= 0 && minutes <= 0 && seconds < 0)
 			{
 				CancelInvoke("countDown");
-
+				return;
 			}
 
 		}

@@ -156,6 +156,11 @@ namespace Game.Tests
             Assert.Contains(LocalizationManager.Instance.GetText("DailyBonusAvailable"), notification);
             long delay = long.Parse(notification.Substring("scheduleNotification(".Length).Split(',')[0]);
             Assert.InRange(delay, left.TotalSeconds - 2, left.TotalSeconds + 2);
+            // With two seconds left (as a reply may give), the popup's countdown ends on zero.
+            var popup = Object.FindObjectOfType<DailyBonusData>();
+            popup.SetData(new DailyRewardsStatus { remainingTime = new RemainingHours { s = 2 } });
+            run.Phone.Wait(4f);
+            Assert.Equal("00:00:00", popup.TimerText.text);
             Assert.Empty(run.Phone.Exceptions);
         }
 
