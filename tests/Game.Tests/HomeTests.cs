@@ -117,7 +117,11 @@ namespace Game.Tests
         public void FeatureCarouselItemsOpenTradePackBattleAchievementsAndSocial()
         {
             using var run = AtHome();
-            Assert.Contains(Home + "titleText \"TRADE\"", run.Phone.Dump(Home.TrimEnd('/')));
+            // The carousel turns by itself every 5 s: trade, Pack Wars, then the achievements.
+            var title = Object.FindObjectOfType<HomeMiddleInfiniteScroll>().titleText;
+            Assert.Equal("PACK BATTLE", title.text);
+            run.Phone.Wait(5f);
+            Assert.Equal("ACHIEVEMENTS", title.text);
             // The carousel counts the player's power-up packs (3 + 2 in the server's reply).
             Assert.Equal(5, GameManager.getInstance().inventoryPacksCount);
             var items = new[] { (0, "TradeScene"), (1, "PackwarScene"), (3, "SocialScene"), (2, "ProfileScene") };
