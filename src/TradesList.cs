@@ -138,6 +138,9 @@ public class TradesList : BaseView, ISelectCell, IDragHandler, IBeginDragHandler
     protected override void Start()
     {
         base.Start();
+        // As the prefab wires them: the sub-tabs are one group, as the main tabs are.
+        ToggleGroup subTabGroup = gameObject.AddComponent<ToggleGroup>();
+        foreach (Toggle tab in subTabs) tab.group = subTabGroup;
         tradeScrollRectTransform = this.parentObject.transform as RectTransform;
         // Resting x position that the sub-tab slide animation returns to.
         startX = tradeScrollRectTransform.anchoredPosition.x;

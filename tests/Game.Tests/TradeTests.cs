@@ -46,7 +46,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheTradeListShowsAllGotAndNeedAsksForTheNextPageAndSearches()
+        public void TheTradeListShowsAllGotNeedAndAllAgainAsksForTheNextPageAndSearches()
         {
             using var run = AtTrade();
             Assert.Equal(10, Traders(run, 0).Length);
@@ -64,6 +64,8 @@ namespace Game.Tests
                 Assert.Contains("\"filter_card_type\":" + kind, run.Server.Requests.Last(r => r.Path == "/trade/v1/trade").Body);
                 Assert.Contains(kind == 1 ? "gotObject" : "needObject", run.Phone.Dump(Cell(0, 0)));
             }
+            SubTab(run, 0, 0);
+            Assert.True(run.Phone.WaitUntil(() => Traders(run, 0).Length == 10), "All again");
 
             run.Phone.Execute("type Canvas/topPanel/searchInputField sixthman");
             run.Phone.Execute("call TopPanel.OnTextValueChange");
