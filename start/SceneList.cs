@@ -19,7 +19,8 @@ namespace Start
             // The managers come first, so that their Awake runs before Videolaunch's uses them. GameManager's
             // API handler and VIP manager are its children (its serialized fields); the screenshot share sits on it.
             new[] { "Video", "UIManager: UIManager", "GameManager: GameManager NativeShare", "InAppPurchase: InAppPurchase",
-                "NotificationManager: NotificationManager", "SocialNetworkingManager: SocialNetworkingManager", "UpshotCallback: UpshotCallback", "AndroidBack: AndroidBack DontDestroy", "Videolaunch: Videolaunch AudioSource" },
+                "NotificationManager: NotificationManager", "SocialNetworkingManager: SocialNetworkingManager", "UpshotCallback: UpshotCallback", "AndroidBack: AndroidBack DontDestroy", "Videolaunch: Videolaunch AudioSource",
+                "Videolaunch/permissionDeniedAlertView: inactive" },
             // LoadingView's loading bar and scene handler (with its canvases and top panel) are its children.
             new[] { "Launch", "LoadingView: LoadingView", "TopCanvas: Canvas" },
             // LevelLoader's transition (its blitzAnimator, a TransitionAnimation) is its child: one transition a switch.

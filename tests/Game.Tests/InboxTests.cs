@@ -203,9 +203,10 @@ namespace Game.Tests
             try
             {
                 using var run = StartHoldingNoPermission(DevicePermissions.Answer.Refuse);
+                var launch = Object.FindObjectOfType<Videolaunch>();
+                Assert.False(launch.permissionDeniedAlertView.activeSelf);
                 run.Phone.Execute("call PermissionHelper.OnClickAccept");
                 Assert.Equal(new[] { "WRITE_EXTERNAL_STORAGE" }, PermissionGranter.Calls);
-                var launch = Object.FindObjectOfType<Videolaunch>();
                 Assert.False(launch.permissionHelper.gameObject.activeSelf);
                 Assert.True(launch.permissionDeniedAlertView.activeSelf);
                 run.Phone.Wait(3f);
