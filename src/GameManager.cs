@@ -218,8 +218,9 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends the launch: a player with a saved token goes to the Home scene, a new one to the Login
-	/// scene. Push deep links are followed from then on.
+	/// Ends the launch: a player with a saved token goes to the scene of the push that started the game
+	/// (payLoadData), or else to the Home scene, a new one to the Login scene. Push deep links are
+	/// followed from then on.
 	/// </summary>
 	public void StartGame ()
 	{
@@ -229,7 +230,10 @@ public class GameManager : MonoBehaviour
 			if (OnTokenReceived != null) {
 				OnTokenReceived ();
 			}
-			sceneController.SwitchScene (SceneType.HomeScene);
+			if (string.IsNullOrEmpty (payLoadData) || !deepLinkManager.LoadPayLoadData (payLoadData)) {
+				sceneController.SwitchScene (SceneType.HomeScene);
+			}
+			payLoadData = string.Empty;
 		} else {
 			sceneController.SwitchScene (SceneType.LoginScene);
 		}

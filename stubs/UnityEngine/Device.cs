@@ -215,14 +215,16 @@ namespace UnityEngine
     }
 
     /// <summary>A Java object on a phone. Here calls return default values; a call that returns
-    /// an object returns a plain one, and the default Locale answers from the current culture.</summary>
+    /// an object returns a plain one, the default Locale answers from the current culture, and the launching
+    /// intent's BK_DATA extra (a tapped push) is the run's GAME_LAUNCH_PUSH setting.</summary>
     public class AndroidJavaObject : IDisposable
     {
         readonly string className;
 
         internal AndroidJavaObject(string className, bool plain) { this.className = className ?? ""; }
 
-        public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName);
+        public T Call<T>(string methodName, params object[] args) => className == "android.content.Intent" && methodName == "getStringExtra" && "BK_DATA".Equals(args[0])
+            ? (T)(object)Environment.GetEnvironmentVariable("GAME_LAUNCH_PUSH") : Answer<T>(methodName);
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName);
         public void CallStatic(string methodName, params object[] args) { }
         public T GetStatic<T>(string fieldName) => Answer<T>(fieldName);
@@ -241,7 +243,7 @@ namespace UnityEngine
             if (className == StandIn.Firebase.InstanceIdClass && member == "getToken" && typeof(T) == typeof(string))
                 return (T)(object)StandIn.Firebase.Token;
             if (typeof(T) == typeof(AndroidJavaObject))
-                return (T)(object)new AndroidJavaObject((className == "java.util.Locale" && member == "getDefault") || (className == StandIn.Firebase.InstanceIdClass && member == "getInstance") ? className : "", true);
+                return (T)(object)new AndroidJavaObject(member == "getIntent" ? "android.content.Intent" : (className == "java.util.Locale" && member == "getDefault") || (className == StandIn.Firebase.InstanceIdClass && member == "getInstance") ? className : "", true);
             return default;
         }
 

@@ -107,6 +107,8 @@ namespace UnityEngine
             {
                 s.awoken = true;
                 Call(mb, "Awake");
+                // As in Unity, the scripts that wake as the application starts (its first frame) receive OnApplicationPause(false).
+                if (Time.frameCount <= 1) Call(mb, "OnApplicationPause", false);
             }
             if (!Object.IsNull(mb) && mb.isActiveAndEnabled && !s.enabledCalled)
             {

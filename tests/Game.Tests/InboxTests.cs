@@ -110,6 +110,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APushThatStartsTheGameOpensItsLinkOnceTheLaunchEnds()
+        {
+            System.Environment.SetEnvironmentVariable("GAME_LAUNCH_PUSH", "{\"t\":\"store_coins\"}");
+            try
+            {
+                using var run = GameRun.SignedIn();
+                run.FinishTransition("StoreScene");
+                Assert.Contains("StorePanel(Clone)/allTabs2 on", run.Phone.Dump());
+                Assert.Empty(GameManager.getInstance().payLoadData);
+                Assert.Empty(run.Phone.Exceptions);
+            }
+            finally { System.Environment.SetEnvironmentVariable("GAME_LAUNCH_PUSH", null); }
+        }
+
+        [Fact]
         public void EachLinkTypeOfAPushPayloadOpensItsSceneOnItsTab()
         {
             using var run = GameRun.AtHome();
