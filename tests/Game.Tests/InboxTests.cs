@@ -110,6 +110,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APushThatStartsTheGameOpensItsLinkOnceTheLaunchEnds()
+        {
+            System.Environment.SetEnvironmentVariable("GAME_LAUNCH_PUSH", "{\"t\":\"store_coins\"}");
+            try
+            {
+                using var run = GameRun.SignedIn();
+                run.FinishTransition("StoreScene");
+                Assert.Contains("StorePanel(Clone)/allTabs2 on", run.Phone.Dump());
+                Assert.Empty(GameManager.getInstance().payLoadData);
+                Assert.Empty(run.Phone.Exceptions);
+            }
+            finally { System.Environment.SetEnvironmentVariable("GAME_LAUNCH_PUSH", null); }
+        }
+
+        [Fact]
         public void EachLinkTypeOfAPushPayloadOpensItsSceneOnItsTab()
         {
             using var run = GameRun.AtHome();
@@ -203,9 +218,10 @@ namespace Game.Tests
             try
             {
                 using var run = StartHoldingNoPermission(DevicePermissions.Answer.Refuse);
+                var launch = Object.FindObjectOfType<Videolaunch>();
+                Assert.False(launch.permissionDeniedAlertView.activeSelf);
                 run.Phone.Execute("call PermissionHelper.OnClickAccept");
                 Assert.Equal(new[] { "WRITE_EXTERNAL_STORAGE" }, PermissionGranter.Calls);
-                var launch = Object.FindObjectOfType<Videolaunch>();
                 Assert.False(launch.permissionHelper.gameObject.activeSelf);
                 Assert.True(launch.permissionDeniedAlertView.activeSelf);
                 run.Phone.Wait(3f);
