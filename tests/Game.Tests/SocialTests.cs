@@ -52,7 +52,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerListsShowEachTabsPlayersWithTheCountAndTheSearchAsksTheServerByName()
         {
-            using var run = AtSocial(GameRun.SampleDataWith());
+            using var run = AtSocial();
             string all = run.Phone.Dump(Panel);
             Assert.Contains("u_4/Views/NameText \"SIXTHMAN\"", all);
             Assert.Contains("u_4/Views/ProfileImage image avatar_04.png", all);
@@ -70,7 +70,6 @@ namespace Game.Tests
 
             run.Phone.Execute("click " + Panel + "tabs0");
             run.Phone.Wait(1f);
-            File.WriteAllText(Path.Combine(run.Server.DataFolder, "GET/users/v2/users.json"), Users("SixthMan"));
             run.Phone.Execute("type Canvas/topPanel/searchInputField Six");
             run.Phone.Execute("call TopPanel.OnTextValueChange");
             run.Phone.Wait(1f);
