@@ -205,7 +205,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChatListShowsTheGroupChannelsAndAChatLoadsItsHistorySendsAndIsMarkedRead()
+        public void ChatListShowsTheGroupChannelsAndAChatLoadsItsHistorySendsAndStaysListedOnceRead()
         {
             using var run = AtForum();
             run.Phone.Execute("click " + Panel + "tabs4");
@@ -214,7 +214,7 @@ namespace Game.Tests
             string list = run.Phone.Dump(rows);
             Assert.Contains("cellPrefab(Clone)/userName \"CourtVision\"\n", list);
             Assert.Contains("cellPrefab(Clone)/lastMsg \"Or the Jalen Cross you wanted\"", list);
-            Assert.Contains("cellPrefab(Clone)/unreadMsgCount \"2\"", list);
+            Assert.Contains("cellPrefab(Clone)/unreadBadge/unreadMsgCount \"2\"", list);
             Assert.True(list.IndexOf("CourtVision") < list.IndexOf("ZoneDefense"));
 
             run.Phone.Execute("call ChatListCell.OnTapAction");
@@ -230,6 +230,11 @@ namespace Game.Tests
             Assert.Equal(KeyValuePair("u_1_fifa", "Deal, sending the trade now"), ChatService.Messages("sendbird_group_channel_1001").Last());
             Assert.Equal(0, Unread("u_1_fifa"));
             Assert.Equal(1, Unread("u_2_fifa"));
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("click " + Panel + "tabs0");
+            run.Phone.Execute("click " + Panel + "tabs4");
+            run.Phone.Wait(3f);
+            Assert.Contains("userName \"CourtVision\"", run.Phone.Dump(rows));
             Assert.Empty(run.Phone.Exceptions);
         }
 
