@@ -239,11 +239,11 @@ public class OneToOneChat : MonoBehaviour
 
     public void getMsgFromFrnd()
     {
-        // Accepts user messages from every group channel, not only currentChannel. The header
-        // shows the latest sender's nickname.
+        // Accepts user messages from the open channel (currentChannel) only. The header shows
+        // the latest sender's nickname.
         channelHandler.OnMessageReceived = (BaseChannel channel, BaseMessage message) =>
         {
-            if (channel.IsGroupChannel())
+            if (channel.IsGroupChannel() && currentChannel.Url == channel.Url)
             {
                 if (message is UserMessage)
                 {
@@ -259,7 +259,7 @@ public class OneToOneChat : MonoBehaviour
                         toppanel.titleText.text = userMessage.Sender.Nickname;
                     }
                 }
-                // Reached for any group-channel message, including non-user ones.
+                // Reached for any message of the open channel, including non-user ones.
                 currentChannel.MarkAsRead();
             }
             StartCoroutine(setToLastMsg());

@@ -205,7 +205,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChatListShowsTheGroupChannelsAndAChatLoadsItsHistorySendsAndStaysListedOnceRead()
+        public void ChatListShowsTheGroupChannelsAndAChatLoadsItsOwnMessagesSendsAndStaysListedOnceRead()
         {
             using var run = AtForum();
             run.Phone.Execute("click " + Panel + "tabs4");
@@ -223,6 +223,9 @@ namespace Game.Tests
             Assert.Contains("content/CourtVision/descriptionText \"Got a spare Marcus Reed?\"", history);
             Assert.Contains("content/RookieRunner/descriptionText \"Maybe, what do you offer?\"", history);
             Assert.DoesNotContain(run.Server.Requests, r => r.Query.StartsWith("q=Maybe"));
+            ChatService.Send("u_6_fifa", "sendbird_group_channel_1002", "Want to swap Rams?");
+            run.Phone.Frames(2);
+            Assert.DoesNotContain("ZoneDefense", run.Phone.Dump(chat + "content"));
 
             run.Phone.Execute("type " + chat + "msg Deal, sending the trade now");
             run.Phone.Execute("call OneToOneChat.SendMsgBtnAction");
