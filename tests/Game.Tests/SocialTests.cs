@@ -52,7 +52,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerListsShowEachTabsPlayersWithTheCountAndTheSearchAsksTheServerByName()
         {
-            using var run = AtSocial(GameRun.SampleDataWith());
+            using var run = AtSocial();
             string all = run.Phone.Dump(Panel);
             Assert.Contains("u_4/Views/NameText \"SIXTHMAN\"", all);
             Assert.Contains("u_4/Views/ProfileImage image avatar_04.png", all);
@@ -70,7 +70,6 @@ namespace Game.Tests
 
             run.Phone.Execute("click " + Panel + "tabs0");
             run.Phone.Wait(1f);
-            File.WriteAllText(Path.Combine(run.Server.DataFolder, "GET/users/v2/users.json"), Users("SixthMan"));
             run.Phone.Execute("type Canvas/topPanel/searchInputField Six");
             run.Phone.Execute("call TopPanel.OnTextValueChange");
             run.Phone.Wait(1f);
@@ -206,7 +205,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChatListShowsTheGroupChannelsAndAChatLoadsItsHistorySendsAndIsMarkedRead()
+        public void ChatListShowsTheGroupChannelsAndAChatLoadsItsOwnMessagesSendsAndStaysListedOnceRead()
         {
             using var run = AtForum();
             run.Phone.Execute("click " + Panel + "tabs4");
@@ -215,7 +214,7 @@ namespace Game.Tests
             string list = run.Phone.Dump(rows);
             Assert.Contains("cellPrefab(Clone)/userName \"CourtVision\"\n", list);
             Assert.Contains("cellPrefab(Clone)/lastMsg \"Or the Jalen Cross you wanted\"", list);
-            Assert.Contains("cellPrefab(Clone)/unreadMsgCount \"2\"", list);
+            Assert.Contains("cellPrefab(Clone)/unreadBadge/unreadMsgCount \"2\"", list);
             Assert.True(list.IndexOf("CourtVision") < list.IndexOf("ZoneDefense"));
 
             run.Phone.Execute("call ChatListCell.OnTapAction");
@@ -224,6 +223,9 @@ namespace Game.Tests
             Assert.Contains("content/CourtVision/descriptionText \"Got a spare Marcus Reed?\"", history);
             Assert.Contains("content/RookieRunner/descriptionText \"Maybe, what do you offer?\"", history);
             Assert.DoesNotContain(run.Server.Requests, r => r.Query.StartsWith("q=Maybe"));
+            ChatService.Send("u_6_fifa", "sendbird_group_channel_1002", "Want to swap Rams?");
+            run.Phone.Frames(2);
+            Assert.DoesNotContain("ZoneDefense", run.Phone.Dump(chat + "content"));
 
             run.Phone.Execute("type " + chat + "msg Deal, sending the trade now");
             run.Phone.Execute("call OneToOneChat.SendMsgBtnAction");
@@ -231,6 +233,11 @@ namespace Game.Tests
             Assert.Equal(KeyValuePair("u_1_fifa", "Deal, sending the trade now"), ChatService.Messages("sendbird_group_channel_1001").Last());
             Assert.Equal(0, Unread("u_1_fifa"));
             Assert.Equal(1, Unread("u_2_fifa"));
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("click " + Panel + "tabs0");
+            run.Phone.Execute("click " + Panel + "tabs4");
+            run.Phone.Wait(3f);
+            Assert.Contains("userName \"CourtVision\"", run.Phone.Dump(rows));
             Assert.Empty(run.Phone.Exceptions);
         }
 
