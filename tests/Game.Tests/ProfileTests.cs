@@ -36,8 +36,11 @@ namespace Game.Tests
             Assert.True(ColorUtility.TryParseHtmlString("#673AB7", out Color level7));
             Assert.Equal(level7, bar.color);
 
-            var titles = SeeAllAchievements(run).Select(c => c.title.text);
-            Assert.Equal(new[] { "TRADER", "PACK OPENER", "DAILY VISITOR", "SOCIAL STAR" }, titles);
+            var cells = SeeAllAchievements(run);
+            Assert.Equal(new[] { "TRADER", "PACK OPENER", "DAILY VISITOR", "SOCIAL STAR" }, cells.Select(c => c.title.text));
+            // Trader's tiers (active, ticked): finished, under way, not begun.
+            Assert.Equal(new[] { "True True", "True False", "False False" },
+                cells[0].content.GetComponentsInChildren<BadgeCellView>().Select(b => b.activeObject.activeSelf + " " + b.tickObject.activeSelf));
             Assert.Empty(run.Phone.Exceptions);
         }
 
@@ -93,6 +96,7 @@ namespace Game.Tests
             var cells = picker.content.GetComponentsInChildren<TeamCell>();
             Assert.Equal(new[] { "Harbor City Gulls", "Mesa Coyotes", "Lakeside Herons", "Summit Rams" }, cells.Select(c => c.teamNameText.text));
             Assert.Same(cells[0], picker.prevTeamCell);
+            Assert.Single(run.Phone.Dump(Profile).Split('\n'), l => l.EndsWith("/selectedTeam"));
 
             cells[1].TapAction();
             run.Phone.Click(Profile + "/TeamEditPanel(Clone)/saveButton");

@@ -35,10 +35,10 @@ namespace Game.Tests
 
         static AlertView Alert => UIManager.Instance.alertViewController.CurrentAlertView;
 
-        /// <summary>Taps the first brand of a tab's list, and waits for its panel.</summary>
-        static string OpenBrand(GameRun run, string table, string panel)
+        /// <summary>Taps a brand of a tab's list (the first by default), and waits for its panel.</summary>
+        static string OpenBrand(GameRun run, string table, string panel, int brand = 0)
         {
-            run.Phone.Execute("call " + Store + table + "/BrandItem[0].TapAction");
+            run.Phone.Execute("call " + Store + table + "/BrandItem[" + brand + "].TapAction");
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump().Contains(Store + panel + "\n"), 5f), panel + " never opened");
             run.Phone.Frames(2);
             return Store + panel + "/";
@@ -65,6 +65,7 @@ namespace Game.Tests
             string dump = run.Phone.Dump(packs);
             Assert.Contains("/packName \"Rookie Pack\"", dump);
             Assert.Contains("/coinPurchaseValueText \"250\"", dump);
+            Assert.DoesNotContain("/packName \"All-Star Pack\"", dump);
             run.Phone.Execute("call TopPanel.LeftButtonAction");
 
             OpenTab(run, 1);
@@ -73,8 +74,8 @@ namespace Game.Tests
 
             OpenTab(run, 3);
             dump = run.Phone.Dump(OpenBrand(run, "vipTableView", "VIPScrollPanel(Clone)"));
-            Assert.Contains("/itemName \"Collector Box\"", dump);
-            Assert.Contains("/itemName \"All-Star Pack\"", dump);
+            Assert.Contains("/itemName \"Hall of Fame Pack\"", dump);
+            Assert.DoesNotContain("/itemName \"Collector Box\"", dump);
             Assert.Empty(run.Phone.Exceptions);
         }
 
@@ -179,9 +180,9 @@ namespace Game.Tests
             run.Phone.Execute("call TopPanel.LeftButtonAction");
 
             OpenTab(run, 0);
-            string packs = OpenBrand(run, "packsTableView", "PacksScrollPanel(Clone)");
+            string packs = OpenBrand(run, "packsTableView", "PacksScrollPanel(Clone)", 1);
             GoogleIAB.PayNextPurchase();
-            run.Phone.Execute("call " + packs + "StorePackItem[3].BuyButtonAction");
+            run.Phone.Execute("call " + packs + "StorePackItem[1].BuyButtonAction");
             run.Phone.Execute("call AlertView.RightButtonAction");
             Assert.True(run.Phone.WaitUntil(() => Object.FindObjectOfType<PurchaseSuccessPopUp>() != null, 5f), "no success pop-up");
             Assert.Contains("\"purchased\":\"pack\"", run.Server.Requests.Single(r => r.Path == "/iap/purchase").Body);
@@ -206,9 +207,11 @@ namespace Game.Tests
             run.Phone.Execute("call StoreView.FreeCoinButtonAction");
             Assert.Equal("offerwall()", TapjoyUnity.TapjoyOfferwall.Calls.Skip(opened).Single());
             Assert.Equal(1, UIManager.Instance.GetSubViewCount());
+            Assert.Contains(Store + "TapJoyPanel(Clone)\n", run.Phone.Dump());
 
             run.Phone.Execute("call TopPanel.LeftButtonAction");
             Assert.Equal(0, UIManager.Instance.GetSubViewCount());
+            Assert.Contains(Store + "coinsPanel/coinsTableView\n", run.Phone.Dump());
             Assert.Contains(Store + "totalCoinsText \"1550\"", run.Phone.Dump());
             Assert.False(run.Requested("GET", "/tapjoy/claim"));
             Assert.Empty(run.Phone.Exceptions);
@@ -326,10 +329,10 @@ namespace Game.Tests
         {
             using var run = AtStore();
             OpenTab(run, 2);
-            Assert.Contains(Store + "coinsTableView/Content/CellPrefab(Clone)/Views/packName \"BAG OF COINS\"", run.Phone.Dump());
-            Assert.Contains(Store + "coinsTableView/Content/CellPrefab(Clone)/Views/priceText \"$4.99\"", run.Phone.Dump());
+            Assert.Contains(Store + "coinsPanel/coinsTableView/Content/CellPrefab(Clone)/Views/packName \"BAG OF COINS\"", run.Phone.Dump());
+            Assert.Contains(Store + "coinsPanel/coinsTableView/Content/CellPrefab(Clone)/Views/priceText \"$4.99\"", run.Phone.Dump());
             // The chest on offer shows its discount.
-            Assert.Contains(Store + "coinsTableView/Content/CellPrefab(Clone)/Views/offerTag \"20% OFF\"", run.Phone.Dump());
+            Assert.Contains(Store + "coinsPanel/coinsTableView/Content/CellPrefab(Clone)/Views/offerTag \"20% OFF\"", run.Phone.Dump());
 
             Cell<StoreCoinsItem>(c => c._coinData._id == "cb_2").BuyButtonAction();
             run.Phone.Frames(1);
