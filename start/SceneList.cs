@@ -38,11 +38,11 @@ namespace Start
             new[] { "CaseBreakerScene", "Canvas: Canvas SceneHandler", "Canvas/mainCanvas/Background: Image", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "PackwarScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             // The arena's card selection (a trade screen's table of the player's cards) is the scene's own, which Arena_Manger
-            // holds; its power-up screen is the view of that state (ArenaUiState.PowerUpScreen).
+            // holds as the view of its state (ArenaUiState.CardSelect); its power-up screen is the view of that state (ArenaUiState.PowerUpScreen).
             // The country picker is the map's view (ArenaUiState.Map), hidden until shown; its scroll list is the map's regions.
             new[] { "ArenaScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem", "ArenaCardSelection: TradeCreateViewController", "Arena_Manger: ArenaUimanger Arena_Manger",
                 "Arena_Manger/views8: ArenaComboPowerUpView", "Arena_Manger/mapScrollFitter: inactive",
-                "Arena_Manger.views[1] = Arena_Manger/mapScrollFitter", "Arena_Manger/mapScrollFitter/ScollRect.content = Arena_Manger/mapParent" },
+                "Arena_Manger.views[1] = Arena_Manger/mapScrollFitter", "Arena_Manger.views[5] = ArenaCardSelection", "Arena_Manger/mapScrollFitter/ScollRect.content = Arena_Manger/mapParent" },
             new[] { "InventoryScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "InboxScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },
             new[] { "SettingsScene", "Canvas: Canvas SceneHandler", "TopCanvas: Canvas", "EventSystem: EventSystem" },

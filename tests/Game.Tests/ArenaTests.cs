@@ -31,12 +31,12 @@ namespace Game.Tests
         }
 
         /// <summary>Locks the first stadium and picks three cards of the player's (the first cell is a card with a copy).</summary>
-        static void LineUp(GameRun run)
+        static void LineUp(GameRun run, int stadium = 0, params int[] picks)
         {
-            run.Phone.Execute("call " + Cells + "/ArenaCellItem[0].ButtonAction");
+            run.Phone.Execute("call " + Cells + "/ArenaCellItem[" + stadium + "].ButtonAction");
             Assert.True(run.Phone.WaitUntil(() => Arena_Manger.instance.Uimanger.currentState == ArenaUiState.CardSelect, 5f));
             Assert.True(run.Phone.WaitUntil(() => Object.FindObjectsOfType<SmallCardCell>().Length > 3, 5f), "no cards to pick");
-            for (int i = 1; i <= 3; i++) run.Phone.Execute("call " + Selection + "/SmallCardCell[" + i + "].OnTradeButtonAction");
+            foreach (int i in picks.Length > 0 ? picks : new[] { 1, 2, 3 }) run.Phone.Execute("call " + Selection + "/SmallCardCell[" + i + "].OnTradeButtonAction");
             run.Phone.Execute("call TradeCreateViewController.OnCentralButtonAction");
         }
 
@@ -130,6 +130,14 @@ namespace Game.Tests
             Assert.Equal(LocalizationManager.Instance.GetText("BattleSummaryYouWon").ToUpper(), Text(M + "summaryTitleText"));
             Assert.Equal("YOU TOOK BAYFRONT FIELD!", Text(M + "summaryMessageText"));
             Assert.Equal("02:00:00", Text(M + "energyTimeText"));
+
+            // A second war starts from no picks: it is fought with its own cards.
+            run.Phone.Execute("click " + M + "summaryContinueButton");
+            run.Phone.Execute("click " + M + "mapParent/west/BackGround");
+            run.Phone.Wait(2f);
+            LineUp(run, 2, 2, 4, 5);
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/arena/33/battle"), 5f));
+            Assert.Contains("\"card_ids\":[\"uc_9003\",\"uc_9005\",\"uc_9006\"]", run.Server.Requests.Last(r => r.Path == "/arena/33/battle").Body);
             Assert.Empty(run.Phone.Exceptions);
         }
 
