@@ -145,7 +145,7 @@ public class CardHunterController : MonoBehaviour
 
     /// <summary>
     /// Spends one cover of the type on a capture, caught or missed: the count goes down at once, so the
-    /// capture view's counter can roll to it, and the server is told.
+    /// capture view's counter can roll to it, the map shows it, and the server is told.
     /// </summary>
     public void ReduceCover(CoverType type)
     {
@@ -161,6 +161,8 @@ public class CardHunterController : MonoBehaviour
         {
             return;
         }
+        uimanger.baseCoversText.text = baseCovers.ToString();
+        uimanger.insertCoversText.text = insertCovers.ToString();
         GameManager.getInstance().apiHandler.ReduceCoversToUser(true, type == CoverType.baseCove ? 0 : 1, (isSuccess, response) => { });
     }
 

@@ -295,10 +295,12 @@ public class CardHunterUiManager : MonoBehaviour
 
                     var panel = (GameObject)Instantiate(Resources.Load("Prefabs/CardHunter/ClaimCoversPopUp"), parentObject, false);
                     panel.GetComponent<DailyBonusData>().SetCoversInfo(Response.b_cvrs, Response.i_cvrs);
-                    // Adds the claimed amounts to the local counts, then restarts the countdown
-                    // for the next claim.
+                    // Adds the claimed amounts to the local counts and shows them, then restarts the
+                    // countdown for the next claim.
                     CardHunterController.Instance.baseCovers += Response.b_cvrs;
                     CardHunterController.Instance.insertCovers += Response.i_cvrs;
+                    baseCoversText.text = CardHunterController.Instance.baseCovers.ToString();
+                    insertCoversText.text = CardHunterController.Instance.insertCovers.ToString();
                     CardHunterController.Instance.canBlockTouches = true;
                     GetRemainingTimeForReward();
 

@@ -85,6 +85,7 @@ namespace Game.Tests
             Assert.Contains("/DescriptionText \"YOU GOT <color=#FFFFFFFF>2</color> SLEEVE & <color=#FFFFFFFF>1</color> HARD COVERS\"",
                 run.Phone.Dump("Canvas/topCanvas"));
             Assert.Equal((5, 2), (CardHunterController.Instance.baseCovers, CardHunterController.Instance.insertCovers));
+            Assert.Contains(View + "insertCoversText \"2\"", run.Phone.Dump(View + "insertCoversText"));
             // The timer starts again for the next claim.
             Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Count(r => r.Path == "/packwars/store") == 2, 5f));
             run.Phone.Frames(2);
@@ -164,6 +165,7 @@ namespace Game.Tests
             Assert.True(run.Phone.WaitUntil(() => run.Requested("POST", "/cardhunter/venue/vn_101/card/ch_7001/capture"), 5f), "no capture");
             Assert.Equal("{\"attributes\":{\"b_cvrs\":1,\"i_cvrs\":0}}", run.Server.Requests.Single(r => r.Path == "/cardhunter/covers/reduce").Body);
             Assert.Equal(2, CardHunterController.Instance.baseCovers);
+            Assert.Contains(View + "baseCoversText \"2\"", run.Phone.Dump(View + "baseCoversText"));
 
             Prime31.EtceteraAndroid.Calls.Clear();
             run.Phone.Execute("call ARViewController.CaptureScreen");
