@@ -123,6 +123,9 @@ namespace Game.Tests
             Assert.Contains("/teamName \"Lakeside Herons\"", run.Phone.Dump(Slots + "[2]"));
             Assert.Contains("/buyButton disabled", run.Phone.Dump(Slots + "[3]"));
             Assert.DoesNotContain("/buyButton", run.Phone.Dump(Slots + "[0]"));
+            // Only the player's own spot is marked as theirs.
+            Assert.Contains("/yourSlot", run.Phone.Dump(Slots + "[0]"));
+            Assert.DoesNotContain("/yourSlot", run.Phone.Dump(Slots + "[2]"));
             run.Phone.Execute("call " + Slots + "[2]/TeamSlotCell.BuyTapAction");
             run.Phone.Execute("call BuyAlertView.OnTapBuyCoins");
             Assert.Contains("You are about to buy a spot for 500Coins", run.Phone.Dump("Canvas/topCanvas"));
