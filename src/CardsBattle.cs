@@ -2229,7 +2229,7 @@ public class CardsBattle : MonoBehaviour
 
         if (valueCard1 == valueCard2)
         {
-            winnerId = string.Empty;
+            winnerId = "DRAW";
         }
         else if (valueCard1 > valueCard2)
         {

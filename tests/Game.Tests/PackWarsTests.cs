@@ -289,14 +289,18 @@ namespace Game.Tests
         [Fact]
         public void RoundWithEqualSumsIsADrawAndIsSentAsOne()
         {
-            // The bot's best card on defense and strength sums to 171, as the player's bc_1104 does.
+            // The bot's best card on defense and strength sums to 171, as the player's bc_1104 does; its weakest (bc_1108)
+            // is the player's weakest (bc_1103) again, so the exchange's last pairing of the cards left is drawn too.
             string cards = File.ReadAllText(Path.Combine(GameRun.SampleData, "GET/packwars/battle/cards/bt_5001.json"))
-                .Replace("\"pow\": 89,\n          \"hnds\": 68,\n          \"strn\": 91", "\"pow\": 85,\n          \"hnds\": 68,\n          \"strn\": 86");
+                .Replace("\"pow\": 89,\n          \"hnds\": 68,\n          \"strn\": 91", "\"pow\": 85,\n          \"hnds\": 68,\n          \"strn\": 86")
+                .Replace("\"speed\": 85,\n          \"skl\": 80,\n          \"pow\": 76,\n          \"hnds\": 73,\n          \"strn\": 79",
+                    "\"speed\": 79,\n          \"skl\": 81,\n          \"pow\": 82,\n          \"hnds\": 77,\n          \"strn\": 80");
             using var run = InBotBattle(GameRun.SampleDataWith(("GET/packwars/battle/cards/bt_5001.json", cards)));
             PlayCard(run, "bc_1104", "pow", "strn");
             Assert.True(run.Phone.WaitUntil(() => Exchanges(run) == 1, 15f));
-            Assert.Contains("\"utcid\":\"bc_1107\",\"uoid\":\"u_1\",\"utid\":\"u_2\",\"aone\":\"pow\",\"atwo\":\"strn\",\"wid\":\"DRAW\"",
-                run.Server.Requests.Single(r => r.Path == "/packwars/battle/exchange/bt_5001").Body);
+            string body = run.Server.Requests.Single(r => r.Path == "/packwars/battle/exchange/bt_5001").Body;
+            Assert.Contains("\"utcid\":\"bc_1107\",\"uoid\":\"u_1\",\"utid\":\"u_2\",\"aone\":\"pow\",\"atwo\":\"strn\",\"wid\":\"DRAW\"", body);
+            Assert.Contains("\"uocid\":\"bc_1103\",\"utcid\":\"bc_1108\",\"uoid\":\"u_1\",\"utid\":\"u_2\",\"aone\":\"pow\",\"atwo\":\"skl\",\"wid\":\"DRAW\"", body);
             run.Phone.Wait(2.5f);
             string dump = run.Phone.Dump(View);
             Assert.Contains(View + "/wonMessage/Text \"It's a draw!\"", dump);
