@@ -132,7 +132,7 @@ namespace Game.Tests
             Assert.True(run.Phone.WaitUntil(() => CardHunterController.Instance.baseCovers == 8, 5f), "sleeves not counted");
 
             run.Phone.Execute("call " + Popup + "StorePackItem[0].BuyButtonAction");
-            Assert.Equal("You are about to buy \"Hard covers x2\" for\n$ 0.99.", Alert.descriptionText.text);
+            Assert.Equal("You are about to buy \"Hard covers x2\" for\n$0.99.", Alert.descriptionText.text);
             run.Phone.Execute("call AlertView.RightButtonAction");
             run.Phone.Frames(3);
             Assert.Contains("purchaseProduct(com.example.cards.covers.hard2)", Prime31.GoogleIAB.Calls);
