@@ -282,12 +282,10 @@ public class ContestManager : EldalixBase
         
         if (toMove > -1)
         {
-            // Child toMove + 1 is used for week toMove, so the content is expected to hold one
-            // extra leading child.
             if (ScheduleWeekManagerObject.GetComponent<ScrollRect>().content.childCount >= toMove + 1)
             {
                
-                GameObject obj = ScheduleWeekManagerObject.GetComponent<ScrollRect>().content.GetChild(toMove + 1).gameObject;
+                GameObject obj = ScheduleWeekManagerObject.GetComponent<ScrollRect>().content.GetChild(toMove).gameObject;
                 ScheduleWeekManagerObject.GetComponent<ScrollRectEnsureVisible>().CenterOnItem(obj.GetComponent<RectTransform>());
             }
             if (ScheduleYearManagerObject.GetComponent<ScrollRect>().content.childCount >= toMove + 1)

@@ -48,10 +48,9 @@ public class WeekWiseLeaderBoard : MonoBehaviour
     }
 	void moveTab()
 	{
-		// The tab for week N is child N+1 of the header content, so week 2 centres child 3.
 		if (currentTab > -1 && LeaderBoardHeader.GetComponent<ScrollRect>().content.childCount >= currentTab + 1)
 		{
-			var tab = LeaderBoardHeader.GetComponent<ScrollRect>().content.GetChild(currentTab + 1).gameObject;
+			var tab = LeaderBoardHeader.GetComponent<ScrollRect>().content.GetChild(currentTab).gameObject;
 			LeaderBoardHeader.GetComponent<ScrollRectEnsureVisible>().CenterOnItem(tab.GetComponent<RectTransform>());
 
 		}

@@ -93,6 +93,16 @@ namespace Game.Tests
             Assert.True(run.Requested("GET", "/contests/leaderboard/season/season_2024/cards"));
             Assert.Empty(run.Phone.Exceptions);
         }
+        [Fact]
+        public void TheWeekPickersCentreTheRunningWeekWhenItIsTheSeasonsLast()
+        {
+            string list = File.ReadAllText(Path.Combine(GameRun.SampleData, "GET/contests/contests/list.json")).Replace("RUNNING", "COMPLETED").Replace("SCHEDULED", "RUNNING");
+            using var run = AtContests(GameRun.SampleDataWith(("GET/contests/contests/list.json", list)));
+            run.Phone.Execute("click " + Contest + "tabs2");
+            run.Phone.Execute("call " + Contest + "TabBarAnimationHandler.SelectTab 2");
+            run.Phone.Wait(2f);
+            Assert.DoesNotContain("/Content/Child", run.Phone.Dump(Contest.TrimEnd('/')));
+        }
         const string Team = Contest + "MyTeam_GameObject/";
 
         /// <summary>My Team, opened by the running week's add-team button, once the saved team has loaded.</summary>
