@@ -94,8 +94,8 @@ namespace UnityEngine
             throw new ArgumentException("JSON must represent an object type.");
         }
 
-        /// <summary>Unity's serializer leaves no serialized class, list, array or string null: a
-        /// missing one comes back as a default instance, an empty list or "".</summary>
+        /// <summary>Unity's serializer leaves no serialized class, list or array null: a missing one
+        /// comes back as a default instance or an empty list. A missing string keeps its default.</summary>
         static void FillDefaults(object obj, int depth)
         {
             if (obj == null || depth > 7) return;
@@ -106,8 +106,7 @@ namespace UnityEngine
                 object v = f.GetValue(obj);
                 if (v == null)
                 {
-                    if (t == typeof(string)) v = "";
-                    else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
+                    if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
                     else if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                         v = Activator.CreateInstance(t, true);
                     else continue;

@@ -124,6 +124,8 @@ namespace Game.Tests
             // The quarter back's team (Harbor City Gulls) is playing: the card is locked.
             Assert.Contains(Team + "quarter_back/lockObject", run.Phone.Dump(Team + "quarter_back"));
             Assert.DoesNotContain("lockObject", run.Phone.Dump(Team + "running_back1"));
+            // A position saved empty ({}) keeps its empty slot.
+            Assert.Contains(Team + "running_back2/dataObject", run.Phone.Dump(Team + "running_back2"));
 
             // The filter's apply loads the eligible cards; a search asks again with the keyword.
             run.Phone.Execute("call CommonFilterAndSort.ApplyFilter");
@@ -161,6 +163,7 @@ namespace Game.Tests
             Assert.Contains("\"contest_id\":\"c_2024_w2\"", saved.Body);
             Assert.Contains("\"running_back2\":{", saved.Body);
             Assert.Contains("Cole", saved.Body);
+            Assert.DoesNotContain("wide_receiver2", saved.Body);
             Assert.Empty(run.Phone.Exceptions);
         }
 
