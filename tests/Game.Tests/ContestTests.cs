@@ -93,6 +93,16 @@ namespace Game.Tests
             Assert.True(run.Requested("GET", "/contests/leaderboard/season/season_2024/cards"));
             Assert.Empty(run.Phone.Exceptions);
         }
+        [Fact]
+        public void TheWeekPickersCentreTheRunningWeekWhenItIsTheSeasonsLast()
+        {
+            string list = File.ReadAllText(Path.Combine(GameRun.SampleData, "GET/contests/contests/list.json")).Replace("RUNNING", "COMPLETED").Replace("SCHEDULED", "RUNNING");
+            using var run = AtContests(GameRun.SampleDataWith(("GET/contests/contests/list.json", list)));
+            run.Phone.Execute("click " + Contest + "tabs2");
+            run.Phone.Execute("call " + Contest + "TabBarAnimationHandler.SelectTab 2");
+            run.Phone.Wait(2f);
+            Assert.DoesNotContain("/Content/Child", run.Phone.Dump(Contest.TrimEnd('/')));
+        }
         const string Team = Contest + "MyTeam_GameObject/";
 
         /// <summary>My Team, opened by the running week's add-team button, once the saved team has loaded.</summary>
@@ -114,6 +124,8 @@ namespace Game.Tests
             // The quarter back's team (Harbor City Gulls) is playing: the card is locked.
             Assert.Contains(Team + "quarter_back/lockObject", run.Phone.Dump(Team + "quarter_back"));
             Assert.DoesNotContain("lockObject", run.Phone.Dump(Team + "running_back1"));
+            // A position saved empty ({}) keeps its empty slot.
+            Assert.Contains(Team + "running_back2/dataObject", run.Phone.Dump(Team + "running_back2"));
 
             // The filter's apply loads the eligible cards; a search asks again with the keyword.
             run.Phone.Execute("call CommonFilterAndSort.ApplyFilter");
@@ -151,6 +163,7 @@ namespace Game.Tests
             Assert.Contains("\"contest_id\":\"c_2024_w2\"", saved.Body);
             Assert.Contains("\"running_back2\":{", saved.Body);
             Assert.Contains("Cole", saved.Body);
+            Assert.DoesNotContain("wide_receiver2", saved.Body);
             Assert.Empty(run.Phone.Exceptions);
         }
 
