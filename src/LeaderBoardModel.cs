@@ -167,6 +167,7 @@ public class LeaderBoardControll : PaniniBase
                                 }
                                 GameManager.getInstance().stopLoadingSpinner();
                                 iscalling = false;
+                                ShowNoLeaderBoard();
                             }
                         }
 
@@ -180,8 +181,11 @@ public class LeaderBoardControll : PaniniBase
         {
             GameManager.getInstance().stopLoadingSpinner();
         }
-        // This runs as soon as the request is sent, not after the response. It reflects only the
-        // rows already present.
+    }
+
+    // Runs once a page's rows are shown, so it reflects the board as it now is.
+    void ShowNoLeaderBoard()
+    {
         if (transform.parent.parent.parent.GetComponentInParent<WeekWiseLeaderBoard>().leaderBoardContent.childCount > 1)
         {
             transform.parent.parent.parent.GetComponentInParent<WeekWiseLeaderBoard>().noLeaderBoard.SetActive(false);
@@ -190,7 +194,6 @@ public class LeaderBoardControll : PaniniBase
         {
             transform.parent.parent.parent.GetComponentInParent<WeekWiseLeaderBoard>().noLeaderBoard.SetActive(true);
         }
-    
     }
     public void Reload()
     {

@@ -143,9 +143,9 @@ namespace UnityEngine
 
         static object BlankObject(Type type, string name, Transform owner)
         {
-            // "a = b/c/Prefab" (a path, not a field) refers to another prefab, an asset of its own.
+            // "a = b/c/Prefab" (a path that is not under the owner) refers to another prefab, an asset of its own.
             if (SameObject != null && SameObject.TryGetValue(name, out var other)
-                && (other.Contains('/') ? Resources.Load<GameObject>(other).transform : owner.FindExisting(other)) is Transform same)
+                && (owner.FindExisting(other) ?? (other.Contains('/') ? Resources.Load<GameObject>(other).transform : null)) is Transform same)
                 return type == typeof(GameObject) ? same.gameObject : typeof(Transform).IsAssignableFrom(type) ? same : same.gameObject.GetComponent(type);
             // A prefab file may leave the field empty, or have put its object deeper under its owner.
             if (owner.gameObject.isAsset && NoneByPrefabs.Contains((owner, name))) return null;

@@ -323,13 +323,13 @@ namespace UnityEngine.UI
         /// <summary>Drags move the content directly, with no inertia: the velocity stays as set.</summary>
         public Vector2 velocity { get => velocityField; set => velocityField = value; }
 
-        /// <summary>A scene's scroll view has its content; a blank one stands in for it.</summary>
+        /// <summary>A scene's scroll view has its content (a prefab's "Content" child); a blank one stands in for it.</summary>
         public RectTransform content
         {
             get
             {
                 if (Object.IsNull(contentField) && gameObject.isPlaceholder)
-                    contentField = (RectTransform)Placeholders.BlankChild(transform, "Content", null);
+                    contentField = (RectTransform)(transform.FindExisting("Content") ?? Placeholders.BlankChild(transform, "Content", null));
                 return contentField;
             }
             set => contentField = value;

@@ -67,6 +67,12 @@ namespace Game.Tests
             Assert.Contains(leaders + "LeaderBoardHeader/Content/3/weekText \"Week 3\"", dump);
             Assert.Contains(board + "u_2/LeaderRank \"1\"", dump);
             Assert.Contains(board + "u_2/LeaderName \"CourtVision\"", dump);
+            // The no-data mark shows only over an empty board (week 3's, not yet begun).
+            Assert.DoesNotContain(leaders + "noLeaderBoard", dump);
+            string week3 = leaders + "LeaderBoardHeader/Content/3";
+            run.Phone.Execute("call " + week3 + "/LeaderBoardWeekSelection.OnTriggerEnter2D " + week3);
+            run.Phone.Execute("call WeekWiseLeaderBoard.moveWeekToCenter " + week3);
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(leaders.TrimEnd('/')).Contains(leaders + "noLeaderBoard"), 5f), "no mark");
 
             // Week 1's tab, once centred, shows its board.
             string week1 = leaders + "LeaderBoardHeader/Content/1";
@@ -93,6 +99,7 @@ namespace Game.Tests
             Assert.True(run.Requested("GET", "/contests/leaderboard/season/season_2024/cards"));
             Assert.Empty(run.Phone.Exceptions);
         }
+
         [Fact]
         public void TheWeekPickersCentreTheRunningWeekWhenItIsTheSeasonsLast()
         {
@@ -103,6 +110,7 @@ namespace Game.Tests
             run.Phone.Wait(2f);
             Assert.DoesNotContain("/Content/Child", run.Phone.Dump(Contest.TrimEnd('/')));
         }
+
         const string Team = Contest + "MyTeam_GameObject/";
 
         /// <summary>My Team, opened by the running week's add-team button, once the saved team has loaded.</summary>
