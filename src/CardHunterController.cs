@@ -135,12 +135,20 @@ public class CardHunterController : MonoBehaviour
             }
             baseCovers = combo.b_cvrs;
             insertCovers = combo.i_cvrs;
-            if (uimanger != null)
-            {
-                uimanger.baseCoversText.text = baseCovers.ToString();
-                uimanger.insertCoversText.text = insertCovers.ToString();
-            }
+            ShowCovers();
         });
+    }
+
+    /// <summary>
+    /// Shows the held cover counts on the map's cover buttons.
+    /// </summary>
+    public void ShowCovers()
+    {
+        if (uimanger != null)
+        {
+            uimanger.baseCoversText.text = baseCovers.ToString();
+            uimanger.insertCoversText.text = insertCovers.ToString();
+        }
     }
 
     /// <summary>
@@ -161,8 +169,7 @@ public class CardHunterController : MonoBehaviour
         {
             return;
         }
-        uimanger.baseCoversText.text = baseCovers.ToString();
-        uimanger.insertCoversText.text = insertCovers.ToString();
+        ShowCovers();
         GameManager.getInstance().apiHandler.ReduceCoversToUser(true, type == CoverType.baseCove ? 0 : 1, (isSuccess, response) => { });
     }
 

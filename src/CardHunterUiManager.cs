@@ -299,8 +299,7 @@ public class CardHunterUiManager : MonoBehaviour
                     // countdown for the next claim.
                     CardHunterController.Instance.baseCovers += Response.b_cvrs;
                     CardHunterController.Instance.insertCovers += Response.i_cvrs;
-                    baseCoversText.text = CardHunterController.Instance.baseCovers.ToString();
-                    insertCoversText.text = CardHunterController.Instance.insertCovers.ToString();
+                    CardHunterController.Instance.ShowCovers();
                     CardHunterController.Instance.canBlockTouches = true;
                     GetRemainingTimeForReward();
 
