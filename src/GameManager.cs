@@ -219,8 +219,8 @@ public class GameManager : MonoBehaviour
 
 	/// <summary>
 	/// Ends the launch: a player with a saved token goes to the scene of the push that started the game
-	/// (payLoadData), or else to the Home scene, a new one to the Login scene. Push deep links are
-	/// followed from then on.
+	/// (payLoadData), or else (where the push opened none) to the Home scene, a new one to the Login
+	/// scene. Push deep links are followed from then on.
 	/// </summary>
 	public void StartGame ()
 	{
@@ -230,7 +230,8 @@ public class GameManager : MonoBehaviour
 			if (OnTokenReceived != null) {
 				OnTokenReceived ();
 			}
-			if (string.IsNullOrEmpty (payLoadData) || !deepLinkManager.LoadPayLoadData (payLoadData)) {
+			SceneType launchScene = sceneController.CurrentScene;
+			if (string.IsNullOrEmpty (payLoadData) || !deepLinkManager.LoadPayLoadData (payLoadData) || sceneController.CurrentScene == launchScene) {
 				sceneController.SwitchScene (SceneType.HomeScene);
 			}
 			payLoadData = string.Empty;

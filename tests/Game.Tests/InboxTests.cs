@@ -110,16 +110,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APushThatStartsTheGameOpensItsLinkOnceTheLaunchEnds()
+        public void APushThatStartsTheGameOpensItsLinkOnceTheLaunchEndsOrElseHome()
         {
             System.Environment.SetEnvironmentVariable("GAME_LAUNCH_PUSH", "{\"t\":\"store_coins\"}");
             try
             {
-                using var run = GameRun.SignedIn();
-                run.FinishTransition("StoreScene");
-                Assert.Contains("StorePanel(Clone)/allTabs2 on", run.Phone.Dump());
-                Assert.Empty(GameManager.getInstance().payLoadData);
-                Assert.Empty(run.Phone.Exceptions);
+                using (var run = GameRun.SignedIn())
+                {
+                    run.FinishTransition("StoreScene");
+                    Assert.Contains("StorePanel(Clone)/allTabs2 on", run.Phone.Dump());
+                    Assert.Empty(GameManager.getInstance().payLoadData);
+                    Assert.Empty(run.Phone.Exceptions);
+                }
+                // A trade link opens nothing for a guest: the launch goes on to Home.
+                System.Environment.SetEnvironmentVariable("GAME_LAUNCH_PUSH", "{\"t\":\"trade_All\"}");
+                using var guest = GameRun.SignedIn(signedUp: false);
+                guest.FinishTransition("HomeScene");
+                Assert.Empty(guest.Phone.Exceptions);
             }
             finally { System.Environment.SetEnvironmentVariable("GAME_LAUNCH_PUSH", null); }
         }

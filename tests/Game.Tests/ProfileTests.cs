@@ -41,6 +41,7 @@ namespace Game.Tests
             // Trader's tiers (active, ticked): finished, under way, not begun.
             Assert.Equal(new[] { "True True", "True False", "False False" },
                 cells[0].content.GetComponentsInChildren<BadgeCellView>().Select(b => b.activeObject.activeSelf + " " + b.tickObject.activeSelf));
+            Assert.Equal(3, cells[0].GetComponentsInChildren<BadgeCellView>().Length);
             Assert.Empty(run.Phone.Exceptions);
         }
 
