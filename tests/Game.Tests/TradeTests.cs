@@ -135,19 +135,17 @@ namespace Game.Tests
         public void ABidderWithdrawsTheirBidAndTheOwnerDeletesTheirTrade()
         {
             using var run = AtTrade();
-            OpenTrade(run, 0, 2);
-            run.Phone.Execute("call " + Details + "tradeCellCache(Clone)/TradeCell.OnCancelAction");
-            Assert.Equal(LocalizationManager.Instance.GetText("AreYouSuretoDeleteBid"), UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
-            run.Phone.Execute("call AlertView.RightButtonAction");
-            Assert.True(run.Phone.WaitUntil(() => run.Requested("DELETE", "/trade/v1/trade/trd_2003/bid/bid_5006/delete")));
-            Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0), "the details stay open");
-
-            OpenTrade(run, 3, 0);
-            run.Phone.Execute("call " + Details + "tradeCellCache(Clone)/TradeCell.OnCancelAction");
-            Assert.Equal(LocalizationManager.Instance.GetText("WantToDeleteTrade"), UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
-            run.Phone.Execute("call AlertView.RightButtonAction");
-            Assert.True(run.Phone.WaitUntil(() => run.Requested("DELETE", "/trade/v1/trade/trd_3001/delete")));
-            Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0), "the details stay open");
+            foreach (var (tab, row, question, path) in new[] {
+                (0, 2, "AreYouSuretoDeleteBid", "/trade/v1/trade/trd_2003/bid/bid_5006/delete"),
+                (3, 0, "WantToDeleteTrade", "/trade/v1/trade/trd_3001/delete") })
+            {
+                OpenTrade(run, tab, row);
+                run.Phone.Execute("call " + Details + "tradeCellCache(Clone)/TradeCell.OnCancelAction");
+                Assert.Equal(LocalizationManager.Instance.GetText(question), UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+                run.Phone.Execute("call AlertView.RightButtonAction");
+                Assert.True(run.Phone.WaitUntil(() => run.Requested("DELETE", path)));
+                Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0), "the details stay open");
+            }
             Assert.Empty(run.Phone.Exceptions);
         }
 
