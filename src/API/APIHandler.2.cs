@@ -607,6 +607,7 @@ namespace API
                 }
                 catch (Exception)
                 {
+                    action(false, null);
                 }
             }, "");
         }
@@ -710,7 +711,7 @@ namespace API
             bodyJSon.AddField(ContactUsBody.message, description);
             JSONObject jsonObj = new JSONObject();
             jsonObj.AddField(UserRequestKeys.attributes, bodyJSon);
-            Dictionary<string, string> headers = GetHeaders(EHeaderType.Generic, jsonObj.ToString());
+            Dictionary<string, string> headers = GetHeaders(EHeaderType.Generic, bodyJSon.ToString());
             nativeAPIHandler.Post(url, bodyJSon.ToString(), contentType, headers, isAsync, (response) =>
             {
                 try
