@@ -634,12 +634,12 @@ namespace API
 
             nativeAPIHandler.Get(_BaseURL, _ContentType, _Headers, isAsync, (response) =>
             {
-                // The response is parsed before the try so the catch can still report its status.
-                // A parse error here is therefore not caught by this handler, and action is not
-                // called.
-                BrandResponse _BrandResponse = JsonUtility.FromJson<BrandResponse>(response);
+                // The response variable is declared before the try so the catch can still report
+                // its status when parsing succeeded.
+                BrandResponse _BrandResponse = null;
                 try
                 {
+                    _BrandResponse = JsonUtility.FromJson<BrandResponse>(response);
 
                     SetCurrentTimestamp(_BrandResponse.timestamp);
                     if (_BrandResponse.status.Equals(200))
@@ -667,7 +667,7 @@ namespace API
                 }
                 catch (Exception)
                 {
-                    action(false, _BrandResponse.status, null);
+                    action(false, _BrandResponse != null ? _BrandResponse.status : 0, null);
                 }
             },String.Empty);
         }
@@ -685,9 +685,10 @@ namespace API
 
             nativeAPIHandler.Get(_BaseURL, _ContentType, _Headers, isAsync, (response) =>
             {
-                PackResponse _PackResponse = JsonUtility.FromJson<PackResponse>(response);
+                PackResponse _PackResponse = null;
                 try
                 {
+                    _PackResponse = JsonUtility.FromJson<PackResponse>(response);
                     SetCurrentTimestamp(_PackResponse.timestamp);
                     if (_PackResponse.status.Equals(200))
                     {
@@ -712,7 +713,7 @@ namespace API
                 }
                 catch (Exception)
                 {
-                    action(false,_PackResponse.status,null);
+                    action(false, _PackResponse != null ? _PackResponse.status : 0, null);
                 }
             },String.Empty);
         }
