@@ -397,13 +397,19 @@ public class GameManager : MonoBehaviour
 	/// <summary>
 	/// Opens the store (for a chase card's collection); the Card Hunter covers open as a pop-up over
 	/// the screen ("StorePopUPPanel", shut by its close button or Back), the cover of the given type
-	/// first and highlighted. onClose runs once the player leaves it.
+	/// first and highlighted. onClose runs once the player leaves it, or at once if the covers fail
+	/// to load.
 	/// </summary>
 	public void ShowPopUp (string collectionId = "", bool isChaseCard = false, EPackType packType = EPackType.Regular, Hashtable viewData = null,
 		Action onClose = null, CoverType coverType = CoverType.none)
 	{
 		if (packType == EPackType.CardHunterPacks) {
 			apiHandler.GetStoreForCovers (true, "0", string.Empty, "100", "false", (bool isSuccess, int timeStamp, int freeTime, List<PackDetail> covers) => {
+				if (!isSuccess) {
+					if (onClose != null)
+						onClose ();
+					return;
+				}
 				PackDetail asked = covers.Find (cover => coverType != CoverType.none && cover.GetCoverType (cover.nm) == coverType);
 				if (asked != null) {
 					asked.isHighlight = true;

@@ -190,10 +190,21 @@ namespace API
             Dictionary<string, string> requestHeader = GetHeaders(EHeaderType.Generic, String.Empty);
             nativeAPIHandler.Get(uri, contentType, requestHeader, isAsync, (string response) =>
             {
-                CoversResponseWithTimer responseData = JsonUtility.FromJson<CoversResponseWithTimer>(response);
-                if (responseData.status.Equals(HTTPResponseCodes.OK))
+                try
                 {
-                    action(true, responseData.timestamp, responseData.data.freeTime, responseData.data.combo);
+                    CoversResponseWithTimer responseData = JsonUtility.FromJson<CoversResponseWithTimer>(response);
+                    if (responseData.status.Equals(HTTPResponseCodes.OK))
+                    {
+                        action(true, responseData.timestamp, responseData.data.freeTime, responseData.data.combo);
+                    }
+                    else
+                    {
+                        action(false, 0, 0, null);
+                    }
+                }
+                catch (Exception)
+                {
+                    action(false, 0, 0, null);
                 }
             }, String.Empty);
         }
