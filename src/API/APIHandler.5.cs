@@ -328,9 +328,9 @@ namespace API
 		public void SearchForUsers(string _SearchString, bool isAsync,string pageno,string limit,
 			Action<bool, List<UserDetailsResponseModel>,int> action)
 		{
-			// Here t is fixed at 0 and keyword is always appended, even when _SearchString is
-			// empty, whereas GetAllUsers drops it.
-			string params1 = AppConfig.Instance.remoteConfigURLForUser + "/v2/users?" + "t=0" + "&l=" + limit + "&keyword=" + _SearchString;	
+			// pageno is sent as t, the paging position of GetAllUsers, and keyword is always
+			// appended, even when _SearchString is empty, whereas GetAllUsers drops it.
+			string params1 = AppConfig.Instance.remoteConfigURLForUser + "/v2/users?" + "t=" + pageno + "&l=" + limit + "&keyword=" + _SearchString;	
 			
 			string mimeType = "application/json";
 			var headers = GetHeaders(EHeaderType.Generic);
