@@ -72,7 +72,7 @@ namespace API
             // The picture is loaded by name from Resources under Images/ProfilePics. The same name
             // is used for the uploaded file name.
             Texture2D tex = Resources.Load(path) as Texture2D;
-            byte[] data = tex.GetRawTextureData();
+            byte[] data = tex.EncodeToPNG();
             form.AddBinaryData("userPhoto", data, string.Format("{0}.png", profilePic));
             UnityWebRequest request = UnityWebRequest.Post(url, form);
 
@@ -315,22 +315,24 @@ namespace API
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.Method = "GET";
             request.Timeout = 30000;
-            request.BeginGetResponse(new AsyncCallback(PlayResponeAsync), request);
+            request.BeginGetResponse(new AsyncCallback(PlayResponeAsync), new object[] { request, fileName });
         }
         private void PlayResponeAsync(System.IAsyncResult asyncResult)
         {
             long fileSize = 0;
             int bytesRead = 0;
-            HttpWebRequest request = (HttpWebRequest)asyncResult.AsyncState;
+            object[] state = (object[])asyncResult.AsyncState;
+            HttpWebRequest request = (HttpWebRequest)state[0];
+            string fileName = (string)state[1];
             try
             {
                 using (HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asyncResult))
                 {
                     byte[] buffer = new byte[1024];
-                    var outputStream = File.OpenWrite("");
+                    var outputStream = File.Create(fileName);
                     using (var input = response.GetResponseStream())
                     {
-                        fileSize = input.Length;
+                        fileSize = response.ContentLength;
                         int size = input.Read(buffer, 0, buffer.Length);
                         while (size > 0)
                         {
@@ -354,16 +356,12 @@ namespace API
         {
             StartCoroutine(DownloadCorotine(url, filePath, fileName, (status, responseString) =>
             {
-                action(true);
+                action(status);
             }));
         }
 
         private IEnumerator DownloadCorotine(string url, string filePath, string fileName, Action<bool, string> action)
         {
-            if (File.Exists(Path.Combine(filePath, fileName)))
-            {
-                action(true, string.Empty);
-            }
             UnityWebRequest request = UnityWebRequest.Get(url);
             yield return request.Send();
             if (request.isNetworkError)
