@@ -198,7 +198,7 @@ public class ATSoundManager
             {
                 audioSource.PlayDelayed(delay);
 
-                if (temp != null)
+                if (temp != null && audioSource.loop == false)
                 {
                     // The delay is added so the object outlives the wait, e.g. a 0.5 s delay plus
                     // a 1.5 s clip gives 2.0 s.
@@ -231,11 +231,11 @@ public class ATSoundManager
                 clip = Resources.Load<AudioClip>(Path + key);
             }
 
-            PlaySound(audioSource, clip, isLoop, soundVol);
+            PlaySound(audioSource, clip, isLoop, 0f);
         }
         else
         {
-            PlaySound(audioSource, Data.Value, isLoop, soundVol);
+            PlaySound(audioSource, Data.Value, isLoop, 0f);
         }
     }
 
@@ -448,7 +448,10 @@ public class ATSoundManager
 
     public void Pause(AudioSource source)
     {
-        source.Pause();
+        if (source != null)
+        {
+            source.Pause();
+        }
     }
 
     /// <summary>
