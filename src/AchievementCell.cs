@@ -43,12 +43,19 @@ public class AchievementCell : TableViewCell
 
     void SetView()
     {
-        // Created once and only appended to, so loading the same cell twice lists rules and badges
-        // twice.
+        // Created once and cleared on each load, together with the badges of the previous load.
         if (badgeInfo == null)
         {
             badgeInfo = new List<AchievementSubCellData>();
         }
+        badgeInfo.Clear();
+        foreach (Transform child in content.transform)
+        {
+            Destroy(child.gameObject);
+        }
+        isReadyToClaim = false;
+        tempIndex = 0;
+        index = 0;
 
         title.text = dataModel.name.ToUpper();
 
@@ -137,8 +144,7 @@ public class AchievementCell : TableViewCell
     {
         GameManager gm = GameManager.getInstance();
         gm.soundManager.PlaySound(ESoundEffect.achievementClaim);
-        // Sends only the first claimable tier per tap; the spinner is hidden only on a successful
-        // reply.
+        // Sends only the first claimable tier per tap; the spinner is hidden on any reply.
         for (int i = 0; i < badgeInfo.Count; i++)
         {
             if (badgeInfo[i].can_claim)
@@ -147,9 +153,10 @@ public class AchievementCell : TableViewCell
                 gm.apiHandler.UpdateAchivementClaimDetails(true, badgeInfo[i].count, dataModel.activity_key, (bool status) =>
                 {
                     // Unity's null check drops replies that arrive after the cell is destroyed.
-                    if (status && this != null)
+                    if (this != null)
                     {
-                        ClaimAPIAction(i);
+                        if (status)
+                            ClaimAPIAction(i);
                         loadingAnimator.SetActive(false);
                     }
                 });
@@ -170,8 +177,11 @@ public class AchievementCell : TableViewCell
             Destroy(FindObjectOfType<ScoreUpdateHandler>().gameObject);
         }
         gm.dataHandler.StartHudAnimation(xpAnimationPosition.anchoredPosition.x, xpAnimationPosition.anchoredPosition.y);
-        // Only the tier's first reward is credited locally, plus one Achievements point.
-        gm.dataHandler.AddLocalUserScore(badgeInfo[i].reward[0].RewardType, badgeInfo[i].reward[0].value, true);
+        // Every reward of the tier is credited locally, plus one Achievements point.
+        foreach (Reward reward in badgeInfo[i].reward)
+        {
+            gm.dataHandler.AddLocalUserScore(reward.RewardType, reward.value, true);
+        }
         gm.dataHandler.AddLocalUserScore(ScoreType.Achievements, 1, true);
         // Later entries shift down, so entry 0 becomes the next unachieved tier.
         badgeInfo.Remove(badgeInfo[i]);
