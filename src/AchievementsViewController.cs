@@ -36,8 +36,9 @@ public class AchievementsViewController : MonoBehaviour
                     {
                         achievementController.achievementsList = new List<AchievementCellData>();
                     }
-                    SetData();
                     GameManager.getInstance().stopLoadingSpinner();
+                    if (this == null) return;
+                    SetData();
                 });
             });
         }
