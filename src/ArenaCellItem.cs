@@ -47,7 +47,11 @@ public class ArenaCellItem : MonoBehaviour {
         }
         else
         {
-            // Only the scroll is re-enabled here. raycastTarget is left as it was.
+            // The row's raycastTarget and the scroll are both re-enabled here.
+            if (gameObject.GetComponent<Image>())
+            {
+                gameObject.GetComponent<Image>().raycastTarget = true;
+            }
             if (this.transform.parent.parent.parent.parent.GetComponent<ScrollRect>())
             {
                 this.transform.parent.parent.parent.parent.GetComponent<ScrollRect>().enabled = true;
