@@ -56,8 +56,11 @@ public class Arena_Tuorial : MonoBehaviour
         {
             // Sorting order 31 draws these canvases above the others. ResethightLightObjects
             // clears only overrideSorting.
-            steps[stepIndex].highlightitems[i].overrideSorting = true;
-            steps[stepIndex].highlightitems[i].sortingOrder = 31;
+            if (steps[stepIndex].highlightitems[i] != null)
+            {
+                steps[stepIndex].highlightitems[i].overrideSorting = true;
+                steps[stepIndex].highlightitems[i].sortingOrder = 31;
+            }
         }
 
         for (int i = 0; i < Arena_Manger.instance.maincanvas.Length; i++)
