@@ -117,7 +117,7 @@ public class Arena_Views : PaniniBase
                     });
                     TeamDetailsModel teamDetailsModel =
                         GameManager.getInstance().allTeams.Find(x => x.id == landingData.data.w_d_team_id);
-                    dominateTeamText.text = teamDetailsModel.FullTeamName;
+                    dominateTeamText.text = teamDetailsModel != null ? teamDetailsModel.FullTeamName : string.Empty;
                     isLandingPageLoaded = true;
                     // Puts this view's zone button into the LandingPage step before the state is
                     // set and Init runs, so that step highlights it.
