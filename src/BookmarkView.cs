@@ -44,6 +44,10 @@ public class BookmarkView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         // This is an assignment, not a subscription, so only the most recently enabled view
         // receives card taps.
         GameManager.getInstance().CardTapAction = CardTapAction;
+        GameManager.getInstance().BookMarkAction -= BookMarkAction;
+        GameManager.getInstance().WishListAction -= WishListAction;
+        GameManager.getInstance().BookMarkAction += BookMarkAction;
+        GameManager.getInstance().WishListAction += WishListAction;
 		if (UIManager.Instance.GetCurrentScreenID() == ScreenId.CardHunterUnity)
 			isCardHunter = true;
 	}
@@ -70,6 +74,8 @@ public class BookmarkView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
     private void Start()
     {
+        GameManager.getInstance().BookMarkAction -= BookMarkAction;
+        GameManager.getInstance().WishListAction -= WishListAction;
         GameManager.getInstance().BookMarkAction += BookMarkAction;
         GameManager.getInstance().WishListAction += WishListAction;
     }
@@ -342,31 +348,30 @@ public class BookmarkView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                             items.Clear();
                             totalItems.Clear();
                         }
-                        if (items == null || items.Count == 0)
+                        if (totalItems == null || totalItems.Count == 0)
                         {
-                            items = userCardsList;
+                            totalItems = userCardsList;
                         }
                         else
                         {
-                            items.AddRange(userCardsList);
+                            totalItems.AddRange(userCardsList);
                         }
-                        totalItems.AddRange(userCardsList);
 
                         if (userCardsList != null && userCardsList.Count > 0)
                         {
-                            for (int i = 0; i < items.Count; i++)
+                            for (int i = 0; i < totalItems.Count; i++)
                             {
-                                items[i].haveIt = true;
+                                totalItems[i].haveIt = true;
 
-                                var resultList = items.FindAll(obj => obj.cmId == items[i].cmId);
-                                items[i].card_count = resultList.Count;
+                                var resultList = totalItems.FindAll(obj => obj.cmId == totalItems[i].cmId);
+                                totalItems[i].card_count = resultList.Count;
                                 if (resultList.Count > 1)
                                 {
-                                    items[i].SetSameCardInfo(resultList);
+                                    totalItems[i].SetSameCardInfo(resultList);
                                 }
                             }
 
-                            items = items.Distinct(new DistinctItemComparer()).ToList();
+                            items = totalItems.Distinct(new DistinctItemComparer()).ToList();
 						    // Paging only moves forward when the page's first entry is not null.
 						    var test = userCardsList.First();
 							if (test != null)
