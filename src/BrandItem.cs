@@ -168,9 +168,11 @@ public class BrandItem : TableViewCell
                                     vipData.type = StoreItemType.Boxes;
                                     vipData._id = box._id;
                                     vipData.on_offer = box.on_offer;
-                                    // tot_packs arrives as text and must hold an integer for
-                                    // int.Parse.
-                                    vipData.cnt = int.Parse(box.tot_packs);
+                                    // tot_packs arrives as text; a value that is not an integer
+                                    // counts as 0.
+                                    int totPacks;
+                                    int.TryParse(box.tot_packs, out totPacks);
+                                    vipData.cnt = totPacks;
                                     vipData.used_cnt = box.used_cnt;
                                     vipData.sold_cnt = box.sold_cnt;
                                     vipData.total_count = box.cnt;
