@@ -280,8 +280,8 @@ public class BuyAlertView : MonoBehaviour
 			}
 
 			alert.Load (true);
-			// Reads slots[0], so data must hold at least one slot; an empty list throws here.
-			FireAnalytics ("Success", paymentResponse.data.slots [0], true);
+			// Reads slots[0] when data holds a slot; otherwise slot_id is sent.
+			FireAnalytics ("Success", paymentResponse.data.slots.Count > 0 ? paymentResponse.data.slots [0] : slot_id, true);
 		} else {
 			FireAnalytics ("Success", slot_id);
 
