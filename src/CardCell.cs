@@ -71,6 +71,8 @@ public class CardCell : TableViewCell {
         EnableCardImage();
         if (iSelectCell == null) {
             cardButton.interactable = false;
+        } else if (cardData == null || cellType != ECardCellType.ServerCardCell || !cardData.lock_status) {
+            cardButton.interactable = true;
         }
         addImage.enabled = !isVIPEnabled;
         vipAddimage.enabled = isVIPEnabled;
@@ -104,6 +106,9 @@ public class CardCell : TableViewCell {
     }
 
     public void SetCardImage(Sprite sprite) {
+        if (cardData == null) {
+            SetImage(sprite);
+        }
         DownloadImage();
     }
 
@@ -125,7 +130,7 @@ public class CardCell : TableViewCell {
             cardImage.color = new Color(0, 0, 0, 0);
             cardImage.sprite = null;
         }
-        // Locked server cards are forced through deselection, which also rewrites lock_undr.
+        // Locked server cards are forced through deselection, which also sets lock_undr when it is empty.
         if (cardData != null && cellType == ECardCellType.ServerCardCell) {
             if (cardData.lock_status)
                 OnDeSelectedCell();
@@ -137,7 +142,10 @@ public class CardCell : TableViewCell {
             // Thumbnails are cached under the temporary cache path in Cards, keyed by the URL's
             // file name. A null sprite falls back to the placeholder, and the cardImage check
             // skips a destroyed cell.
+            Card requestedCard = cardData;
             GameManager.getInstance().DownloadFile(cardData.thmb_img, Application.temporaryCachePath + "/Cards", Path.GetFileName(cardData.thmb_img), QueuePriority.High, null, (sprite) => {
+                if (cardData != requestedCard)
+                    return;
                 if(cardImage != null && sprite != null)
                     SetImage(sprite);
                 if (sprite == null)
@@ -177,8 +185,9 @@ public class CardCell : TableViewCell {
             isCellSelected = cardData.lock_status;
             if (isCellSelected)
             {
-                // Any locked card ends up marked as locked under trade here.
-                cardData.lock_undr = "trade";
+                // A locked card with no lock reason ends up marked as locked under trade here.
+                if (string.IsNullOrEmpty(cardData.lock_undr))
+                    cardData.lock_undr = "trade";
             }
             else
             {
