@@ -99,8 +99,12 @@ public class CardViewPanel : EldalixBase
             {
                 UnityMainThreadDispatcher.Instance().Enqueue(() =>
                 {
-                    if (isSuccess && this != null)
+                    if (this != null)
                     {
+                        if (!isSuccess || wishCardsList == null)
+                        {
+                            wishCardsList = new List<Card>();
+                        }
                         //-----Wishlist -------
                         for (int i = 0; i < wishCardsList.Count; i++)
                         {
