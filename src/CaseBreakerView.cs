@@ -94,6 +94,7 @@ public class CaseBreakerView : BaseView {
         }
         if (IsInvoking ("GetResponse")) {
 			CancelInvoke ("GetResponse");
+            GameManager.getInstance ().stopLoadingSpinner ();
         }
     }
 
@@ -154,7 +155,10 @@ public class CaseBreakerView : BaseView {
 	/// </summary>
 	public  void GetResponse() {
         if (GameManager.getInstance().cbAlertView != null)
+        {
+            GameManager.getInstance().stopLoadingSpinner();
             return;
+        }
         items.Clear();
         // A name matching none of the three keeps the previous eventState.
         if (this.gameObject.name.Contains("Active"))
