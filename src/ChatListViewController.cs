@@ -172,8 +172,8 @@ public class ChatListViewController : MonoBehaviour, ISelectCell
                 {
                     datamode = new ChatListDataModel();
                     // Expects each channel's last message to be a UserMessage with a sender.
-                    datamode.lastMsg = ((SendBird.UserMessage)item.LastMessage).Message;
-                    datamode.lastestChatSenderUserId = ((SendBird.UserMessage)item.LastMessage).Sender.UserId;
+                    datamode.lastMsg = (item.LastMessage as SendBird.UserMessage)?.Message;
+                    datamode.lastestChatSenderUserId = (item.LastMessage as SendBird.UserMessage)?.Sender?.UserId;
                     datamode.channelURL = item.Url;
                     var userids = item.Members;
                     // Takes the member whose id does not contain the player's id. If several
@@ -373,11 +373,13 @@ public class ChatListCell : TableViewCell
     public IEnumerator Process(string targetLang, string sourceText)
     {
         var sourceLang = "auto";
+        var model = dataModel;
         // Only the message text is URL-escaped; targetLang is inserted as given.
         string url = AppConfig.Instance.googleTranslateURL + "?q=" + Uri.EscapeDataString(sourceText ?? string.Empty) + "&target=" + targetLang + "&key=" + AppConfig.Instance.googleTranslateAPIKey;
 
         WWW www = new WWW(url);
         yield return www;
+        if (model != dataModel) yield break;
 
         if (www.isDone)
         {
