@@ -195,6 +195,10 @@ public class CollectionCell : TableViewCell
                     {
                         collection.GetComponent<CollectionGroupView>().SetData(collectionGroupList, _sceneHandler);
                     }
+                    else
+                    {
+                        GameManager.getInstance().stopLoadingSpinner();
+                    }
                 });
             });
         }
