@@ -113,7 +113,7 @@ public class CollectionGroupCell : TableViewCell
         }
         else
         {
-            float percent =  (float) item.user_group_count / (float) item.user_group_total_count; 
+            float percent = item.user_group_total_count == 0 ? 0f : (float) item.user_group_count / (float) item.user_group_total_count; 
             int val = (int)((percent) * 100);
             // Truncation would show small progress as 0%, so any owned card shows at least 1%. For
             // example, 1 of 150 is 0.66, truncated to 0, shown as 1%.
@@ -138,7 +138,7 @@ public class CollectionGroupCell : TableViewCell
             item.cards_cnt = 1;
         }
 
-        float percent = (float) item.user_group_count / (float) item.user_group_total_count;
+        float percent = item.user_group_total_count == 0 ? 0f : (float) item.user_group_count / (float) item.user_group_total_count;
         // fillAmount takes the raw ratio. Unity clamps it to 0..1.
         loadingImage.fillAmount = percent;
         int val = (int)((percent) * 100);

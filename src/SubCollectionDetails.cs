@@ -12,7 +12,7 @@ public class SubCollectionDetails : MonoBehaviour
     public void SetSubCollectionCellData(CollectionGroup collectionsData)
     {
         collectionCellName.text = collectionsData.nm.ToUpper();
-        float collAmount = (float)collectionsData.user_group_count / (float)collectionsData.user_group_total_count;
+        float collAmount = collectionsData.user_group_total_count == 0 ? 0f : (float)collectionsData.user_group_count / (float)collectionsData.user_group_total_count;
         _fillAmount.fillAmount = collAmount;
         // Same rounding as the collection cells: truncated, but at least 1% once one card is
         // owned, e.g. 1 of 150 gives 1%.
