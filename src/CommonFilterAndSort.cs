@@ -329,8 +329,12 @@ public class CommonFilterAndSort : EldalixBase {
                             collectionGroup.SetActive(true);
                         }
                         subCollectionCellItem.SetActive(false);
-                        GameManager.getInstance().stopLoadingSpinner();
                     }
+                    else
+                    {
+                        prevSelectedCollectionId = string.Empty;
+                    }
+                    GameManager.getInstance().stopLoadingSpinner();
                 });
             });
     }
