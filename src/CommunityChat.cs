@@ -305,6 +305,7 @@ public class CommunityChat : MonoBehaviour
             {
                 if (e1 != null)
                 {
+                    GameManager.getInstance().stopLoadingSpinner();
                     return;
                 }
 
@@ -324,6 +325,7 @@ public class CommunityChat : MonoBehaviour
                 {
                     if (e2 != null)
                     {
+                        GameManager.getInstance().stopLoadingSpinner();
                         return;
                     }
 
@@ -391,15 +393,9 @@ public class CommunityChat : MonoBehaviour
         string time = combinedString.Substring(firstspace, combinedString.Length - firstspace);
 
 
-        // Compares characters 3–4 of the local date string with characters 3–4 of the current UTC
-        // string. A match shows only the time; otherwise only the date is shown. What those
-        // characters hold depends on the culture's date format.
-        string newTime = firstDateTime.Substring(3, 2);
-        string currentUTCTime = System.DateTime.UtcNow.ToString();
-
-        string CurrUTCDateHour = currentUTCTime.Substring(3, 2);
-
-        if (!newTime.Equals(CurrUTCDateHour))
+        // Compares the local calendar date of the message with today's local date. A match shows
+        // only the time; otherwise only the date is shown.
+        if (date.Date != System.DateTime.Now.Date)
         {
             return firstDateTime;
         }

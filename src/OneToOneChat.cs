@@ -277,12 +277,7 @@ public class OneToOneChat : MonoBehaviour
         string firstDateTime = combinedString.Substring(0, firstspace);
         string time = combinedString.Substring(firstspace, combinedString.Length - firstspace);
 
-        string newTime = firstDateTime.Substring(3, 2);
-        string currentUTCTime = System.DateTime.UtcNow.ToString();
-
-        string CurrUTCDateHour = currentUTCTime.Substring(3, 2);
-
-        if (!newTime.Equals(CurrUTCDateHour))
+        if (date.Date != System.DateTime.Now.Date)
         {
             return firstDateTime;
         }
