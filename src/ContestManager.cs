@@ -28,6 +28,7 @@ public class ContestManager : EldalixBase
 	public long start_date_time;
 	public int end_date_time;
 	public double timestamp;
+	float timestampReceivedAt;
 	ContestSchedule Current_contestData;
 	MatchDetail Current_Currentmatch;
 	public bool hasContest = false;
@@ -197,6 +198,7 @@ public class ContestManager : EldalixBase
 					allContests = data.mobileContests;
 					if(allContests.Count > 0){
 						timestamp = time_Stamp;
+						timestampReceivedAt = Time.realtimeSinceStartup;
 						bool isRunningAvailable = false;
 						PlayerPrefs.SetString ("season_id", data.season_id);
 		
@@ -304,9 +306,9 @@ public class ContestManager : EldalixBase
 
 	public void startTimer(MatchDetail Currentmatch) {
 		this.Current_Currentmatch = Currentmatch;
-		// Remaining time is measured from the server timestamp of the last load, not from the
-		// device clock.
-		this.ts = this.RemainingScheduleTime;
+		// Remaining time is measured from the server timestamp of the last load, advanced by the
+		// time elapsed since that timestamp arrived.
+		this.ts = this.RemainingScheduleTime - TimeSpan.FromSeconds(Math.Round(Time.realtimeSinceStartup - timestampReceivedAt));
 		InvokeRepeating ("udpateTimeRemaining", 0f, 1f);
 		// Removing the match lets the next startTimer pick the following match.
 		commingMatches.Remove (Currentmatch);
@@ -516,7 +518,8 @@ public class ContestManager : EldalixBase
 	protected override void OnDestroy ()
     {
 		// Matches the subscriptions made in getAllScheduledMatches.
-		topPanel.SearchTextEnter -= SearchForPlayer;
+		if (topPanel != null)
+			topPanel.SearchTextEnter -= SearchForPlayer;
 		tabBarAnimationHandler.tabAction -= SelectTab;
         base.OnDestroy();
     }

@@ -15,6 +15,7 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup => unscaledTime;
         public static float deltaTime => Step;
         public static float fixedDeltaTime { get; set; } = Step;
         public static int frameCount { get; private set; }
