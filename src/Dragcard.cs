@@ -91,7 +91,7 @@ public class Dragcard : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
                 }
                 
                 // The source is hidden by zero scale. It returns to full scale in OnEndDrag only
-                // when a hit is not a field position.
+                // when a hit is not a field position or is a locked one.
                 controller.transform.localScale = Vector3.zero;
                 
                 if (ParentTransform == null)
@@ -195,6 +195,10 @@ public class Dragcard : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
                         teamController.setPositionData(cardData.item, true, UIRaycastResults[i].gameObject.name);
 
                         contestScroll.removeCellCardAfterCreatingTeam(cardData.item,card);
+                    }
+                    else
+                    {
+                        controller.transform.localScale = Vector3.one;
                     }
                     
                     Destroy(dragableObject);
