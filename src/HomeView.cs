@@ -74,7 +74,8 @@ public class HomeView : EldalixBase
         // none yet.
         if (topBar == null)
         {
-            UIManager.Instance.SetNavigationalTopPanel(FindObjectOfType<TopPanel>());
+            topBar = FindObjectOfType<TopPanel>();
+            UIManager.Instance.SetNavigationalTopPanel(topBar);
         }
 
         gameManager = GameManager.getInstance();
