@@ -57,6 +57,10 @@ public class LevelLoader : MonoBehaviour
 			}
 			yield return null;
 		}
+		if (!isTriggered) {
+			isTriggered = true;
+			OnAsyncSceneLoaded ();
+		}
 	}
 
 	void OnAsyncSceneLoaded ()
