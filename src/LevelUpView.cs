@@ -14,7 +14,7 @@ public class LevelUpView : MonoBehaviour
     {
         int level = GameManager.getInstance().dataHandler.GetLatestUserDetails().score.level;
 		GameManager.getInstance().soundManager.PlaySound(ESoundEffect.level_Up);
-        levelNo.text = LocalizationManager.Instance.GetText("Level").ToUpper() + " " + level.ToString() + "  "+LocalizationManager.Instance.GetText("Completed");
+        levelNo.text = LocalizationManager.Instance.GetText("Level").ToUpper() + " " + (level - 1).ToString() + "  "+LocalizationManager.Instance.GetText("Completed");
 		// Reads the just-completed level (level - 1). Rewards are half its pts, then 75% and 25%
 		// of that half, e.g. pts 1000 gives 500, 375 and 125.
 		GameManager.getInstance().dataHandler.GetLevelDetails (level - 1, (LevelsDetail details) => {

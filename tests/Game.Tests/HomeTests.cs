@@ -221,7 +221,7 @@ namespace Game.Tests
             run.Phone.Frames(3);
             var levelUp = Object.FindObjectOfType<LevelUpView>();
             Assert.NotNull(levelUp);
-            Assert.Equal("LEVEL 8  " + LocalizationManager.Instance.GetText("Completed"), levelUp.levelNo.text);
+            Assert.Equal("LEVEL 7  " + LocalizationManager.Instance.GetText("Completed"), levelUp.levelNo.text);
             // Level 7's 700 points: half of them, then three quarters and a quarter of that half.
             Assert.Equal(new[] { "350", "262", "87" }, new[] { levelUp.XP3.text, levelUp.XP2.text, levelUp.XP1.text });
             Assert.Contains(Home + "levelNumber \"8\"", run.Phone.Dump());
