@@ -52,7 +52,7 @@ public class LiveUserView : MonoBehaviour
         totalCount = 6;
 
         DOTween.Init();
-        // The request's callback only stores the data and does not reload the table. The Reload
+        // The request's callback stores the data and reloads the table. The Reload
         // below runs as soon as the request is issued.
         GameManager.getInstance().apiHandler.GetLiveView(false, event_id, (success, _model) =>
         {
@@ -64,6 +64,10 @@ public class LiveUserView : MonoBehaviour
                     liveUser = model.data.users;
                     insertCarduser = model.data.insert_card_users;
                     userBaseCard = model.data.user_base_cards;
+                    if (isActiveAndEnabled)
+                    {
+                        Reload();
+                    }
                 }
             }
         });
