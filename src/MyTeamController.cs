@@ -254,7 +254,7 @@ public class MyTeamController : PaniniBase
         items = allEligibleCards;
         if (items == null || items.Count <= 0)
         {
-            return;
+            items = new List<Card>();
         }
         showHIglightedImage(posObject);
         tagName = posObject.name;
@@ -399,12 +399,12 @@ public class MyTeamController : PaniniBase
         ts = ts.Subtract(TimeSpan.FromSeconds(1));
         if (gameObject.activeInHierarchy)
         {
-            timerText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
+            timerText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
             if (IsInvoking("countDown"))
             {
                 CancelInvoke("countDown");
             }
-            seconds = ts.Seconds; minutes = ts.Minutes; hours = ts.Hours;
+            seconds = ts.Seconds; minutes = ts.Minutes; hours = (int)ts.TotalHours;
             InvokeRepeating("countDown", 0f, 1f);
         }
     }
@@ -609,12 +609,9 @@ public class MyTeamController : PaniniBase
         {
             CancelInvoke("countDown");
         }
-        else
+        if (topPanel != null)
         {
-            if (topPanel != null)
-            {
-                topPanel.SearchTextEnter -= OnSearchWithFilterEnter;
-            }
+            topPanel.SearchTextEnter -= OnSearchWithFilterEnter;
         }
     }
 
@@ -627,6 +624,7 @@ public class MyTeamController : PaniniBase
 
     public void createandUpdateTeam()
     {
+        bool wasTeamUpdated = GameManager.getInstance().isTeamUpdated;
         GameManager.getInstance().isTeamUpdated = false;
         contest_id = PlayerPrefs.GetString("contest_id");
         season_id = PlayerPrefs.GetString("season_id");
@@ -692,6 +690,14 @@ public class MyTeamController : PaniniBase
                                     };
                                     AnalyticsManager.FireAnalyticsEvent("QuitFromContest", Dict);
                                 }
+                            }
+                        }
+                        else
+                        {
+                            GameManager.getInstance().isTeamUpdated = wasTeamUpdated;
+                            if (udpateButton != null)
+                            {
+                                udpateButton.gameObject.GetComponent<Button>().interactable = true;
                             }
                         }
                     }

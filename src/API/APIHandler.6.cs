@@ -725,6 +725,8 @@ namespace API
                     {
                         CreateAlert(LocalizationManager.Instance.GetText("Warning"), commonResponse.message, commonResponse.status, null);
                     }
+                    if (!commonResponse.status.Equals(200))
+                        action.Invoke(false, null);
                 }
                 catch (Exception)
                 {
