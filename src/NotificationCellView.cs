@@ -43,6 +43,8 @@ public class NotificationCellView : TableViewCell {
 
         if (!isContestNotification)
         {
+            levelObject.SetActive(true);
+            friendObject.SetActive(true);
             this.levelNo_Text.text = notificationData.alert_object.level.ToString();
             this.friendNameText.text = notificationData.alert_object.nick_name;
             this.descriptionText.text = notificationData.message;
