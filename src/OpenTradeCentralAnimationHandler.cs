@@ -47,6 +47,7 @@ public class OpenTradeCentralAnimationHandler : MonoBehaviour
             }
             else
             {
+                ResetIcons();
                 blitzIcon.SetActive(true);
                 glowImage.color = Color.white;
             }
