@@ -122,7 +122,7 @@ public class OtherUserProfileView : MonoBehaviour, ISelectCell
             // thread.
             UnityMainThreadDispatcher.Instance().Enqueue(() =>
             {
-                if (model != null)
+                if (model != null && this != null)
                 {
                     this._model = model;
                     this.UpdateUserDetails(this._model);
@@ -440,6 +440,11 @@ public class OtherUserProfileView : MonoBehaviour, ISelectCell
             {
                 UnityMainThreadDispatcher.Instance().Enqueue(() =>
                 {
+                    if (this == null)
+                    {
+                        return;
+                    }
+
                     if (wishlist == null)
                     {
                         wishlist = new List<Card>();
