@@ -129,6 +129,10 @@ public class PackBattle : MonoBehaviour {
         if (battleTime!=null) {
             battleTime.DestroyTime(); 
         }
+        if (botruntime != null)
+        {
+            botruntime.DestroyTime();
+        }
 
         if(timer_audio!=null)
         {
@@ -173,9 +177,18 @@ public class PackBattle : MonoBehaviour {
         {
             botassigntime.DestroyTime();
         }
+        if (botruntime != null)
+        {
+            botruntime.DestroyTime();
+        }
     
         if(backgroudMusic!=null)
             Destroy(backgroudMusic.gameObject);
+
+        if (timer_audio != null)
+        {
+            Destroy(timer_audio.gameObject);
+        }
 
         ShowScoreOnCard(oppoentcard,string.Empty,string.Empty,string.Empty,string.Empty);
         ShowScoreOnCard(userCard,string.Empty,string.Empty,string.Empty,string.Empty);
