@@ -358,7 +358,7 @@ public class PackwarsViewController : PaniniBase
 
                 index += 1;
 
-                if (index > trailPercentage)
+                if (index > trailPercentage || index >= position.Count)
                 {
 
                     startplay = false;
@@ -557,7 +557,7 @@ public class PackwarsViewController : PaniniBase
     {
         userCardPosition = transform.Find("RunningViewPanel/CardsSelectionArea/UserCard/Frame/PlaceHolderCardImage");
 
-        userSelectedCard.gameObject.GetComponent<RectTransform>().DOAnchorPos3D(userCardPosition.position, duration);
+        userSelectedCard.gameObject.GetComponent<RectTransform>().DOMove(userCardPosition.position, duration);
 
     }
 
