@@ -28,8 +28,9 @@ public class ProfilePicView : TableViewCell {
         // The placeholder shows until the sprite loads. The null check covers a cell destroyed
         // before the load finishes.
         avatarPic.sprite = tableView.placeHolder;
-        GameManager.getInstance().GetProfilePic(dataModel.imageUrl, true, sprite => {
-            if (avatarPic != null) {
+        string requestedUrl = dataModel.imageUrl;
+        GameManager.getInstance().GetProfilePic(requestedUrl, true, sprite => {
+            if (avatarPic != null && dataModel.imageUrl == requestedUrl) {
                 avatarPic.sprite = sprite;
             }
         });
