@@ -202,7 +202,7 @@ public class ProfileView : PaniniBase
             }
         });
 
-        this.teamNameText.text = userDetails.fav_team.ToUpper();
+        this.teamNameText.text = string.IsNullOrEmpty(userDetails.fav_team) ? string.Empty : userDetails.fav_team.ToUpper();
         if (userDetails.profile_picture != null)
         {
             GameManager.getInstance().GetProfilePic(userDetails.profile_picture, true, (Sprite sprite) =>
