@@ -108,8 +108,9 @@ public class RewardData : MonoBehaviour {
 
 		if (IsInvoking("countDown"))
 			CancelInvoke("countDown");
-		// Restarted here so the timer runs while the claim request is pending.
-		InvokeRepeating("countDown", 0f, 1f);
+		// Restarted here, when time remains, so the timer runs while the claim request is pending.
+		if (hours > 0 || minutes > 0 || seconds > 0)
+			InvokeRepeating("countDown", 0f, 1f);
 		Invoke("EnableClamButton", 5f);
 		AnalyticsManager.FireActivity("claim");
 
@@ -131,6 +132,9 @@ public class RewardData : MonoBehaviour {
 	void EnableClamButton()
 	{
 		claimButton.GetComponent<Button>().interactable = true;
+		// With no answer to the claim yet (a failed request gives none), the claim state comes back.
+		if (calculation != null && calculation.isClaimOn)
+			SetView(calculation);
 	}
 	public void countDown()
 	{
