@@ -77,7 +77,7 @@ public class ScrollCardCell : TableViewCell
 
     public IEnumerator WaitForInsertCardAnimation()
     {
-        anim.enabled = false;
+        anim.enabled = true;
         anim.Play("UserCell_Glow");
         // The cell shrinks to zero over 0.5 s, and the coroutine takes 1.5 s in total.
         transform.GetComponent<RectTransform>().DOScale(0, 0.5f);
