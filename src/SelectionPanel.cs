@@ -108,9 +108,10 @@ public class SelectionPanel : MonoBehaviour
                         gameManager.sceneController.SwitchScene(SceneType.HomeScene, null);
                     gameManager.stopLoadingSpinner();
                 });
-                // In this branch the handler is removed on any result, so after a failed update
-                // the right button no longer calls ShowNext.
-                topPanel.buttonPressed -= TopBarButtonAction;
+                // In this branch the handler is removed only on success, so after a failed update
+                // the right button can send the request again.
+                if (isSuccess)
+                    topPanel.buttonPressed -= TopBarButtonAction;
             });
         else
             gameManager.apiHandler.AddUserDetails(requestBody, null, string.Empty, string.Empty, true, (isSuccess) =>
