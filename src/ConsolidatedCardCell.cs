@@ -188,7 +188,7 @@ public class ConsolidatedCardCell : TableViewCell
 	/// <summary>
 	/// exp_at, reduced_time and exp_origin are milliseconds, while the current timestamp is
 	/// seconds. For example, exp_at 1,000,000,000,000 at timestamp 999,999,000 gives 1,000 seconds
-	/// remaining. Abs makes a past expiry count as time left too.
+	/// remaining. A past expiry leaves 0.
 	/// </summary>
 	public void updateProgressBarWithPercentage(Card cardData)
 	{
@@ -197,7 +197,7 @@ public class ConsolidatedCardCell : TableViewCell
 
 		long currentTimeStamp = GameManager.getInstance().apiHandler.GetCurrentTimeStamp();
 
-		long remainingSeconds = (long)Mathf.Abs(old_expireAtTime / 1000 - currentTimeStamp);
+		long remainingSeconds = Math.Max(0L, old_expireAtTime / 1000 - currentTimeStamp);
 
 		if (cardExpireTime != null)
 		{

@@ -396,6 +396,11 @@ public class SmallCardCell : TableViewCell
         }
         else
         {
+            if (cardExpireTime != null)
+            {
+                cardExpireTime.DestroyTime();
+                cardExpireTime = null;
+            }
             updateCardAfterFull();
             timerparent.SetActive(false);
         }
@@ -1051,12 +1056,9 @@ public class SmallCardCell : TableViewCell
     private void updateCardAfterFull()
     {
 
-        // After the first run, the method returns early, because the card's isFullEnergy flag is
-        // set. That flag is set only when both progress bars exist.
-        if (item.isFullEnergy)
-        {
-            return;
-        }
+        // After the first run, the completion animation is skipped, because the card's isFullEnergy
+        // flag is set. That flag is set only when both progress bars exist.
+        bool wasFull = item.isFullEnergy;
         if (percentText != null)
         {
             percentText.text = "100%";
@@ -1078,7 +1080,7 @@ public class SmallCardCell : TableViewCell
         }
 
         cardEnergyFull = true;
-        if (timecompleteanim != null)
+        if (timecompleteanim != null && !wasFull)
         {
             timecompleteanim.SetActive(true);
         }
@@ -1130,8 +1132,11 @@ public class SmallCardCell : TableViewCell
         long CurrentTimeStamp = GameManager.getInstance().apiHandler.GetCurrentTimeStamp();
         // exp_at is in milliseconds and the server timestamp is in seconds, so exp_at is divided
         // by 1000 first. For example, exp_at 90,000 with a timestamp of 30 leaves 60 seconds on
-        // the timer.
-        long timeremaining = (long)Mathf.Abs(expAt / 1000 - CurrentTimeStamp);
+        // the timer. An exp_at already past leaves 0, and only a countdown with time left clears
+        // isFullEnergy, so the completion animation plays once for it.
+        long timeremaining = Math.Max(0L, expAt / 1000 - CurrentTimeStamp);
+        if (timeremaining > 0)
+            cardData.isFullEnergy = false;
         // Any earlier timer is destroyed before a new one is made, so only one countdown drives
         // this cell at a time.
         if (cardExpireTime != null)
