@@ -81,6 +81,7 @@ public class SocialUserTableView : MonoBehaviour
         {
             pageNo = 0;
             timeStamp = "0";
+            isPagingOver = false;
             items.Clear();
             Invoke(nameof(GetData), 0.1f);
         }
@@ -281,8 +282,8 @@ public class SocialUserTableView : MonoBehaviour
                             {
                                 timeStamp = usersModel.list[usersModel.list.Count - 1].created_date_time;
                             }
-                            GameManager.getInstance().stopLoadingSpinner();
                         }
+                        GameManager.getInstance().stopLoadingSpinner();
                     });
                 });
 
@@ -297,8 +298,8 @@ public class SocialUserTableView : MonoBehaviour
                         {
                             lastSearchedKey = searchString;
                             GetUsers(usersList, userCount);
-                            GameManager.getInstance().stopLoadingSpinner();
                         }
+                        GameManager.getInstance().stopLoadingSpinner();
                     });
                 });
 
@@ -313,8 +314,8 @@ public class SocialUserTableView : MonoBehaviour
                         {
                             lastSearchedKey = searchString;
                             GetUsers(usersList, userCount);
-                            GameManager.getInstance().stopLoadingSpinner();
                         }
+                        GameManager.getInstance().stopLoadingSpinner();
                     });
                 });
 
@@ -329,8 +330,8 @@ public class SocialUserTableView : MonoBehaviour
                         {
                             lastSearchedKey = searchString;
                             GetUsers(usersList, userCount);
-                            GameManager.getInstance().stopLoadingSpinner();
                         }
+                        GameManager.getInstance().stopLoadingSpinner();
                     });
                 });
 
