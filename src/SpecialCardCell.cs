@@ -66,6 +66,11 @@ public class SpecialCardCell : TableViewCell
             {
                 card = view.insertCard[view.backCount++];
             }
+            if (card == null)
+            {
+                Destroy(cardPanel);
+                return;
+            }
         }
 
         // The current user sees the card as owned with bookmark toggles. Other users see it
