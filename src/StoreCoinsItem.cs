@@ -175,7 +175,8 @@ public class StoreCoinsItem : TableViewCell
         }
         else if(this._coinData.one_time_per_user == 1)//Show special offer banner
         {
-            offerPanel.SetActive(true);
+            offerPanel.SetActive(false);
+            oneTimeofferPanel.SetActive(true);
 
         }
         else
