@@ -1259,7 +1259,15 @@ public class StorePackItem : TableViewCell
 
                                 ShowPackAnimation(cards, pack_info, 0, 1);
                             }
+                            else
+                            {
+                                gameManager.stopLoadingSpinner();
+                            }
                         });
+                    }
+                    else
+                    {
+                        gameManager.stopLoadingSpinner();
                     }
 
                 }));
