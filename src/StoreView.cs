@@ -95,7 +95,7 @@ public class StoreView : PaniniBase
 
         userDetails = gameManager.dataHandler.GetLatestUserDetails();
 		drivenFrom = gameManager.storeDriven;
-        if (userDetails.on_boarding.Equals(0))
+        if (userDetails != null && userDetails.on_boarding.Equals(0))
         {
             // During onboarding (on_boarding == 0), the main canvas and top panel are made
             // non-interactive.
@@ -137,7 +137,7 @@ public class StoreView : PaniniBase
         wipText.gameObject.SetActive(false);
        
         topPanel.SetImage(ButtonSide.Right, TopBarImages.Inventory, gameManager.inventoryPacksCount);
-      if(userDetails.on_boarding.Equals(0) && FindObjectOfType<OnBoardingView>() == null)
+      if(userDetails != null && userDetails.on_boarding.Equals(0) && FindObjectOfType<OnBoardingView>() == null)
             {
             	// Onboarding path. It loads the first 10 brands, takes the first pack brand and
             	// fetches one pack to fill the dummy pack object. Results go through the
@@ -153,6 +153,12 @@ public class StoreView : PaniniBase
                             
                         }
 						
+						if (dummyBrandIds.Count == 0)
+						{
+							brandLoaded = true;
+							DataLoaded(expireCode == 401);
+							return;
+						}
 						gameManager.apiHandler.GetPacks(true, "0", dummyBrandIds[0]._id, "1", "false", (bool isPackSuccess, int packStatusCode, List<PackDetail> packsList) => {UnityMainThreadDispatcher.Instance().Enqueue(()=> {
 							if (isPackSuccess)
 							{
@@ -162,8 +168,11 @@ public class StoreView : PaniniBase
 						       
 								// The dummy pack is the first pack returned. brandLoaded is set
 								// only on this path or the full brand load.
-								onboaringDummyPack = packsList[0];
-								onboaringDummyPackObject.SetData(onboaringDummyPack, string.Empty, null, null, true);
+								if (packsList.Count > 0)
+								{
+									onboaringDummyPack = packsList[0];
+									onboaringDummyPackObject.SetData(onboaringDummyPack, string.Empty, null, null, true);
+								}
 							   
 								brandLoaded = true;
 								// Every callback treats status 401 as an expired session. A
