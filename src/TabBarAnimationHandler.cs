@@ -52,7 +52,10 @@ public class TabBarAnimationHandler : MonoBehaviour
                 if (!GameManager.getInstance().IsRegisteredUser())
                 {
                     //Reset the toggle
-                    tabs[currentTab].isOn = true;
+                    if (currentTab != -1)
+                        tabs[currentTab].isOn = true;
+                    else
+                        tabs[index].isOn = false;
                     string description = LocalizationManager.Instance.GetText("OnlyRegisteredUsers") + "!!";
                     GameManager.getInstance().CreateOnboardingAlert(LocalizationManager.Instance.GetText("Warning").ToUpper(), description, false);
                     return;
