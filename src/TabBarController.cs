@@ -71,9 +71,10 @@ public class TabBarController : MonoBehaviour
             Initialize();
         }
 
-        currentTabNumber = num;
+        tabs[num].toggle.isOn = true;
+        tabs[num].eventHandler(true);
 
-        tabs[currentTabNumber].eventHandler(true);
+        currentTabNumber = num;
     }
 
     private void DisableTabs(int num)
