@@ -39,7 +39,7 @@ namespace TableViewHelpers {
 			}
 		}
 
-		public int TotalSize => CellCount * CellWidth;
+		public int TotalSize => FixedValue == 0 ? CellCount * CellWidth : (CellCount + FixedValue - 1) / FixedValue * FixedLength;
 
 		public int GetSize (int index)
 		{
