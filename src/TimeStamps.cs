@@ -70,9 +70,11 @@ public class TimeStamps
             }
         }
 
+        downloads.Add("teams");
         DownloadTeams("teams");
 
 		//Check login banners. Mandatory call.
+		downloads.Add("loginBanners");
 		DownloadLoginBanners("loginBanners");
 		
 		//Check ads banners
@@ -141,20 +143,20 @@ public class TimeStamps
         string persistentDataPath = Application.persistentDataPath;
 
 		bool isTeamDirectoryEmpty = true;
-		if (!Directory.Exists(logoImagesPath))
+		DirectoryInfo teamsCachePath = Directory.CreateDirectory(logoImagesPath);
+		FileInfo[] teamsCacheFiles = teamsCachePath.GetFiles();
+		if (teamsCacheFiles.Length > 0)
 		{
-			DirectoryInfo teamsCachePath = Directory.CreateDirectory(logoImagesPath);
-			FileInfo[] teamsCacheFiles = teamsCachePath.GetFiles();
-			if (teamsCacheFiles.Length > 0)
-			{
-				isTeamDirectoryEmpty = false;
-			}
+			isTeamDirectoryEmpty = false;
 		}
 
 		gameManager.apiHandler.GetTeamsList(true, (bool status, TeamsZipModel responseModel) =>
 		{
-			// The response is cached even when status is false.
-			FileEncryptor.Write (teamsInfoPath, JsonUtility.ToJson (responseModel));
+			// The response is cached only when status is true.
+			if (status)
+			{
+				FileEncryptor.Write (teamsInfoPath, JsonUtility.ToJson (responseModel));
+			}
 
 			// Game state and file work go through the Unity main-thread dispatcher.
 			UnityMainThreadDispatcher.Instance().Enqueue(() =>
@@ -184,13 +186,14 @@ public class TimeStamps
 
 								UnityMainThreadDispatcher.Instance().Enqueue(() =>
 								{
-									OnDownloadFinished(timestamp);
 									teams = responseModel.zip_last_modified_time;
+									OnDownloadFinished(timestamp);
 								});
 							});
 						}
 					}
 				}
+				OnDownloadFinished(timestamp);
 			});
 		});
 	}
@@ -199,8 +202,8 @@ public class TimeStamps
 	{
 		string loginBannersInfoPath = AppConfig.Instance.LoginBannersInfoPath;
 
-		// This call always adds exactly one entry to downloads and always finishes it, on every
-		// path.
+		// The caller adds exactly one entry to downloads for this call, and it is always finished
+		// on every path.
 		gameManager.apiHandler.GetBannersData("login", true, (bool isSuccess,  List<BannerDetailsModel> bannerDetailsList) => 
 		{
 			BannerResponseModel bannerResponseModel = new BannerResponseModel ();
@@ -214,9 +217,7 @@ public class TimeStamps
 					this.bannerDetailsList = bannerDetailsList;
 					bool isBannersDirectoryAvailable = Directory.Exists(AppConfig.Instance.LaunchBannersCachePath);
 
-					loginBanners = bannerDetailsList[0].c_dt;
-					downloads.Add(loginBanners);
-					if (!loginBanners.Equals(bannerDetailsList[0].c_dt) || !isBannersDirectoryAvailable || !File.Exists(AppConfig.Instance.LaunchBannersCachePath + "/0"))
+					if (!bannerDetailsList[0].c_dt.Equals(loginBanners) || !isBannersDirectoryAvailable || !File.Exists(AppConfig.Instance.LaunchBannersCachePath + "/0"))
 					{
 						if(isBannersDirectoryAvailable)
 						{
@@ -235,10 +236,9 @@ public class TimeStamps
 				}
 				else
 				{
-					// With no banners, a placeholder entry is added and finished at once so the
-					// counter stays balanced.
+					// With no banners, the pending entry is finished at once so the counter stays
+					// balanced.
 					loginBanners = "loginBanners";
-					downloads.Add(loginBanners);
 					OnDownloadFinished(loginBanners);
 				}
 			});
