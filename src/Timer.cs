@@ -149,10 +149,11 @@ public class Timer : MonoBehaviour
             {
                 pauseTime = System.DateTime.Now;
             }
-            else
+            else if (pauseTime != default(System.DateTime))
             {
                 System.TimeSpan result = System.DateTime.Now - pauseTime;
                 currenttime -= (float)result.TotalSeconds;
+                pauseTime = default(System.DateTime);
             }
         }
     }
