@@ -286,7 +286,7 @@ public class TradeCell : TableViewCell
                 animator.SetTrigger("Shining");
                 tableView.DownLoadSprite(url, Application.temporaryCachePath + "/Cards", fileName, delegate (Sprite sprite)
                 {
-                    if (playerImage != null && sprite != null)
+                    if (playerImage != null && sprite != null && url == tradeModel.thumb_image_url)
                     {
                         // A sprite whose name already matches the file name is left in place.
                         if (!fileName.Equals(playerImage.sprite.name))
@@ -801,6 +801,7 @@ public class TradeCell : TableViewCell
         bidStatePanelObject.SetActive(false);
 
         timerOnlyPanel.gameObject.SetActive(false);
+        bidsTimerPanel.SetActive(false);
         bidsTimerPanel.transform.localScale = Vector3.one;
         bidStatePanel.transform.localScale = Vector3.one;
         timerOnlyPanel.transform.localScale = Vector3.one;
