@@ -478,6 +478,10 @@ public class TradeDetailsViewController : EldalixBase, ISelectCell
                       {
 
                           GameManager.getInstance().stopLoadingSpinner();
+                          if (!status)
+                          {
+                              return;
+                          }
                           AnalyticsManager.FireActivity("tradeAccept");
                           if (tradeData.TradeType == ETradeType.Open)
                           {
