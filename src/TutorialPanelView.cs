@@ -95,8 +95,13 @@ public class TutorialPanelView : BaseView
     {
         GameManager.getInstance().soundManager.PlaySound(ESoundEffect.button_tap);
         // Targets x = -tabViewWidth * currentTab, e.g. 720 wide on tab 2 gives -1440. currentTab
-        // is not changed here. The old view is hidden only after the slide ends, so both views
+        // is set to the index of obj in tabViews. The old view is hidden only after the slide ends, so both views
         // show while it moves.
+        int selectedIndex = tabViews.IndexOf(obj);
+        if (selectedIndex >= 0)
+        {
+            currentTab = selectedIndex;
+        }
         StartCoroutine(LerpWithSpeed(8f, tabViewWidth * currentTab * -1, () =>
         {
             if (previousSelectedTabView != null)
