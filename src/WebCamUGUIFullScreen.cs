@@ -46,6 +46,22 @@ public class WebCamUGUIFullScreen : MonoBehaviour
         camAvailable = true;
     }
 
+    void OnEnable()
+    {
+        if (cameraTexture != null && camAvailable && !cameraTexture.isPlaying)
+        {
+            cameraTexture.Play();
+        }
+    }
+
+    void OnDisable()
+    {
+        if (cameraTexture != null && cameraTexture.isPlaying)
+        {
+            cameraTexture.Stop();
+        }
+    }
+
     void Update()
     {
         if (cameraTexture == null)

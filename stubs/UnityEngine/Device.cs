@@ -209,7 +209,9 @@ namespace UnityEngine
             }
         }
 
-        public void Play() { }
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
         public bool videoVerticallyMirrored => false;
         public int videoRotationAngle => 0;
     }
