@@ -154,11 +154,19 @@ namespace frame8.ScrollRectItemsAdapter.GridExample
                             }
 
                             onDone(packsList);
-                            // The spinner is stopped here only on success.
+                            // The spinner is stopped here on success.
+                            gameManager.stopLoadingSpinner();
+                        }
+                        else
+                        {
                             gameManager.stopLoadingSpinner();
                         }
                     });
 
+                }
+                else
+                {
+                    gameManager.stopLoadingSpinner();
                 }
             }
             else
