@@ -32,6 +32,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATeamsRequestThatFailsKeepsTheTeamsTheLastLaunchSaved()
+        {
+            // The last launch saved the teams; this one gets no answer to the teams request.
+            string teams = System.IO.File.ReadAllText(System.IO.Path.Combine(GameRun.SampleData, "GET/teams/mobile/teams.json"));
+            using var run = new GameRun(GameRun.SampleDataWith(("GET/teams/mobile/teams.json", "Service unavailable"), ("GET/teams/mobile/teams.status", "503")), () =>
+            {
+                GameRun.SaveToken();
+                FileEncryptor.Write(AppConfig.Instance.TeamsInfoPath, JsonUtility.ToJson(JsonUtility.FromJson<API.TeamsZipResponseModel>(teams).data));
+            });
+            run.FinishTransition("HomeScene");
+            Assert.True(run.Requested("GET", "/teams/mobile/teams"));
+            run.OpenFromSideMenu(1, "ProfileScene");
+            run.Phone.Wait(2f);
+
+            run.Phone.Execute("call ProfileView.OnTeamEditAction");
+            var cells = Object.FindObjectOfType<TeamEditPanelView>().content.GetComponentsInChildren<TeamCell>();
+            Assert.Equal(new[] { "Harbor City Gulls", "Mesa Coyotes", "Lakeside Herons", "Summit Rams" }, cells.Select(c => c.teamNameText.text));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void LoginRefusesABadAddressAtOnceAndShowsTheServersRefusal()
         {
             using var run = new GameRun(GameRun.SampleDataWith(
