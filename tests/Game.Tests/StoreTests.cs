@@ -80,6 +80,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void VipBoxWithNoPackCountStillOpensTheVipList()
+        {
+            string boxes = System.IO.File.ReadAllText(System.IO.Path.Combine(GameRun.SampleData, "GET/catalog/v2/box.json"));
+            using var run = AtStore(GameRun.SampleDataWith(("GET/catalog/v2/box@brandId=br_2.json", boxes.Replace("\"tot_packs\": \"12\",", ""))));
+            OpenTab(run, 3);
+            string dump = run.Phone.Dump(OpenBrand(run, "vipTableView", "VIPScrollPanel(Clone)"));
+            Assert.Contains("/itemName \"Collector Box\"", dump);
+            Assert.Contains("/itemName \"Hall of Fame Pack\"", dump);
+            Assert.False(GameManager.getInstance().IsLoaderIsRunning());
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void BrandWhosePacksReplyIsEmptyStopsTheSpinner()
+        {
+            using var run = AtStore(GameRun.SampleDataWith(("GET/brands/packMeta@brandId=br_1.json", "")));
+            run.Phone.Execute("call " + Store + "packsTableView/BrandItem[0].TapAction");
+            run.Phone.Wait(1f);
+            Assert.False(GameManager.getInstance().IsLoaderIsRunning());
+            Assert.DoesNotContain(Store + "PacksScrollPanel(Clone)\n", run.Phone.Dump());
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void DeepLinkToABoxOpensTheBoxesTabWithTheBrandOpenAndTheBoxFirst()
         {
             using var run = GameRun.AtHome();
