@@ -15,9 +15,9 @@ namespace Game.Tests
         const string Pager = "Canvas/topCanvas/BigCardBG(Clone)";
 
         /// <summary>A signed-in player who opened the album from the side menu.</summary>
-        static GameRun AtAlbum()
+        static GameRun AtAlbum(string serverData = null)
         {
-            var run = GameRun.AtHome().OpenFromSideMenu(2, "AlbumScene");
+            var run = GameRun.AtHome(serverData).OpenFromSideMenu(2, "AlbumScene");
             Assert.True(run.Phone.WaitUntil(() => Texts(run, Album + "collectionView", "collectionNameText").Length == 6));
             run.Phone.Wait(0.5f);
             return run;
@@ -103,6 +103,28 @@ namespace Game.Tests
 
             run.Phone.Execute("call " + Cards + "haveCardsTableViewPanel/tableView/Content/cellPrefab(Clone)[0]/SmallCardCell.TapAction");
             Assert.Equal(new[] { "Marcus Hale", "Marcus Hale" }, Texts(run, "Canvas/topCanvas/ConsolidatedView(Clone)", "playerNameText"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void AFailedGroupsRequestStopsTheSpinner()
+        {
+            using var run = AtAlbum(GameRun.SampleDataWith(("GET/catalog/v2/collections/co_1.json", "{\"status\":500,\"message\":\"Server error\"}")));
+            Search(run, "base");
+            run.Phone.Execute("call CollectionCell.TapAction");
+            run.Phone.Wait(1f);
+            Assert.False(GameManager.getInstance().IsLoaderIsRunning());
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void TheTeamsCardsShowWithoutTheWishlistWhenItFails()
+        {
+            using var run = AtAlbum(GameRun.SampleDataWith(("GET/inventory/user/wishList.json", "{\"status\":500,\"message\":\"Server error\"}")));
+            OpenTeamCards(run);
+            Assert.Equal(new[] { "DANTE REYES", "REGGIE MOSS" }, Texts(run, Cards + "needCardTableViewPanel", "playerText"));
+            Assert.Equal(new[] { "Marcus Hale", "Andre Castillo", "Marcus Doyle" }, Texts(run, Cards + "haveCardsTableViewPanel", "playerNameText"));
+            Assert.False(GameManager.getInstance().IsLoaderIsRunning());
             Assert.Empty(run.Phone.Exceptions);
         }
 
