@@ -190,6 +190,29 @@ namespace Game.Tests
             Assert.Empty(run.Phone.Exceptions);
         }
 
+        [Fact]
+        public void AFailedFavouriteTeamSaveCanBeSentAgainAndThenGoesHome()
+        {
+            using var run = AtLogin(("fav_team", ""), ("team_id", ""));
+            string reply = System.IO.Path.Combine(run.Server.DataFolder, "PUT/users/v2/user.json");
+            System.IO.File.Move(reply, reply + ".away");
+            LogIn(run);
+            Assert.True(run.Phone.WaitUntil(() => UnityEngine.Object.FindObjectOfType<SelectionPanel>() != null, 5f));
+            run.Phone.Wait(1f);
+            run.Phone.Execute("call SelectedItem.OnTapItem");
+            run.Phone.Execute("call TopPanel.RightButtonAction");
+            run.Phone.Wait(1f);
+            Assert.Equal("not found", Alert());
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.Equal("LoginScene", run.ActiveScene);
+
+            System.IO.File.Move(reply + ".away", reply);
+            run.Phone.Execute("call TopPanel.RightButtonAction");
+            run.FinishTransition("HomeScene");
+            Assert.Equal(2, run.Server.Requests.Count(r => r.Method == "PUT" && r.Path == "/users/v2/user" && r.Body.Contains("fav_team")));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
         /// <summary>A signed-in player on the settings screen.</summary>
         static GameRun AtSettings()
         {

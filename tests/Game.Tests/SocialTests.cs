@@ -82,6 +82,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFailedSearchTakesTheSpinnerAwayAndKeepsTheList()
+        {
+            using var run = AtSocial(GameRun.SampleDataWith(("GET/users/v2/users@keyword=Six.json",
+                "{\"status\":500,\"message\":\"Try again later\",\"timestamp\":\"1717000000\"}")));
+            run.Phone.Execute("type Canvas/topPanel/searchInputField Six");
+            run.Phone.Execute("call TopPanel.OnTextValueChange");
+            run.Phone.Wait(1f);
+            Assert.Contains(run.Server.Requests, r => r.Path == "/users/v2/users" && r.Query.EndsWith("&keyword=Six"));
+            Assert.Equal("Try again later", UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+            Assert.False(GameManager.getInstance().IsLoaderIsRunning());
+            Assert.Contains("\"COURTVISION\"", run.Phone.Dump(AllUsers));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void AFullPageOfPlayersAsksForTheNextPageFromItsLastPlayerWhenScrolledToTheBottom()
         {
             string page = Users(Enumerable.Range(0, 300).Select(i => "Player" + i).ToArray());
