@@ -176,6 +176,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APositionTappedBeforeAnyCardsAreListedListsItsCards()
+        {
+            using var run = AtContests();
+            OpenMyTeam(run);
+            run.Phone.Execute("click " + Team + "running_back2");
+            run.Phone.Execute("call MyTeamController.setTagName " + Team + "running_back2");
+            Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Any(r => r.Query.StartsWith("team_position=running_back2&contest_id=c_2024_w2")), 5f));
+            run.Phone.Wait(1f);
+            Assert.Contains("postionDrag \"Drag and drop player card for RB position\"", run.Phone.Dump(Team + "postionDrag"));
+            Assert.Contains("CellPrefab(Clone)/icon/cardName \"Cole Whitaker\"", run.Phone.Dump(Team + "contesCardsObject"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void AKickoffWithinFifteenMinutesLocksItsTeamsCardsAndADropOnALockedPositionIsRefused()
         {
             // The week's next match (Harbor City Gulls at Lakeside Herons) kicks off 15 minutes and 3 seconds after the server's time.

@@ -132,6 +132,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnAcceptThatTheServerRefusesLeavesTheTradeAwaitingAndGivesNoCards()
+        {
+            using var run = AtTrade(GameRun.SampleDataWith(("PUT/trade/v2/new_trade/trd_3001/bid/bid_5002/accept.json",
+                "{\"status\":400,\"message\":\"The trade has already closed\",\"timestamp\":\"1717000000\"}")));
+            OpenTrade(run, 3, 0);
+            run.Phone.Execute("click " + Offers + "[0]/toggle");
+            run.Phone.Execute("call TradeDetailsViewController.OnAcceptAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("PUT", "/trade/v2/new_trade/trd_3001/bid/bid_5002/accept")));
+            run.Phone.Wait(1f);
+            Assert.Equal("The trade has already closed", UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
+            Assert.Contains("tradeCellCache(Clone)/bigState \"AWAITING YOUR RESPONSE\"", run.Phone.Dump(Details));
+            Assert.DoesNotContain("cardCellCache(Clone)", run.Phone.Dump(Details + "newCardContent"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void ABidderWithdrawsTheirBidAndTheOwnerDeletesTheirTrade()
         {
             using var run = AtTrade();
