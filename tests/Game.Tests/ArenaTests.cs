@@ -72,6 +72,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADominantTeamNotInTheTeamListStillOpensTheLanding()
+        {
+            string landing = System.IO.File.ReadAllText(System.IO.Path.Combine(GameRun.SampleData, "GET/arena/landing.json"));
+            using var run = AtArena(GameRun.SampleDataWith(("GET/arena/landing.json", landing.Replace("\"w_d_team_id\": 2", "\"w_d_team_id\": 99"))));
+            Assert.Equal(ArenaUiState.LandingPage, Arena_Manger.instance.Uimanger.currentState);
+            Assert.Contains("/dominateTeamText \"\"", run.Phone.Dump("Canvas/mainCanvas/ArenaPanelView(Clone)"));
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void ARegionShowsItsStatesAndTheirStadiumsWithTheirHoldersAndAStateOfItsOwn()
         {
             using var run = AtArena();
@@ -152,6 +162,27 @@ namespace Game.Tests
             Assert.Equal(LocalizationManager.Instance.GetText("BattleSummaryYouLost").ToUpper(), Text(M + "summaryTitleText"));
             Assert.Equal("COURTVISION KEEPS BAYFRONT FIELD", Text(M + "summaryMessageText"));
             Assert.False(GameObject.Find(M + "energyTimeText") != null);
+        }
+
+        [Fact]
+        public void QuittingAWarOnTheHoldersTurnStopsItsBot()
+        {
+            using var run = AtArena();
+            OpenWest(run);
+            LineUp(run);
+            Assert.True(run.Phone.WaitUntil(() => Arena_Manger.instance.Uimanger.currentState == ArenaUiState.BattleView, 5f));
+            run.Phone.Wait(3f);
+            // The player leads the first round, and the turn goes to the holder (the bot).
+            run.Phone.Execute("click " + M + "packbattle/playercardcontent/uc_9002");
+            run.Phone.Wait(1f);
+            run.Phone.Execute("call PackBattle.ParameterSelected " + M + "packbattle/Carddetailsmask/skl");
+            run.Phone.Execute("call PackBattle.ParameterSelected " + M + "packbattle/Carddetailsmask/pow");
+            run.Phone.Execute("call PackBattle.CardConfirmed");
+            run.Phone.Execute("call TopPanel.LeftButtonAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("PUT", "/arena/31/battle/quit"), 5f));
+            run.Phone.Wait(6f);
+            Assert.Empty(run.Phone.Exceptions);
         }
 
         [Fact]
