@@ -190,6 +190,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATeamSaveThatTheServerRefusesCanBeSentAgain()
+        {
+            using var run = AtContests(GameRun.SampleDataWith(("POST/contests/team.json", "{\"status\":400,\"message\":\"The team could not be saved.\"}")));
+            OpenMyTeam(run);
+            GameManager.getInstance().isTeamUpdated = true;
+            run.Phone.Execute("call MyTeamController.createandUpdateTeam");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump("Canvas/topCanvas").Contains("The team could not be saved."), 5f), "no alert");
+            run.Phone.Frames(2);
+            Assert.True(Object.FindObjectOfType<MyTeamController>().udpateButton.GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.True(GameManager.getInstance().isTeamUpdated);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void AKickoffWithinFifteenMinutesLocksItsTeamsCardsAndADropOnALockedPositionIsRefused()
         {
             // The week's next match (Harbor City Gulls at Lakeside Herons) kicks off 15 minutes and 3 seconds after the server's time.
