@@ -442,12 +442,6 @@ public class TopPanel : PaniniBase
             UIManager.Instance.DismissAllSubviews();
             SetImage(ButtonSide.Left, TopBarImages.Home);
         }
-
-        if (!UIManager.Instance.GetCurrentScreenID().Equals(ScreenId.Trade))
-        {
-            UIManager.Instance.DismissAllSubviews();
-            SetImage(ButtonSide.Left, TopBarImages.Home);
-        }
         GameManager gameManager = GameManager.getInstance();
         gameManager.soundManager.PlaySound(ESoundEffect.tab_tap);
 
