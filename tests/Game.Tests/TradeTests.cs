@@ -171,7 +171,7 @@ namespace Game.Tests
 
         /// <summary>On a trade creation screen at the path: picks the left card, moves to the right side, picks
         /// the right card, confirms and sends; then the duration of the given cell, with a message.</summary>
-        static void ComposeTrade(GameRun run, string screen, int left, int right, string duration, int hours)
+        static void ComposeTrade(GameRun run, string screen, int left, int right, string duration, int hours, bool send = true)
         {
             const string Cells = "/tableView/Content/cellPrefab(Clone)[";
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(screen + "bottomCardsTableViewLeft").Contains("playerNameText")), "no cards");
@@ -186,6 +186,8 @@ namespace Game.Tests
             Assert.Contains("centralAnimationHandler/checkMarkIcon", run.Phone.Dump(screen + "centralAnimationHandler"));
             run.Phone.Execute("call TradeCreateViewController.OnCentralButtonAction");
             run.Phone.Frames(2);
+            if (!send)
+                return;
             run.Phone.Execute("click " + duration + "cellsCentent/durationCellCache(Clone)[" + hours + "]/toggle");
             run.Phone.Execute("type " + duration + "tradeMessage Reggie Moss wanted");
             run.Phone.Execute("call TradeDurationTableView.OnSend " + duration.TrimEnd('/'));
@@ -209,6 +211,19 @@ namespace Game.Tests
             Assert.Equal("{\"attributes\":{\"user_level\":1,\"offered_cards\":[\"uc_9002\"],\"preferred_cards\":[\"cm_1113\"],\"expiry_time\":24,\"is_featured\":true,\"trade_message\":\"Reggie Moss wanted\"}}", Created(run));
             Assert.Equal(1500, GameManager.getInstance().dataHandler.GetLatestUserDetails().score.coins);
             Assert.True(run.Phone.WaitUntil(() => UIManager.Instance.GetSubViewCount() == 0 && run.Phone.Dump(Panel + "tabs0").Contains(" on")), "not back on the trades");
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
+        public void TheStoreButtonAsksBeforeLeavingATradeBeingMade()
+        {
+            using var run = AtTrade();
+            run.Phone.Execute("click " + Panel + "tabs2");
+            ComposeTrade(run, Create, 1, 1, Duration, 3, send: false);
+            Assert.True(UIManager.Instance.GetSubViewCount() > 0);
+            run.Phone.Execute("call TopPanel.RightButtonAction");
+            Assert.Contains("Do you want to quit this trade?", run.Phone.Dump("Canvas/topCanvas"));
+            Assert.True(UIManager.Instance.GetSubViewCount() > 0);
             Assert.Empty(run.Phone.Exceptions);
         }
 
