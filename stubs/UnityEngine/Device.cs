@@ -120,7 +120,7 @@ namespace UnityEngine
             Lifecycle.BeforeFrame += write;
         }
 
-        static byte[] BlankPng(int width, int height)
+        internal static byte[] BlankPng(int width, int height)
         {
             var png = new MemoryStream();
             png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });

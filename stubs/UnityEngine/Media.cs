@@ -154,43 +154,10 @@ namespace UnityEngine
         /// <summary>The loaded image's bytes; a texture with none gives its RGBA32 size in zeros.</summary>
         public byte[] GetRawTextureData() => data ?? new byte[Math.Max(0, widthField * heightField * 4)];
 
-        /// <summary>A loaded PNG's bytes; any other texture, whose pixels are not held here, as a PNG of
-        /// its size in transparent black.</summary>
-        public byte[] EncodeToPNG()
-        {
-            if (data != null && data.Length > 8 && data[0] == 0x89 && data[1] == 'P') return data;
-            var png = new System.IO.MemoryStream();
-            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
-            var header = new byte[13];
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header, width);
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
-            header[8] = 8; // bits a channel
-            header[9] = 6; // RGBA
-            WriteChunk(png, "IHDR", header);
-            var pixels = new System.IO.MemoryStream();
-            using (var z = new System.IO.Compression.ZLibStream(pixels, System.IO.Compression.CompressionLevel.Optimal))
-                z.Write(new byte[height * (1 + width * 4)]); // each row: filter byte 0, then its pixels
-            WriteChunk(png, "IDAT", pixels.ToArray());
-            WriteChunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static void WriteChunk(System.IO.Stream png, string type, byte[] body)
-        {
-            byte[] typed = Encoding.ASCII.GetBytes(type).Concat(body).ToArray();
-            var number = new byte[4];
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(number, body.Length);
-            png.Write(number);
-            png.Write(typed);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in typed)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(number, ~crc);
-            png.Write(number);
-        }
+        /// <summary>A loaded PNG's bytes; any other texture, whose pixels are not held here, as a
+        /// black PNG of its size.</summary>
+        public byte[] EncodeToPNG() => data != null && data.Length > 8 && data[0] == 0x89 && data[1] == 'P'
+            ? data : ScreenCapture.BlankPng(width, height);
 
         static bool ImageSize(byte[] d, out int w, out int h)
         {
