@@ -170,9 +170,7 @@ public class BrandItem : TableViewCell
                                     vipData.on_offer = box.on_offer;
                                     // tot_packs arrives as text; a value that is not an integer
                                     // counts as 0.
-                                    int totPacks;
-                                    int.TryParse(box.tot_packs, out totPacks);
-                                    vipData.cnt = totPacks;
+                                    int.TryParse(box.tot_packs, out vipData.cnt);
                                     vipData.used_cnt = box.used_cnt;
                                     vipData.sold_cnt = box.sold_cnt;
                                     vipData.total_count = box.cnt;

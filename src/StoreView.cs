@@ -156,7 +156,7 @@ public class StoreView : PaniniBase
 						if (dummyBrandIds.Count == 0)
 						{
 							brandLoaded = true;
-							DataLoaded(expireCode == 401);
+							DataLoaded(expireCode == HTTPResponseCodes.UNAUTHORIZED);
 							return;
 						}
 						gameManager.apiHandler.GetPacks(true, "0", dummyBrandIds[0]._id, "1", "false", (bool isPackSuccess, int packStatusCode, List<PackDetail> packsList) => {UnityMainThreadDispatcher.Instance().Enqueue(()=> {

@@ -725,7 +725,7 @@ namespace API
                     {
                         CreateAlert(LocalizationManager.Instance.GetText("Warning"), commonResponse.message, commonResponse.status, null);
                     }
-                    if (!commonResponse.status.Equals(200))
+                    if (!commonResponse.status.Equals(HTTPResponseCodes.OK))
                         action.Invoke(false, null);
                 }
                 catch (Exception)

@@ -138,8 +138,7 @@ namespace UnityEngine
                 return so;
             }
             if (type.IsAbstract) return null;
-            var asset = (Object)Activator.CreateInstance(type, true);
-            return asset;
+            return (Object)Activator.CreateInstance(type, true);
         }
 
         static Type ScriptClass(string jsonFile)
