@@ -16,20 +16,20 @@ public class AnalyticsManager : MonoBehaviour {
     private static string flurryApiKeyAndroid_Sandbox = "FLURRY_API_KEY_ANDROID_SANDBOX";
     private static string flurryApiKeyIOS = "FLURRY_API_KEY_IOS";
     private static string flurryApiKeyAndroid = "FLURRY_API_KEY_ANDROID";
-    static Application.AdvertisingIdentifierCallback ars;
+    static Application.AdvertisingIdentifierCallback advertisingIdCallback;
     /// <summary>
     /// The advertising-id callback is created once and reused. The id arrives asynchronously, so
     /// advertisingId stays null until then.
     /// </summary>
     public static void StartAnalyticsManager() {
-        if (ars == null) {
-            ars = (string advertisingId, bool trackingEnabled, string errorMsg) =>
+        if (advertisingIdCallback == null) {
+            advertisingIdCallback = (string advertisingId, bool trackingEnabled, string errorMsg) =>
              {
                  AnalyticsManager.advertisingId = advertisingId;
              };
         }
 
-        Application.RequestAdvertisingIdentifierAsync(ars);
+        Application.RequestAdvertisingIdentifierAsync(advertisingIdCallback);
         BrandKinesis.BrandKinesis.StartBrandKinesisEngine();
         
     }

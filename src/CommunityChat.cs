@@ -432,10 +432,10 @@ public class CommunityChat : MonoBehaviour
                 // focus.
                 once = true;
 
-                float cinp;
-                cinp = scrollrect.GetComponent<RectTransform>().sizeDelta.y - scrollrect.GetComponent<RectTransform>().sizeDelta.y * decScrollContent;
+                float shrunkHeight;
+                shrunkHeight = scrollrect.GetComponent<RectTransform>().sizeDelta.y - scrollrect.GetComponent<RectTransform>().sizeDelta.y * decScrollContent;
 
-                scrollrect.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollrect.GetComponent<RectTransform>().sizeDelta.x, cinp);
+                scrollrect.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollrect.GetComponent<RectTransform>().sizeDelta.x, shrunkHeight);
                 StartCoroutine(setToLastMsg());
 
             }

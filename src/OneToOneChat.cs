@@ -369,10 +369,10 @@ public class OneToOneChat : MonoBehaviour
             {
                 once = true;
 
-                float cinp;
-                cinp = scrollrect.GetComponent<RectTransform>().sizeDelta.y - scrollrect.GetComponent<RectTransform>().sizeDelta.y * decScrollContent;
+                float shrunkHeight;
+                shrunkHeight = scrollrect.GetComponent<RectTransform>().sizeDelta.y - scrollrect.GetComponent<RectTransform>().sizeDelta.y * decScrollContent;
 
-                scrollrect.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollrect.GetComponent<RectTransform>().sizeDelta.x, cinp);
+                scrollrect.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollrect.GetComponent<RectTransform>().sizeDelta.x, shrunkHeight);
                 StartCoroutine(setToLastMsg());
 
             }
