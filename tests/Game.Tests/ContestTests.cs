@@ -120,6 +120,17 @@ namespace Game.Tests
             Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Team + "quarter_back").Contains("cardName \"Marcus Hale\""), 5f), "no saved team");
         }
 
+        /// <summary>Taps the second running back's position, which lists its eligible cards.</summary>
+        static void ListSecondRunningBacksCards(GameRun run)
+        {
+            run.Phone.Execute("click " + Team + "running_back2");
+            run.Phone.Execute("call MyTeamController.setTagName " + Team + "running_back2");
+            Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Any(r => r.Query.StartsWith("team_position=running_back2&contest_id=c_2024_w2")), 5f));
+            run.Phone.Wait(1f);
+            Assert.Contains("postionDrag \"Drag and drop player card for RB position\"", run.Phone.Dump(Team + "postionDrag"));
+            Assert.Contains("CellPrefab(Clone)/icon/cardName \"Cole Whitaker\"", run.Phone.Dump(Team + "contesCardsObject"));
+        }
+
         /// <summary>Drags the first eligible card onto the field (the field's positions lie at the canvas's centre).</summary>
         static void DropFirstCard(GameRun run) => run.Phone.Execute("drag " + Team + "contesCardsObject/Content/CellPrefab(Clone)[0] -530 -950");
 
@@ -144,12 +155,7 @@ namespace Game.Tests
             Assert.Contains(run.Server.Requests, r => r.Path == "/contests/eligible-cards" && r.Body.Contains("\"keyword\":\"Cole\""));
 
             // The second running back's position lists its cards; one is dropped on it.
-            run.Phone.Execute("click " + Team + "running_back2");
-            run.Phone.Execute("call MyTeamController.setTagName " + Team + "running_back2");
-            Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Any(r => r.Query.StartsWith("team_position=running_back2&contest_id=c_2024_w2")), 5f));
-            run.Phone.Wait(1f);
-            Assert.Contains("postionDrag \"Drag and drop player card for RB position\"", run.Phone.Dump(Team + "postionDrag"));
-            Assert.Contains("CellPrefab(Clone)/icon/cardName \"Cole Whitaker\"", run.Phone.Dump(Team + "contesCardsObject"));
+            ListSecondRunningBacksCards(run);
             DropFirstCard(run);
             Assert.Contains(Team + "running_back2/cardName \"Cole Whitaker\"", run.Phone.Dump(Team + "running_back2"));
             Assert.DoesNotContain("Cole Whitaker", run.Phone.Dump(Team + "contesCardsObject"));
@@ -180,12 +186,7 @@ namespace Game.Tests
         {
             using var run = AtContests();
             OpenMyTeam(run);
-            run.Phone.Execute("click " + Team + "running_back2");
-            run.Phone.Execute("call MyTeamController.setTagName " + Team + "running_back2");
-            Assert.True(run.Phone.WaitUntil(() => run.Server.Requests.Any(r => r.Query.StartsWith("team_position=running_back2&contest_id=c_2024_w2")), 5f));
-            run.Phone.Wait(1f);
-            Assert.Contains("postionDrag \"Drag and drop player card for RB position\"", run.Phone.Dump(Team + "postionDrag"));
-            Assert.Contains("CellPrefab(Clone)/icon/cardName \"Cole Whitaker\"", run.Phone.Dump(Team + "contesCardsObject"));
+            ListSecondRunningBacksCards(run);
             Assert.Empty(run.Phone.Exceptions);
         }
 
