@@ -709,8 +709,6 @@ namespace API
             // text.
             description = userDetails + "<br/>" + description;
             bodyJSon.AddField(ContactUsBody.message, description);
-            JSONObject jsonObj = new JSONObject();
-            jsonObj.AddField(UserRequestKeys.attributes, bodyJSon);
             Dictionary<string, string> headers = GetHeaders(EHeaderType.Generic, bodyJSon.ToString());
             nativeAPIHandler.Post(url, bodyJSon.ToString(), contentType, headers, isAsync, (response) =>
             {
