@@ -44,8 +44,7 @@ public class BookmarkView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         // This is an assignment, not a subscription, so only the most recently enabled view
         // receives card taps.
         GameManager.getInstance().CardTapAction = CardTapAction;
-        GameManager.getInstance().BookMarkAction -= BookMarkAction;
-        GameManager.getInstance().WishListAction -= WishListAction;
+        // OnDisable unsubscribes, so each enable subscribes once.
         GameManager.getInstance().BookMarkAction += BookMarkAction;
         GameManager.getInstance().WishListAction += WishListAction;
 		if (UIManager.Instance.GetCurrentScreenID() == ScreenId.CardHunterUnity)
@@ -71,14 +70,6 @@ public class BookmarkView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         if (topPanel != null)
             topPanel.SearchTextEnter -= OnSearchWithFilterEnter;
 	}
-
-    private void Start()
-    {
-        GameManager.getInstance().BookMarkAction -= BookMarkAction;
-        GameManager.getInstance().WishListAction -= WishListAction;
-        GameManager.getInstance().BookMarkAction += BookMarkAction;
-        GameManager.getInstance().WishListAction += WishListAction;
-    }
 
     void OnDestroy()
     {
