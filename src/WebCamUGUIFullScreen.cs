@@ -48,7 +48,7 @@ public class WebCamUGUIFullScreen : MonoBehaviour
 
     void OnEnable()
     {
-        if (cameraTexture != null && camAvailable && !cameraTexture.isPlaying)
+        if (camAvailable)
         {
             cameraTexture.Play();
         }
@@ -56,7 +56,7 @@ public class WebCamUGUIFullScreen : MonoBehaviour
 
     void OnDisable()
     {
-        if (cameraTexture != null && cameraTexture.isPlaying)
+        if (camAvailable)
         {
             cameraTexture.Stop();
         }

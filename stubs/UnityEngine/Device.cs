@@ -209,9 +209,8 @@ namespace UnityEngine
             }
         }
 
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
         public bool videoVerticallyMirrored => false;
         public int videoRotationAngle => 0;
     }
