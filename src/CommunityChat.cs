@@ -152,6 +152,11 @@ public class CommunityChat : MonoBehaviour
         SendBirdClient.AddChannelHandler("CommunityChat", channelHandler);
     }
 
+    private void OnDestroy()
+    {
+        SendBirdClient.RemoveChannelHandler("CommunityChat");
+    }
+
     /// <summary>
     /// Splits the text at the first space and compares the first two characters of the part before
     /// it with the current UTC time string. A match returns the part after the space; otherwise it

@@ -143,6 +143,11 @@ public class OneToOneChat : MonoBehaviour
         TopPanel toppanelOld = FindObjectOfType<TopPanel>();
     }
 
+    private void OnDestroy()
+    {
+        SendBirdClient.RemoveChannelHandler("OneToOneChat");
+    }
+
     /// <summary>
     /// Adds the friend's id only if a profile was already set through SetFrndProfile. frndname
     /// becomes the header title.
@@ -243,7 +248,7 @@ public class OneToOneChat : MonoBehaviour
         // the latest sender's nickname.
         channelHandler.OnMessageReceived = (BaseChannel channel, BaseMessage message) =>
         {
-            if (channel.IsGroupChannel() && currentChannel.Url == channel.Url)
+            if (channel.IsGroupChannel() && currentChannel != null && currentChannel.Url == channel.Url)
             {
                 if (message is UserMessage)
                 {

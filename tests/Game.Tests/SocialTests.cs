@@ -138,9 +138,15 @@ namespace Game.Tests
             Assert.True(run.Requested("POST", "/users/v3/user/u_2/follow"));
             run.Phone.Execute("call AlertView.RightButtonAction");
 
+            // The chat opens while the chat service is down, so it has no channel when the service is back
+            // and another chat's message arrives.
+            ChatService.Reset();
+            ChatService.Load(Path.Combine(run.Server.DataFolder, "chat.json"));
             view.chatButtonAction();
             run.Phone.Frames(2);
             Assert.NotNull(Object.FindObjectOfType<OneToOneChat>());
+            run.Phone.Execute("call NotificationManager.UploadDeviceTokenToServer");
+            ChatService.Send("u_6_fifa", "sendbird_group_channel_1002", "Want to swap Rams?");
             Assert.Equal("CourtVision", UIManager.Instance.UINatigationController.topPanel.titleText.text);
             Assert.Empty(run.Phone.Exceptions);
 
@@ -216,6 +222,10 @@ namespace Game.Tests
             Assert.Contains("content/SixthMan/Text0 \"SixthMan\"", arrived);
             Assert.Contains("content/SixthMan/Text1 \"Who has Owen Pike?\"", arrived);
             Assert.Contains("content/SixthMan/Image2 image avatar_04.png", arrived);
+
+            // Once the player has left for Home, a forum message finds no screen listening for it.
+            run.OpenFromSideMenu(0, "HomeScene");
+            ChatService.Send("u_4_fifa", "panini_fifa", "Anyone?");
             Assert.Empty(run.Phone.Exceptions);
         }
 
@@ -249,6 +259,8 @@ namespace Game.Tests
             Assert.Equal(0, Unread("u_1_fifa"));
             Assert.Equal(1, Unread("u_2_fifa"));
             run.Phone.Execute("call TopPanel.LeftButtonAction");
+            // A message to the closed chat finds no screen listening for it.
+            ChatService.Send("u_2_fifa", "sendbird_group_channel_1001", "Still there?");
             run.Phone.Execute("click " + Panel + "tabs0");
             run.Phone.Execute("click " + Panel + "tabs4");
             run.Phone.Wait(3f);

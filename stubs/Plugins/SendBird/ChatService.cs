@@ -146,6 +146,8 @@ namespace SendBird
             else handlers.Add(entry);
         }
 
+        internal static void RemoveHandler(string identifier) => handlers.RemoveAll(h => h.Key == identifier);
+
         /// <summary>Runs an SDK callback; what it throws is logged, as the SDK's dispatcher does, and not passed to the caller.</summary>
         internal static void Callback(Action action)
         {

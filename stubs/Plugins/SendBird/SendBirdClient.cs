@@ -41,6 +41,9 @@ namespace SendBird
         /// <summary>Adds the handler under identifier, replacing one already added under it.</summary>
         public static void AddChannelHandler(string identifier, ChannelHandler handler) => ChatService.AddHandler(identifier, handler);
 
+        /// <summary>Removes the handler added under identifier, if there is one.</summary>
+        public static void RemoveChannelHandler(string identifier) => ChatService.RemoveHandler(identifier);
+
         /// <summary>Registers the token for the current user: SUCCESS when connected, PENDING before that.</summary>
         public static void RegisterFCMPushTokenForCurrentUser(string token, PushTokenRegistrationHandler handler)
         {
