@@ -120,8 +120,8 @@ public class LeaderBoardControll : PaniniBase
 
         if (contestId != null && contestId.Length > 0)
         {
-            // Set before the request to block overlapping loads. It is cleared only when a
-            // successful response is handled. Otherwise it stays set until OnDisable.
+            // Set before the request to block overlapping loads, and cleared when the response
+            // is handled.
             iscalling = true;
             if (UIManager.Instance.CurrentView.SceneHandler.topCanvas != null)
             {
@@ -168,6 +168,16 @@ public class LeaderBoardControll : PaniniBase
                                 GameManager.getInstance().stopLoadingSpinner();
                                 iscalling = false;
                                 ShowNoLeaderBoard();
+                            }
+                            else
+                            {
+                                // A failed page past the first is asked for again by the next
+                                // load.
+                                if (maxLeaders > 0)
+                                {
+                                    intervels -= 50;
+                                }
+                                iscalling = false;
                             }
                         }
 

@@ -53,6 +53,29 @@ namespace Game.Tests
             run.FinishTransition("HomeScene");
             Assert.Empty(run.Phone.Exceptions);
         }
+
+        /// <summary>The week 2 board's pages asked for after the first: each one's range.</summary>
+        static string[] Pages(GameRun run) => run.Server.Requests.Where(r => r.Path == "/contests/leaderboard/contest/c_2024_w2" && !r.Query.Contains("range_from=0&"))
+            .Select(r => r.Query.Substring(r.Query.IndexOf("range_from"))).ToArray();
+
+        [Fact]
+        public void ABoardPageThatFailsIsAskedForAgainOnTheNextScroll()
+        {
+            const string board = "GET/contests/leaderboard/contest/c_2024_w2";
+            using var run = AtContests(GameRun.SampleDataWith(
+                (board + ".json", File.ReadAllText(Path.Combine(GameRun.SampleData, board + ".json")).Replace("\"maxRank\": 5", "\"maxRank\": 120")),
+                (board + "@range_from=51.json", "{\"status\":500,\"message\":\"Server error\"}")));
+            run.Phone.Execute("click " + Contest + "tabs2");
+            run.Phone.Execute("call " + Contest + "TabBarAnimationHandler.SelectTab 2");
+            Assert.True(run.Phone.WaitUntil(() => run.Phone.Dump(Contest + "LeaderBoard_GameObject").Contains("/u_2/LeaderRank"), 5f), "no board");
+            // The short board sits at its end, so the next page is asked for at once; it fails, and a scroll asks again.
+            Assert.True(run.Phone.WaitUntil(() => Pages(run).Length == 1, 5f), "no next page");
+            run.Phone.Wait(1f);
+            run.Phone.Execute("call LeaderBoardControll.getLeaderBoard");
+            run.Phone.Wait(1f);
+            Assert.Equal(new[] { "range_from=51&range_to=100", "range_from=51&range_to=100" }, Pages(run).Take(2));
+        }
+
         [Fact]
         public void LeadersShowTheRunningWeeksBoardAnotherWeeksTabAndAPlayersWeeklyAndSeasonPointsPerCard()
         {
