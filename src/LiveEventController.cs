@@ -130,6 +130,10 @@ public class LiveEventController : PaniniBase
                             });
                         });
                     }
+                    else
+                    {
+                        GameManager.getInstance().stopLoadingSpinner();
+                    }
                 }
             });
         });

@@ -243,6 +243,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFailedLiveBreakRequestStopsTheSpinner()
+        {
+            using var run = AtCaseBreaker(GameRun.SampleDataWith(("GET/casebreaker/cb_2/live.json", "{\"status\":500,\"message\":\"Server error\"}")));
+            run.Phone.Execute("call " + Panel + "/TabViews/tabViews1/LiveEvents/Content/cellPrefab(Clone)/CaseBreakerCell.BookSlotButtonAction");
+            run.Phone.Wait(1f);
+            Assert.True(run.Requested("GET", "/casebreaker/cb_2/live"));
+            Assert.False(GameManager.getInstance().IsLoaderIsRunning());
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void ACompletedBreaksSummaryShowsEachParticipantsCards()
         {
             using var run = AtCaseBreaker();
