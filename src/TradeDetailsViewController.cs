@@ -645,14 +645,18 @@ public class TradeDetailsViewController : EldalixBase, ISelectCell
                                             {
                                                 animator.SetTrigger("HideAccept");
                                             }
+                                            // The withdrawn bid leaves the details, from which the
+                                            // offers and the trade's cell are then rebuilt.
+                                            tradeDetails.bids.Remove(offeredUser);
+                                            tradeDetails.bids_count = tradeDetails.bids.Count;
                                             ShowOfferCell(null);
                                             SetOfferCells();
                                             SetOffersPanel(null);
-                                            tradeCell.Load(tradeData, 0, this, TradeCell.ETradeCellType.Details);
+                                            tradeCell.Load(tradeDetails, 0, this, TradeCell.ETradeCellType.Details);
                                             TradeViewController tradeController = UIManager.Instance.CurrentView.GetComponent<TradeViewController>();
                                             if (tradeController != null)
                                             {
-                                                tradeController.UpdateTradeResponse(tradeData);
+                                                tradeController.UpdateTradeResponse(tradeDetails);
                                             }
                                             Dictionary<string, object> analyticsDetails = new Dictionary<string, object>();
                                             analyticsDetails.Add("TradeId", tradeDetails.TradeId);

@@ -132,6 +132,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWithdrawnBidLeavesTheOffersAndTheBidCount()
+        {
+            using var run = AtTrade();
+            OpenTrade(run, 3, 0);
+            run.Phone.Execute("click " + Offers + "[1]/toggle");
+            run.Phone.Execute("call TradeDetailsViewController.OnRejectTradeAction");
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested("DELETE", "/trade/v1/trade/trd_3001/bid/bid_5003/delete")));
+            run.Phone.Frames(2);
+            string details = run.Phone.Dump(Details);
+            Assert.Contains(Offers + "/userName \"PaintPatrol\"", details);
+            Assert.DoesNotContain("FastBreak22", details);
+            Assert.Contains("tradeCellCache(Clone)/noOfBids \"1\"", details);
+            Assert.Empty(run.Phone.Exceptions);
+        }
+
+        [Fact]
         public void AnAcceptThatTheServerRefusesLeavesTheTradeAwaitingAndGivesNoCards()
         {
             using var run = AtTrade(GameRun.SampleDataWith(("PUT/trade/v2/new_trade/trd_3001/bid/bid_5002/accept.json",
