@@ -21,12 +21,12 @@ public class AlertViewController {
     }
 
     /// <summary>
-    /// With a parent, a view is created right away from the queue head. Without one, it is created
-    /// only when nothing is showing.
+    /// A view is created only when nothing is showing; otherwise the alert waits its turn, and is
+    /// then shown under its parent when it has one.
     /// </summary>
     public void CreateAlert(AlertModel model) {
         alertQueue.Enqueue(model);
-        if (model.parent != null) {
+        if (model.parent != null && currentView == null) {
             ShowAlert(model.parent);
         } else {
             if (currentView == null) {
@@ -129,7 +129,8 @@ public class AlertViewController {
     }
 
     private void ShowAlert() {
-        ShowAlert(UIManager.Instance.UINatigationController.topCanvasTrans);
+        Transform parent = alertQueue.Peek().parent;
+        ShowAlert(parent != null ? parent : UIManager.Instance.UINatigationController.topCanvasTrans);
     }
     /// <summary>
     /// Drops pending alerts only. The view on screen stays.
