@@ -98,6 +98,15 @@ namespace Game.Tests
 
         const string Offers = Details + "offersScrollContent/offerCellCache(Clone)";
 
+        /// <summary>On an open trade's details: picks an offer, takes the action on it, confirms, and waits for its request.</summary>
+        static void AnswerBid(GameRun run, int offer, string action, string method, string path)
+        {
+            run.Phone.Execute("click " + Offers + "[" + offer + "]/toggle");
+            run.Phone.Execute("call TradeDetailsViewController." + action);
+            run.Phone.Execute("call AlertView.RightButtonAction");
+            Assert.True(run.Phone.WaitUntil(() => run.Requested(method, path)));
+        }
+
         [Fact]
         public void TheOwnerSeesTheCardsAndBidsRejectsOneBidAndAcceptsAnother()
         {
@@ -110,10 +119,7 @@ namespace Game.Tests
             Assert.Contains(Offers + "/userName \"FastBreak22\"", details);
             Assert.Contains("tradeCellCache(Clone)/bigState \"AWAITING YOUR RESPONSE\"", details);
 
-            run.Phone.Execute("click " + Offers + "[1]/toggle");
-            run.Phone.Execute("call TradeDetailsViewController.OnRejectAction");
-            run.Phone.Execute("call AlertView.RightButtonAction");
-            Assert.True(run.Phone.WaitUntil(() => run.Requested("PUT", "/trade/v2/new_trade/trd_3001/bid/bid_5003/reject")));
+            AnswerBid(run, 1, "OnRejectAction", "PUT", "/trade/v2/new_trade/trd_3001/bid/bid_5003/reject");
             run.Phone.Frames(2);
 
             run.Phone.Execute("click " + Offers + "[0]/toggle");
@@ -136,10 +142,7 @@ namespace Game.Tests
         {
             using var run = AtTrade();
             OpenTrade(run, 3, 0);
-            run.Phone.Execute("click " + Offers + "[1]/toggle");
-            run.Phone.Execute("call TradeDetailsViewController.OnRejectTradeAction");
-            run.Phone.Execute("call AlertView.RightButtonAction");
-            Assert.True(run.Phone.WaitUntil(() => run.Requested("DELETE", "/trade/v1/trade/trd_3001/bid/bid_5003/delete")));
+            AnswerBid(run, 1, "OnRejectTradeAction", "DELETE", "/trade/v1/trade/trd_3001/bid/bid_5003/delete");
             run.Phone.Frames(2);
             string details = run.Phone.Dump(Details);
             Assert.Contains(Offers + "/userName \"PaintPatrol\"", details);
@@ -154,10 +157,7 @@ namespace Game.Tests
             using var run = AtTrade(GameRun.SampleDataWith(("PUT/trade/v2/new_trade/trd_3001/bid/bid_5002/accept.json",
                 "{\"status\":400,\"message\":\"The trade has already closed\",\"timestamp\":\"1717000000\"}")));
             OpenTrade(run, 3, 0);
-            run.Phone.Execute("click " + Offers + "[0]/toggle");
-            run.Phone.Execute("call TradeDetailsViewController.OnAcceptAction");
-            run.Phone.Execute("call AlertView.RightButtonAction");
-            Assert.True(run.Phone.WaitUntil(() => run.Requested("PUT", "/trade/v2/new_trade/trd_3001/bid/bid_5002/accept")));
+            AnswerBid(run, 0, "OnAcceptAction", "PUT", "/trade/v2/new_trade/trd_3001/bid/bid_5002/accept");
             run.Phone.Wait(1f);
             Assert.Equal("The trade has already closed", UIManager.Instance.alertViewController.CurrentAlertView.descriptionText.text);
             Assert.Contains("tradeCellCache(Clone)/bigState \"AWAITING YOUR RESPONSE\"", run.Phone.Dump(Details));
