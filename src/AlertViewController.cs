@@ -26,12 +26,8 @@ public class AlertViewController {
     /// </summary>
     public void CreateAlert(AlertModel model) {
         alertQueue.Enqueue(model);
-        if (model.parent != null && currentView == null) {
-            ShowAlert(model.parent);
-        } else {
-            if (currentView == null) {
-                ShowAlert();
-            }
+        if (currentView == null) {
+            ShowAlert();
         }
     }
 
